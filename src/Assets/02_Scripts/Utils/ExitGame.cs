@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class ExitGame : MonoBehaviour {
+
+    [Button]
+    public void Exit()
+    {
+        Debug.Log("Quiting Game");
+        Application.Quit();
+    }
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class GameObjectAnimationProxy : MonoBehaviour {
+
+    [Button]
+    public void DisableGameObject()
+    {
+        gameObject.SetActive(false);
+    }
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CheckBoundsDistanceUpdate : CheckBoundsDistance {
+	void Update() {
+		MakeTheCheck();
+	}
+}

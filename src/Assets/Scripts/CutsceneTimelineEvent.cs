@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CutsceneTimelineEvent : MonoBehaviour {
+	public CutsceneEvent whatToDo;
+
+	void Awake() {
+		whatToDo.whatToEnable.SetEnabled(false);
+	}
+}

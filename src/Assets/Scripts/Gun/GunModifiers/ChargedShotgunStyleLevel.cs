@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class ChargedShotgunStyleLevel : MonoBehaviour {
+	public ChargedShotgunStylePowerupController.Level level;
+}

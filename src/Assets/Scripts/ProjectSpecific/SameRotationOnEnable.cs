@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class SameRotationOnEnable : MonoBehaviour {
+    public Transform sameRotation;
+    void OnEnable() {
+        if (sameRotation != null) {
+            transform.rotation = sameRotation.rotation;
+        }
+    }
+}

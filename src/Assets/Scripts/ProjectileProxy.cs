@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class ProjectileProxy : MonoBehaviour {
+
+	[Button]
+	public void KillAllProjectiles () {
+		Projectile.KillAllProjectiles ();
+	}
+
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+namespace Dandara.Rumble
+{
+    [RequireComponent(typeof(RumbleListener))]
+    public class RumbleListenerValueGetter : MonoBehaviour
+    {
+        public RumbleValueShow show;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Dandara.Rumble
+{
+    public class RumbleLoader : MonoBehaviour
+    {
+        public TextAsset[] bnvibsPreloaded;
+        public string[] bnvibPreloadResources;
+        public int extraSpaceInPreloadDictionary;
+    }
+}

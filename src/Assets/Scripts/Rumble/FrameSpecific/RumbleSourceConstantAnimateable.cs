@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Dandara.Rumble
+{
+    public class RumbleSourceConstantAnimateable : RumbleSource
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+using Boomlagoon.JSON;
+
+public class OnCollisionEnterEvent : GeneralUnityEvent
+{
+
+    public void OnCollisionEnter2D(Collision2D collision)
+    {
+        InvokeEvent();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+[RequireComponent(typeof(Renderer))]
+public class OnVisibleEvent : GeneralUnityEvent
+{
+    private void OnBecameVisible()
+    {
+        InvokeEvent();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Dandara.Input {
+    public class MouseInput : MonoBehaviour {
+
+        // Update is called once per frame
+        void Update() {
+
+        }
+    }
+}

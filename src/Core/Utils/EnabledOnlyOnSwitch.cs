@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class EnabledOnlyOnSwitch : MonoBehaviour
+{
+    public Enabler enabledOnSwitch;
+
+    private void Awake()
+    {
+        
+    }
+}

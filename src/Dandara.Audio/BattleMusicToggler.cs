@@ -1,0 +1,46 @@
+using Dandara.Audio;
+using UnityEngine;
+
+namespace Dandara.Audio
+{
+    public class BattleMusicToggler : MonoBehaviour
+    {
+
+        public MusicID music;
+        public bool beginOnEnable = false;
+        public bool endOnDisable = false;
+
+        public void StartBattleMusic()
+        {
+            if (MusicManager.instance != null && music != MusicID.None)
+            {
+                MusicManager.instance.PlayBattleMusicCoordinated(music);
+            }
+        }
+
+        public void StopBattleMusic()
+        {
+            if (MusicManager.instance != null && music != MusicID.None)
+            {
+                MusicManager.instance.StopBattleMusic(music);
+            }
+        }
+
+        void OnEnable()
+        {
+            if (beginOnEnable)
+            {
+                StartBattleMusic();
+            }
+        }
+
+        void OnDisable()
+        {
+            if (endOnDisable)
+            {
+                StopBattleMusic();
+            }
+        }
+
+    }
+}

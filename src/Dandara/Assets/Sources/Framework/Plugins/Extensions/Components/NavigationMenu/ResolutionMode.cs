@@ -1,0 +1,4 @@
+namespace UnityEngine.UI.Extensions
+{
+    public enum ResolutionMode { None, PerSegment, PerLine }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public enum ScreenShakeIntensity
+{
+    Small,
+    Medium,
+    Big,
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+namespace Dandara.Movement
+{
+    public interface IConstantMovement
+    {
+        Vector2 Velocity
+        {
+            get;
+            set;
+        }
+    }
+}

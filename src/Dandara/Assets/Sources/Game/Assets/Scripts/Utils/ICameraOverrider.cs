@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public interface ICameraOverrider {
+
+    void Activate ();
+
+    bool enabled { get; set; }
+   
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+using DialogueSystem;
+
+public interface ICharacterSetHandler
+{
+	void SetCharacter (DialogueCharacter c);
+}

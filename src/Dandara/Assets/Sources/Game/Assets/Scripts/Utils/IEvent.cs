@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IEvent
+{
+	void InvokeEvent ();
+
+	event DelIEventCalled OnEventInvoked;
+}

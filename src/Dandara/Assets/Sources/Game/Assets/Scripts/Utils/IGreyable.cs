@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface IGreyable
+{
+	void SetGrayed(bool grayed);
+}

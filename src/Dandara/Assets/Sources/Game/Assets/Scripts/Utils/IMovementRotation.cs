@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public interface IMovementRotation
+{
+	void DoTheMovement();
+
+	void ReturnToOriginalPosition();
+}

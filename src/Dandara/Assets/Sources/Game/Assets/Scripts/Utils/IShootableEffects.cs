@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IShootAgainEffect
+{
+	void OnShootAgain();
+	bool CanDoEffect();
+}

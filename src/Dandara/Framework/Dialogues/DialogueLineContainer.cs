@@ -1,0 +1,7 @@
+using UnityEngine;
+
+namespace DialogueSystem {
+    public class DialogueLineContainer : MonoBehaviour {
+        public DialogueLine line;
+    }
+}

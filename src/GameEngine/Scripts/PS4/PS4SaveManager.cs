@@ -1,0 +1,3 @@
+public class PS4SaveManager : PersistentSingleton<PS4SaveManager> {
+
+}

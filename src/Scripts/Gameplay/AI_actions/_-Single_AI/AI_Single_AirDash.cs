@@ -1,0 +1,6 @@
+using UnityEngine;
+
+[RequireComponent(typeof(Rigidbody2D))]
+public class AI_Single_AirDash : AI_SingleMove
+{
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+public class AI_Single_Simple : AI_SingleMove
+{
+}

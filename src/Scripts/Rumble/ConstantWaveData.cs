@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace Dandara.Rumble
+{
+	public class ConstantWaveRumbleData : WaveRumbleData {
+		public VibrationValueSerialized value;
+	}
+}

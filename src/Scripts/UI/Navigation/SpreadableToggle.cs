@@ -1,0 +1,34 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using UnityEngine.EventSystems;
+using UnityEngine.Events;
+
+public class SpreadableToggle : Toggle
+{
+    private List<ISpreaded> spreads;
+
+    protected override void Awake()
+    {
+        base.Awake();
+        spreads = new List<ISpreaded>(GetComponentsInChildren<ISpreaded>());
+    }
+
+    protected override void DoStateTransition(SelectionState state, bool instant)
+    {
+        base.DoStateTransition(state, instant);
+
+        if (spreads != null)
+        {
+            foreach (ISpreaded spr in spreads)
+            {
+                spr.ChangeState(ConvertFromSelectionState(state));
+            }
+        }
+    }
+
+    protected SpreadSelectionState ConvertFromSelectionState(SelectionState state)
+    {
+        return (SpreadSelectionState)state;
+    }
+}

@@ -1,0 +1,8 @@
+namespace DialogueSystem
+{
+
+    public enum DialoguePanelID
+    {
+        Top, Bottom, Center
+    }
+}

@@ -1,0 +1,7 @@
+namespace Dandara.Rumble
+{
+    public enum SerializedVibrationDevicePosition
+    {
+        None, Left, Right
+    }
+}

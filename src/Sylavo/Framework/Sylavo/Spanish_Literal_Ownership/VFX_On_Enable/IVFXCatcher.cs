@@ -1,0 +1,16 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class IVFXCatcher : ComponentCatcher<IReusable>
+{
+    public void Play()
+    {
+        Get().Play();
+    }
+
+    public void Stop()
+    {
+        Get().Stop();
+    }
+}
