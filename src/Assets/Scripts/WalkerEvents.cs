@@ -1,6 +1,6 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Platformer;
+using static Platformer;
 
 [RequireComponent(typeof(Walker))]
 public class WalkerEvents : MonoBehaviour

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using Platformer;
+using static Platformer;
 using DG.Tweening;
 
 public class WalkerFeedback : MonoBehaviour

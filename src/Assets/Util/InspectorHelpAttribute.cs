@@ -1,7 +1,7 @@
 using System;
 using UnityEngine;
 
-[AttributeUsage(AttributeTargets.Property, Inherited = true)]
+[AttributeUsage(AttributeTargets.Property | AttributeTargets.Field, Inherited = true)]
 public class InspectorHelpAttribute : PropertyAttribute {
 	
 	public enum MessageType {

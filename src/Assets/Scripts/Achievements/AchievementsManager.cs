@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Dandara.InitScene;
 
 public class AchievementsManager : PersistentSingleton<AchievementsManager> {
 

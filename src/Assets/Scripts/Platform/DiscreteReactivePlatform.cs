@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using DG.Tweening;
-using Article.Optimization;
 using UnityEngine.Events;
 
 public abstract class DiscreteReactivePlatform : MonoBehaviour, IReactivePlatform {

@@ -1,7 +1,4 @@
-using UnityEngine.AI;
 using UnityEngine;
-using Monster;
-using StatMod;
 using DG.Tweening;
 
 public abstract class FighterSpawner : MonoBehaviour

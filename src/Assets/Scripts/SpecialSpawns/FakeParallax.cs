@@ -1,5 +1,4 @@
 using UnityEngine;
-using SLS;
 
 public class FakeParallax : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Dandara.IntroModule;
 
 [RequireComponent(typeof(HUDSwipeSwitchable))]
 public class HUDSwipeSwitchableGetCharactersInfo : MonoBehaviour {

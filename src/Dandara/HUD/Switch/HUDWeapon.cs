@@ -1,6 +1,5 @@
 using UnityEngine;
 using UnityEngine.Events;
-using Dandara.Minigame;
 using DG.Tweening;
 using Rewired;
 

@@ -1,4 +1,3 @@
-using Boomlagoon.JSON;
 using System;
 using UnityEngine;
 using UnityEngine.Events;

@@ -1,4 +1,3 @@
-using MovementEffects;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using UnityEngine.InputNew;
 using Dandara.Input;
 
 using System;

@@ -1,5 +1,5 @@
 using UnityEngine;
-using Platformer;
+using static Platformer;
 
 public abstract class ParticleVFX : MonoBehaviour, IReusable, ISwitchable
 {

@@ -1,0 +1,27 @@
+// The Rewired editor data, which lives in the Rewired Input Manager asset: players, map categories and actions,
+// read from the game's RewiredConsts as Rewired's exporter wrote them.
+using System.Reflection;
+using Rewired;
+using Rewired.Dev;
+
+namespace Host
+{
+    public static partial class GameScenes
+    {
+        public static void DefineInput()
+        {
+            foreach (FieldInfo f in typeof(RewiredConsts.Player).GetFields())
+                ReInput.DefinePlayer((int)f.GetValue(null), f.GetCustomAttribute<PlayerIdFieldInfoAttribute>()?.friendlyName ?? f.Name);
+            foreach (FieldInfo f in typeof(RewiredConsts.Category).GetFields())
+                ReInput.DefineMapCategory((int)f.GetValue(null), f.Name);
+            foreach (FieldInfo f in typeof(RewiredConsts.Action).GetFields())
+            {
+                var info = f.GetCustomAttribute<ActionIdFieldInfoAttribute>();
+                ReInput.DefineAction((int)f.GetValue(null), f.Name, info?.categoryName);
+                if (info != null && info.friendlyName != f.Name) ReInput.DefineAction((int)f.GetValue(null), info.friendlyName, info.categoryName);
+            }
+        }
+
+        public static void LoadInput(string path) { ReInput.LoadInputFile(path); }
+    }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// Marks a string field that holds a key of the language files.
+public class TranslationIDAttribute : PropertyAttribute {
+}

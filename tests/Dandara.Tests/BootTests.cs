@@ -1,0 +1,104 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Dandara.Tests
+{
+    public class BootTests : EngineTest
+    {
+        [Fact]
+        public void LaunchGameFillsTheBarLoadsTheMenuAndUnloadsBoot()
+        {
+            StartGame();
+            Frames(1);
+            Image bar = GameObject.Find("LoadingBar").GetComponent<Image>();
+            CanvasGroup loading = GameObject.Find("LoadingCanvas").GetComponent<CanvasGroup>();
+            Assert.Equal("Boot", SceneManager.GetActiveScene().name);
+
+            Seconds(1.2f);
+            Assert.InRange(bar.fillAmount, 0.01f, 0.7f);
+
+            Seconds(3f);
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
+            Assert.Equal(1f, bar.fillAmount);
+            Assert.Equal(0f, loading.alpha, 3);
+            Assert.False(SceneManager.GetSceneByName("Boot").isLoaded);
+            Assert.NotNull(PersistentSingleton<SaveManager>.instance);
+            Assert.Empty(PlayerLoop.exceptions);
+        }
+
+        [Fact]
+        public void SaveManagerWritesReadsBacksUpAndDeletesSlots()
+        {
+            StartGame();
+            Frames(2);
+            SaveManager.SetCurrentSaveName("slot1");
+            SaveManager saves = PersistentSingleton<SaveManager>.instance;
+            saves.Set("coins", 12);
+            saves.Set("visited", "room", true);
+            saves.Save();
+            string slot = Path.Combine(dataDir, "slot1.banana"), backup = Path.Combine(dataDir, "Backup.banana");
+            Assert.True(File.Exists(slot));
+            Assert.False(File.Exists(backup));
+            Assert.True(saves.icon.gameObject.activeSelf);
+
+            saves.Set("coins", 13);
+            saves.Save();
+            Assert.True(File.Exists(backup));
+
+            SaveManager.SaveState loaded = SaveManager.LoadSaveState("slot1");
+            Assert.Equal(13, loaded.savedObjects["coins"]);
+            Assert.Equal("room", loaded.temporarelySavedObjects["visited"]);
+
+            File.WriteAllText(slot, "not a save");
+            Assert.Equal(12, SaveManager.LoadSaveState("slot1").savedObjects["coins"]);
+
+            SaveManager.RemoveSave("slot1");
+            Assert.False(SaveManager.HasSave("slot1"));
+            Assert.Empty(SaveManager.LoadSaveState("slot1").savedObjects);
+        }
+
+        [Fact]
+        public void PlayerPrefsManagerKeepsPrefsAcrossRuns()
+        {
+            StartGame();
+            Frames(2);
+            PlayerPrefsManager prefs = PersistentSingleton<PlayerPrefsManager>.instance;
+            prefs.SetInt("CheatMode", 1);
+            prefs.SetString("SelectedLanguageCode", "pt-BR");
+            prefs.SetFloat("Volume", 0.5f);
+            prefs.DeleteKey("Volume");
+            Assert.True(prefs.icon.gameObject.activeSelf);
+
+            StartGame();
+            Frames(2);
+            prefs = PersistentSingleton<PlayerPrefsManager>.instance;
+            Assert.Equal(1, prefs.GetInt("CheatMode"));
+            Assert.Equal("pt-BR", prefs.GetString("SelectedLanguageCode", "en"));
+            Assert.False(prefs.HasKey("Volume"));
+            Assert.Equal(7f, prefs.GetFloat("Volume", 7f));
+        }
+
+        [Fact]
+        public void ExitButtonQuitsTheGame()
+        {
+            StartGame();
+            Frames(2);
+            var eventSystem = new GameObject("EventSystem").AddComponent<EventSystem>();
+            var exit = new GameObject("Exit", typeof(RectTransform));
+            exit.AddComponent<Image>();
+            Button button = exit.AddComponent<Button>();
+            button.onClick.AddPersistentCall(exit.AddComponent<ExitGame>(), "Exit");
+            Frames(1);
+
+            eventSystem.Click(exit);
+            PlayerLoop.Run(100);
+
+            Assert.True(PlayerLoop.quitRequested);
+            Assert.True(Time.frameCount < 10);
+        }
+    }
+}
