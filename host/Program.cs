@@ -35,6 +35,8 @@ namespace Host
         public static void Start(string dataDir, string inputFile = null)
         {
             PlayerLoop.Reset();
+            if (Environment.GetEnvironmentVariable("DANDARA_ANALYTICS_URL") == null)
+                Environment.SetEnvironmentVariable("DANDARA_ANALYTICS_URL", "http://127.0.0.1:8765/");
             Directory.CreateDirectory(dataDir);
             Application.persistentDataPath = dataDir;
             GameScenes.Register();

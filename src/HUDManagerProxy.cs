@@ -24,6 +24,6 @@ public class HUDManagerProxy : MonoBehaviour
 
     public void ShowBigText()
     {
-        PersistentSingleton<HUDManager>.instance.ShowSmallText(Translate.Get(bigTextID, "Hud Proxy Small Text"));
+        PersistentSingleton<HUDManager>.instance.ShowBigText(Translate.Get(bigTextID, "Hud Proxy Small Text"));
     }
 }

@@ -14,6 +14,8 @@ namespace Host
         {
             SceneManager.RegisterScene(Boot, BuildBoot);
             SceneManager.RegisterScene(MainMenu, BuildMainMenu);
+            SceneManager.RegisterScene(InitGame, BuildInitGame);
+            RegisterRooms();
             DefineInput();
         }
 
@@ -26,7 +28,8 @@ namespace Host
             canvas.AddComponent<Canvas>();
             Image saveIcon = Build.Object("SaveIcon", canvas.transform, typeof(RectTransform)).AddComponent<Image>();
             Build.Object("PlayerPrefsManager").AddComponent<PlayerPrefsManager>().icon = saveIcon;
-            Build.Object("SaveManager").AddComponent<SaveManager>().icon = saveIcon;
+            BuildLanguageSystem();
+            BuildInputSystem();
 
             GameObject loading = Build.Object("LoadingCanvas", null, typeof(RectTransform));
             loading.AddComponent<Canvas>();
@@ -45,6 +48,9 @@ namespace Host
         public static void BuildMainMenu()
         {
             Build.Object("MainMenu");
+            BuildAudio();
+            BuildMenu();
+            BuildLanguageList(Singleton<MainMenuManager>.instance);
         }
     }
 }

@@ -11,7 +11,7 @@ namespace Dandara.Analytics
     class ServerCommunication
     {
 
-        public const string url = "http://www.studio.example/games/dandara/analytics/";
+        public static string url { get { return Environment.GetEnvironmentVariable("DANDARA_ANALYTICS_URL") ?? "http://www.studio.example/games/dandara/analytics/"; } }
         const float pingTimeOutSeconds = 2f;
 
         public delegate void DelTreatRequest(string errorMessage, ServerResult result);

@@ -12,7 +12,7 @@ namespace Dandara.Audio
 
         public void StartBattleMusic()
         {
-            if (MusicManager.instance != null && music != MusicID.None)
+            if (MusicManager.instance != null && music != MusicID.No_Change)
             {
                 MusicManager.instance.PlayBattleMusicCoordinated(music);
             }
@@ -20,7 +20,7 @@ namespace Dandara.Audio
 
         public void StopBattleMusic()
         {
-            if (MusicManager.instance != null && music != MusicID.None)
+            if (MusicManager.instance != null && music != MusicID.No_Change)
             {
                 MusicManager.instance.StopBattleMusic(music);
             }

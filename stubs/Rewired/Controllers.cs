@@ -183,13 +183,14 @@ namespace Rewired
     }
 
     // Element values set by scripts (usually in ReInput.InputSourceUpdateEvent) feed the owning players' actions.
-    // Element -> action: by default element id N drives action id N (1:1); MapElement overrides it per element.
+    // Element -> action: by default element id N drives action id N (1:1); MapElement binds an element to one or more actions
+    // instead (as maps of several categories bind the same button: only the actions of enabled categories read).
     public sealed class CustomController : ControllerWithAxes
     {
         private readonly Dictionary<int, float> _values = new Dictionary<int, float>();
         private readonly Dictionary<int, float> _prevValues = new Dictionary<int, float>();
         private readonly HashSet<int> _buttonIds = new HashSet<int>();
-        private readonly Dictionary<int, KeyValuePair<int, float>> _elementMap = new Dictionary<int, KeyValuePair<int, float>>();
+        private readonly Dictionary<int, List<KeyValuePair<int, float>>> _elementMap = new Dictionary<int, List<KeyValuePair<int, float>>>();
         private int[] _axisIds, _buttonIdsByIndex;
 
         internal CustomController(int id, string name, string tag) : base(ControllerType.Custom, id, name) { this.tag = tag; }
@@ -204,11 +205,16 @@ namespace Rewired
             _buttonIdsByIndex = buttonIds;
         }
 
-        // Stand-in only: element elementId drives action actionId, its value multiplied by scale (-1 for a negative direction).
+        // Stand-in only: element elementId drives action actionId (too), its value multiplied by scale (-1 for a negative direction).
         public void MapElement(int elementId, int actionId, float scale = 1f)
         {
-            _elementMap[elementId] = new KeyValuePair<int, float>(actionId, scale);
+            if (!_elementMap.TryGetValue(elementId, out var list)) _elementMap[elementId] = list = new List<KeyValuePair<int, float>>();
+            list.RemoveAll(m => m.Key == actionId);
+            list.Add(new KeyValuePair<int, float>(actionId, scale));
         }
+
+        // Stand-in only: element elementId drives no action.
+        public void UnmapElement(int elementId) { _elementMap[elementId] = new List<KeyValuePair<int, float>>(); }
 
         private int AxisId(int index) { return _axisIds != null && index >= 0 && index < _axisIds.Length ? _axisIds[index] : index; }
         private int ButtonId(int index) { return _buttonIdsByIndex != null && index >= 0 && index < _buttonIdsByIndex.Length ? _buttonIdsByIndex[index] : index; }
@@ -239,7 +245,8 @@ namespace Rewired
             foreach (var e in _values)
             {
                 if (e.Value == 0f) continue;
-                if (_elementMap.TryGetValue(e.Key, out var m)) yield return new KeyValuePair<int, float>(m.Key, e.Value * m.Value);
+                if (_elementMap.TryGetValue(e.Key, out var maps))
+                    foreach (var m in maps) yield return new KeyValuePair<int, float>(m.Key, e.Value * m.Value);
                 else yield return e;
             }
         }

@@ -24,6 +24,7 @@ namespace Rewired
             public int frame, seq, playerId;
             public string action, kind;
             public float value;
+            public Controller source;
         }
 
         private static readonly Dictionary<int, ActionDef> _actions = new Dictionary<int, ActionDef>();
@@ -105,6 +106,9 @@ namespace Rewired
             if (_reported.Add("action " + name)) Debug.LogError("Rewired: there is no action named \"" + name + "\".");
             return UnknownAction;
         }
+
+        // Stand-in only: true when an action has that name (the input module skips its unnamed actions quietly).
+        internal static bool HasAction(string name) { return name != null && _actionNames.ContainsKey(name); }
 
         private static int ParseAction(string idOrName)
         {
@@ -211,18 +215,20 @@ namespace Rewired
 
         // kind: "down", "up" or "axis" (with value). Applied at the input update of the frame whose Time.frameCount is frame
         // (the first frame run is 1); an "up" that would release a "down" no frame has seen yet waits one frame.
-        public static void QueueInput(int frame, int playerId, string actionIdOrName, string kind, float value = 0f)
+        // source: the controller the input comes from (null: the last active controller, else the keyboard).
+        public static void QueueInput(int frame, int playerId, string actionIdOrName, string kind, float value = 0f, Controller source = null)
         {
             kind = kind == null ? null : kind.Trim().ToLowerInvariant();
             if (kind != "down" && kind != "up" && kind != "axis") throw new ArgumentException("Rewired stand-in: input kind must be down, up or axis, not \"" + kind + "\".");
-            _queue.Add(new Queued { frame = frame, seq = _seq++, playerId = playerId, action = actionIdOrName, kind = kind, value = value });
+            _queue.Add(new Queued { frame = frame, seq = _seq++, playerId = playerId, action = actionIdOrName, kind = kind, value = value, source = source });
         }
 
         public static int queuedInputCount { get { return _queue.Count; } }
 
         // The host's --input file, for player 0: `<frame> <action id or name> down|up` or `<frame> <action> axis <value>`
         // per line; blank lines and text after '#' are ignored.
-        public static int LoadInputFile(string path)
+        // source: the controller the file's input comes from (as QueueInput).
+        public static int LoadInputFile(string path, Controller source = null)
         {
             int count = 0, lineNo = 0;
             foreach (string raw in File.ReadAllLines(path))
@@ -240,7 +246,7 @@ namespace Rewired
                 if (ok && kind == "axis") ok = parts.Length == 4 && float.TryParse(parts[3], NumberStyles.Float, CultureInfo.InvariantCulture, out value);
                 else if (ok) ok = parts.Length == 3 && (kind == "down" || kind == "up");
                 if (!ok) throw new FormatException(path + ":" + lineNo + ": expected `<frame> <action> down|up` or `<frame> <action> axis <value>`, got `" + raw.Trim() + "`");
-                QueueInput(frame, 0, parts[1], kind, value);
+                QueueInput(frame, 0, parts[1], kind, value, source);
                 count++;
             }
             return count;
@@ -272,10 +278,10 @@ namespace Rewired
                         _queue.Add(later);
                         continue;
                     }
-                    Feed(p, action, 0f, true, null);
+                    Feed(p, action, 0f, true, q.source);
                 }
-                else if (q.kind == "down") Feed(p, action, 1f, true, null);
-                else Feed(p, action, Mathf.Clamp(q.value, -1f, 1f), false, null);
+                else if (q.kind == "down") Feed(p, action, 1f, true, q.source);
+                else Feed(p, action, Mathf.Clamp(q.value, -1f, 1f), false, q.source);
             }
         }
 

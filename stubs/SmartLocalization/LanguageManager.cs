@@ -181,6 +181,7 @@ namespace SmartLocalization
             if (text == null) { Debug.LogError("LanguageManager: no language file for " + culture.languageCode); return; }
             _database = ParseLanguage(text);
             _current = culture;
+            PlayerLoop.Print("[language] loaded " + culture.languageCode);
             OnChangeLanguage?.Invoke(this);
         }
 

@@ -26,17 +26,43 @@ namespace Dandara.Tests
             Assert.Equal(1f, bar.fillAmount);
             Assert.Equal(0f, loading.alpha, 3);
             Assert.False(SceneManager.GetSceneByName("Boot").isLoaded);
-            Assert.NotNull(PersistentSingleton<SaveManager>.instance);
+            Assert.NotNull(PersistentSingleton<PlayerPrefsManager>.instance);
             Assert.Empty(PlayerLoop.exceptions);
+        }
+
+        [Fact]
+        public void AndroidSplitBinaryWaitsForTheObbBeforeLaunching()
+        {
+            GooglePlayDownloader.runningOnAndroid = true;
+            GooglePlayDownloader.fetchSeconds = 2f;
+            SceneManager.RegisterScene(Host.GameScenes.Boot, () =>
+            {
+                Host.GameScenes.BuildBoot();
+                new GameObject("LoadSplitBinary").AddComponent<LoadSplitBinary>();
+            });
+            SceneManager.RegisterScene(Host.GameScenes.MainMenu, Host.GameScenes.BuildMainMenu);
+            SceneManager.LoadScene(0);
+
+            Seconds(2.5f);
+            Assert.Equal(1, GooglePlayDownloader.fetchCount);
+            Assert.Equal("Downloading OBB Files", GameObject.Find("LoadingText").GetComponent<Text>().text);
+            Assert.False(SceneManager.GetSceneByName("MainMenu").isLoaded);
+
+            Seconds(3f);
+            Assert.Equal("MainMenu", SceneManager.GetActiveScene().name);
         }
 
         [Fact]
         public void SaveManagerWritesReadsBacksUpAndDeletesSlots()
         {
-            StartGame();
+            var canvas = new GameObject("SaveManager", typeof(RectTransform));
+            canvas.SetActive(false);
+            SaveManager saves = canvas.AddComponent<SaveManager>();
+            saves.icon = new GameObject("SaveIcon", typeof(RectTransform)).AddComponent<Image>();
+            saves.icon.transform.SetParent(canvas.transform);
+            canvas.SetActive(true);
             Frames(2);
             SaveManager.SetCurrentSaveName("slot1");
-            SaveManager saves = PersistentSingleton<SaveManager>.instance;
             saves.Set("coins", 12);
             saves.Set("visited", "room", true);
             saves.Save();

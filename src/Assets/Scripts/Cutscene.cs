@@ -234,7 +234,7 @@ public class Cutscene : MonoBehaviour, ISwitchable {
 		}
 		LinkedList<GameObject> gosAct = new LinkedList<GameObject>();
 		LinkedList<GameObject> gosDac = new LinkedList<GameObject>();
-		LinkedList<MonoBehaviour> bhs = new LinkedList<MonoBehaviour>();
+		LinkedList<Behaviour> bhs = new LinkedList<Behaviour>();
 		foreach (var evt in combinedTimeline) {
 			if(evt == null) {
 				continue;

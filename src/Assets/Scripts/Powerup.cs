@@ -44,7 +44,7 @@ public class Powerup : MonoBehaviour
 		}
 		else
 		{
-			if (character.storyEvent == StoryEvent.Null)
+			if (character.storyEvent == StoryEvent.None)
 			{
 				Debug.LogError("Powerup character has no story event!");
 			}

@@ -596,7 +596,7 @@ namespace Dandara.Audio {
       if (set != null)
         StopBattleMusic (set.fadeOutDuration);
       else
-        StopBattleMusic (0);
+        StopBattleMusic (0f);
     }
 
     public void StopBattleMusic (float timeOut) {

@@ -47,7 +47,7 @@ public class CameraChangerTrigger_old : MonoBehaviour {
         if (collision.GetComponentInParent<PlayerController>() == null || inside == collision)
             return;
         inside = collision;
-        if (CameraMovement.instance)
+        if (CameraMovement_old.instance)
         {
             CameraMovement_old.instance.StackNewOptions(optToStack);
            
@@ -59,7 +59,7 @@ public class CameraChangerTrigger_old : MonoBehaviour {
         if (collision.GetComponentInParent<PlayerController>() == null)
             return;
         if (inside == collision) {
-            if (CameraMovement.instance)
+            if (CameraMovement_old.instance)
             {
                 CameraMovement_old.instance.UnstackOptions(optToStack);
             }

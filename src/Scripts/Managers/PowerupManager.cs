@@ -77,7 +77,7 @@ public class PowerupManager : PersistentSingleton<PowerupManager>
   private DialogueSystem.DialogueController _dialogueAlreadyUnlocked;
 
   [Space]
-  [SerializeField, UI.Extensions.ReadOnly]
+  [SerializeField, ReadOnly]
   private int numberOfChestsTotal;
 
   private State _state;

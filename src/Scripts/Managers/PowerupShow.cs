@@ -61,7 +61,7 @@ public class PowerupShow : CharacterInfoShow
     if (!_powerup.IsUnlocked())
       return;
 
-    if (!onlyGamepadButton || InputModeManager.instance.Mode == DeviceType.GamePad)
+    if (!onlyGamepadButton || InputModeManager.instance.Mode == InputModeManager.InputMode.Gamepad)
       PersistentSingleton<PowerupManager>.instance.PurchasePowerup(_powerup);
   }
 

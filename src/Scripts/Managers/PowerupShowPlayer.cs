@@ -17,7 +17,7 @@ public class PowerupShowPlayer : MonoBehaviour
 
     if (itemCharacter != null)
       PersistentSingleton<PowerupManager>.instance.UnlockPowerupShow(itemCharacter, zoomInto, OnFinishedUnlock);
-    else if (powerupTypeEvent != StoryEvent.Empty)
+    else if (powerupTypeEvent != StoryEvent.None)
     {
       var powerup = PersistentSingleton<PowerupManager>.instance.GetPowerup(powerupTypeEvent);
       PersistentSingleton<PowerupManager>.instance.TryUnlock(powerup, uniquePowerupID, zoomInto, OnFinishedUnlock);

@@ -214,7 +214,7 @@ public class ObjectPoolingManager : PersistentSingleton<ObjectPoolingManager>
     {
         for (int i = 0, newChildCount = transform.childCount; i < newChildCount; i++)
         {
-            GameObject.DestroyObject(transform.GetChild(i).gameObject);
+            GameObject.Destroy(transform.GetChild(i).gameObject);
         }
 
         foreach (VFXPool pool in generalPools.Values)

@@ -8,6 +8,8 @@ using Dandara;
 using Dandara.Audio;
 using Rewired;
 using Dandara.Analytics;
+using PlatformerAction = RewiredConsts.Action;
+using PlatformerActionCategory = RewiredConsts.Category;
 
 public class GameManager : PersistentSingleton<GameManager>
 {
@@ -415,8 +417,8 @@ public class GameManager : PersistentSingleton<GameManager>
         Time.timeScale = 0f;
         _isPaused = true;
         if (OnPausedStateChange != null) OnPausedStateChange(IsPaused());
-        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, (int)PlatformerActionCategory.Pause);
-        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, (int)PlatformerActionCategory.Map);
+        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, (int)PlatformerActionCategory.MenuPause);
+        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(true, (int)PlatformerActionCategory.MenuMap);
     }
 
     [Button]
@@ -424,8 +426,8 @@ public class GameManager : PersistentSingleton<GameManager>
     {
         if (!IsPaused()) return;
         AudioListener.pause = false;
-        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(false, (int)PlatformerActionCategory.Pause);
-        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(false, (int)PlatformerActionCategory.Map);
+        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(false, (int)PlatformerActionCategory.MenuPause);
+        RewiredCategoryAndLayoutManager.instance.SetMapsEnabled(false, (int)PlatformerActionCategory.MenuMap);
         AudioManager.instance.TransitionToUnpause();
         SoundFXManager.instance.PlaySound(UISoundID.Unpause);
         Time.timeScale = _unpausedTimeScale;

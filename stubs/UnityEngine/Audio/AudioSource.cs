@@ -72,7 +72,7 @@ namespace UnityEngine
             PlayerLoop.reset += () => _all.Clear();
         }
 
-        public AudioSource() { _all.Add(this); }
+        public AudioSource() { _ownerId = GetInstanceID(); _all.Add(this); }
 
         public AudioClip clip
         {
@@ -169,7 +169,8 @@ namespace UnityEngine
             Destroy(go, clip == null ? 0f : clip.length * Mathf.Max(0.01f, Time.timeScale));
         }
 
-        // A clone (Instantiate) copies the original's fields: it starts stopped, like a new source.
+        // A clone (Instantiate) copies the original's fields: it starts stopped, like a new source. A source awoken late (its object
+        // was inactive) keeps what was set on it before.
         private void Awake()
         {
             if (_ownerId == GetInstanceID()) return;

@@ -22,6 +22,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
+            foreach (GameObject g in objects) g._destroyed = true; foreach (Component c in components) c._destroyed = true; // a reset ends them: stale references read as null
             objects.Clear(); components.Clear(); _deferred.Clear(); _pendingDestroy.Clear(); _timedDestroy.Clear();
             _deferDepth = 0; constructingFor = null;
             Scenes.Clear();
@@ -58,9 +59,38 @@ namespace UnityEngine
         {
             GameObject previous = constructingFor;
             constructingFor = go;
-            try { return (Component)Activator.CreateInstance(type, true); }
+            try
+            {
+                var c = (Component)Activator.CreateInstance(type, true);
+                InitSerializedFields(c, 0);
+                return c;
+            }
             catch (TargetInvocationException e) { throw e.InnerException ?? e; }
             finally { constructingFor = previous; }
+        }
+
+        // Unity's serializer never leaves a serialized string, array, list or [Serializable] class (UnityEvents) null.
+        private static void InitSerializedFields(object obj, int depth)
+        {
+            if (depth > 7) return;
+            for (Type t = obj.GetType(); t != null && t.Assembly != _stubAssembly; t = t.BaseType)
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
+                    if (f.GetValue(obj) != null) continue;
+                    Type ft = f.FieldType;
+                    object v = null;
+                    if (ft == typeof(string)) v = "";
+                    else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
+                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                             && !ft.IsGenericTypeDefinition && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    {
+                        v = Activator.CreateInstance(ft, true);
+                        InitSerializedFields(v, depth + 1);
+                    }
+                    if (v != null) f.SetValue(obj, v);
+                }
         }
 
         private static void ReplaceTransform(GameObject go, RectTransform rt)
@@ -145,6 +175,10 @@ namespace UnityEngine
             if (!Object.Alive(obj)) return;
             if (obj is GameObject go)
             {
+                // Like Unity, the whole hierarchy is disabled before any of it is destroyed: OnDisable still reaches children.
+                foreach (GameObject g in go.SelfAndDescendants().ToArray())
+                    foreach (Component c in g._components.ToArray())
+                        if (c is Behaviour b && b._onEnableCalled && !c._destroyed) { b._onEnableCalled = false; Messages.Call(b, "OnDisable", null); }
                 foreach (Transform child in go.transform._children.ToArray()) DestroyNow(child.gameObject);
                 foreach (Component c in go._components.ToArray().Reverse()) DestroyComponent(c);
                 if (go.transform._parent != null) go.transform._parent._children.Remove(go.transform);

@@ -29,6 +29,11 @@ namespace UnityEngine
         /// <summary>Clears every object, scene, timer and plugin state, for a fresh start.</summary>
         public static void Reset()
         {
+            // Like leaving play mode: live behaviours get OnDisable, then OnDestroy, so scripts unhook from static events.
+            foreach (Component c in Engine.components.ToArray())
+                if (c is Behaviour b && b._onEnableCalled && !c._destroyed) { b._onEnableCalled = false; Messages.Call(b, "OnDisable", null); }
+            foreach (Component c in Engine.components.ToArray())
+                if (c is MonoBehaviour && c._awoken && !c._destroyed && !c._gameObject._isPrefab) Messages.Call(c, "OnDestroy", null);
             Engine.Clear();
             Coroutines.Clear();
             Invokes.Clear();

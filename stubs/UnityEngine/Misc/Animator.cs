@@ -109,6 +109,10 @@ namespace UnityEngine
                 return this;
             }
             public State AddBehaviour(StateMachineBehaviour behaviour) { _behaviours.Add(behaviour); return this; }
+            // Stand-in only: the state is also entered when the int parameter is set to value (a transition on "param == value").
+            public State EnterWhen(string intParameter, int value) { enterWhenInt = intParameter; enterWhenValue = value; return this; }
+            public string enterWhenInt;
+            public int enterWhenValue;
             public T AddBehaviour<T>() where T : StateMachineBehaviour
             {
                 T b = ScriptableObject.CreateInstance<T>();
@@ -121,7 +125,7 @@ namespace UnityEngine
         [Serializable]
         internal class Param { public string name; public int hash; public AnimatorControllerParameterType type; public float f, df; public int i, di; public bool b, db; }
         private struct Request { public int hash; public int kind; }
-        private const int TriggerKind = 0, BoolOnKind = 1, BoolOffKind = 2;
+        private const int TriggerKind = 0, BoolOnKind = 1, BoolOffKind = 2, IntKind = 3;
 
         private static readonly List<Animator> _all = new List<Animator>();
 
@@ -264,8 +268,17 @@ namespace UnityEngine
         public float GetFloat(string name) { return GetFloat(StringToHash(name)); }
         public float GetFloat(int id) { Param p = FindParam(id); return p == null ? 0f : p.f; }
 
-        public void SetInteger(string name, int value) { Get(name, StringToHash(name), AnimatorControllerParameterType.Int).i = value; }
-        public void SetInteger(int id, int value) { Get(null, id, AnimatorControllerParameterType.Int).i = value; }
+        public void SetInteger(string name, int value) { SetInteger(name, StringToHash(name), value); }
+        public void SetInteger(int id, int value) { SetInteger(null, id, value); }
+        private void SetInteger(string name, int id, int value)
+        {
+            Param p = Get(name, id, AnimatorControllerParameterType.Int);
+            if (p.i == value) return;
+            p.i = value;
+            foreach (State s in _states)
+                if (s.enterWhenInt != null && StringToHash(s.enterWhenInt) == id && s.enterWhenValue == value)
+                    _requests.Add(new Request { hash = StringToHash(s.name), kind = IntKind });
+        }
         public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
         public int GetInteger(int id) { Param p = FindParam(id); return p == null ? 0 : p.i; }
 
@@ -433,6 +446,13 @@ namespace UnityEngine
             {
                 Request r = _requests[0];
                 _requests.RemoveAt(0);
+                if (r.kind == IntKind)
+                {
+                    int state = StateIndex(r.hash);
+                    if (state < 0 || state == _current) continue;
+                    Enter(state, 0f);
+                    return;
+                }
                 Param p = FindParam(r.hash);
                 int target = StateIndex(r.hash);
                 if (target < 0 || p == null) continue;
@@ -447,7 +467,7 @@ namespace UnityEngine
                 }
                 else
                 {
-                    if (p.b || target != _current) continue;
+                    if (p.b || !LeadsTo(target, _current)) continue;
                     int d = _defaultState == null ? 0 : _states.FindIndex(s => s.name == _defaultState);
                     target = d < 0 ? 0 : d;
                     if (target == _current) continue;
@@ -455,6 +475,19 @@ namespace UnityEngine
                 Enter(target, 0f);
                 return;
             }
+        }
+
+        // Whether the state at index is current or reached from it through the states' next (a bool's state and the states
+        // it plays into leave together when the bool turns off, like transitions on "bool == false" from each of them).
+        private bool LeadsTo(int index, int current)
+        {
+            for (int i = 0; i < _states.Count && index >= 0; i++)
+            {
+                if (index == current) return true;
+                string next = _states[index].next;
+                index = next == null ? -1 : _states.FindIndex(x => x.name == next);
+            }
+            return false;
         }
 
         private void Enter(int index, float time)

@@ -150,7 +150,7 @@ public class MapManager : PersistentSingleton<MapManager>
         if (!_switchable.IsOn() && !_player.IsLocked() && PersistentSingleton<StoryManager>.instance.GetEvent(StoryEvent.PU_Map)) {
             _switchable.TurnOn();
             _player.Lock(MapLockID, false, false);
-            PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true);
+            PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.MenuMap);
         }
 
     }
@@ -165,7 +165,7 @@ public class MapManager : PersistentSingleton<MapManager>
         if (_switchable.IsOn()) {
             _switchable.TurnOff();
             _player.Unlock(MapLockID);
-            PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false);
+            PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, RewiredConsts.Category.MenuMap);
         }
     }
 

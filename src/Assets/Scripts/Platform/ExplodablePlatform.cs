@@ -15,7 +15,7 @@ public class ExplodablePlatform : Platform {
         if (doOnDestroy) OnDestroy();
         foreach (Behaviour b in behavioursToDeactivate) b.enabled = false;
 
-        foreach (GameObject g in objectsToDestroy) DestroyObject(g);
+        foreach (GameObject g in objectsToDestroy) Destroy(g);
         foreach (GameObject g in objectsToDeactivate) g.SetActive(false);
 
         toInstantiate.Instantiate(transform);

@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class RigidbodyFeedbackUpdate : RigidbodyFeedback {
     public string velocityXFloat = "VelocityX";
-    public string velocityYFloat = "VelocityX";
+    public string velocityYFloat = "VelocityY";
     public string velocityMagnitudeFloat = "Velocity";
     int velocityXFloatHash;
     int velocityYFloatHash;

@@ -43,6 +43,7 @@ public abstract class AIJ_Base : AI_Agent
             else
                 jumper.UpdateAim(aimDir);
         }
+        else if (jumper.IsJumpTargeted()) jumper.JumpAttempt();
     }
 
     protected abstract Vector2 GetNextAimDir(float minAngle, float maxAngle);

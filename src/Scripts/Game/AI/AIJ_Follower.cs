@@ -55,7 +55,7 @@ public class AIJ_Follower : AIJ_Base
             StopAI();
             return AngleToDir((maxAngle + minAngle) / 2);
         }
-        Vector3 dir = followee.GetTargetPosition() - transform.position;
+        Vector3 dir = (Vector3)followee.GetTargetPosition() - transform.position;
 
         float angle = Vector2.Angle(transform.up, dir);
         if (Vector3.Dot(transform.right, dir) >= 0)

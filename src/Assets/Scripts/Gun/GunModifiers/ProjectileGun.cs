@@ -14,12 +14,12 @@ public class ProjectileGun : Gun, IGunModifier {
 
     public void OnEnable ()
     {
-        AddWeapon(this);
+        AddWeapon((IGunModifier)this);
     }
 
     public void OnDisable ()
     {
-        RemoveWeapon(this);
+        RemoveWeapon((IGunModifier)this);
     }
 
     bool HasLimitedAmmo() {

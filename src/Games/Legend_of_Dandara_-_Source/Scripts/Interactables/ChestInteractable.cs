@@ -10,7 +10,7 @@ public abstract class ChestInteractable : MonoBehaviour, IInteractable, IInterac
     [Header("Interactable")]
     public Sprite interactIcon = null;
     public IInteractFeedbackStyle interactStyle = IInteractFeedbackStyle.TurnBack;
-    public IInteractFeedbackStyle interactEmptyStyle = null;
+    public IInteractFeedbackStyle interactEmptyStyle = IInteractFeedbackStyle.None;
 
     [Header("Saving")]
     [SerializeField]

@@ -41,6 +41,8 @@ public class CameraChangerTrigger : CameraChanger {
         cameraParameters.SetTrigger(myColliders[0]);
     }
 
+    private void OnTriggerEnter2D(Collider2D collision) { OnEnter(collision); }
+    private void OnTriggerExit2D(Collider2D collision) { OnExit(collision); }
     public void OnEnter(Collider2D collision) {
         if (collision.GetComponentInParent<PlayerController>() == null)
             return;

@@ -5,6 +5,7 @@ public enum IInteractFeedbackStyle
     DoNothing,
     SitDown,
     TurnBack,
+    None = DoNothing,
 }
 
 public interface IInteractableWithFeedback

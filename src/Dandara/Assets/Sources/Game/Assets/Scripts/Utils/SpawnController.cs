@@ -8,6 +8,7 @@ using UnityEngine;
 public enum SpawnID
 {
     AnyDoor = 0,
+    None = AnyDoor,
     Camp = 1,
     D1 = 2,
     D2 = 3,

@@ -5,6 +5,7 @@ using UnityEngine;
 /// </summary>
 public enum StoryEvent {
     None = 0,
+    NONE = None,
     Started = 1,
     Ended = 2,
     OpenedEldarDoor = 3, //These events don't give exp and stones

@@ -1,0 +1,8 @@
+public enum AnimatorStateEvent
+{
+    OnEnter,
+    OnExit,
+    Enter = OnEnter,
+}
+
+public delegate void AnimatorStateEventHandler(AnimatorStateEvent e);
