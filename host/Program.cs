@@ -24,6 +24,8 @@ namespace Host
                 }
             }
             Start(data ?? Path.Combine(Path.GetTempPath(), "dandara-host"), input);
+            if (Environment.GetEnvironmentVariable("DANDARA_ANALYTICS_URL") == null)
+                Environment.SetEnvironmentVariable("DANDARA_ANALYTICS_URL", "http://127.0.0.1:8765/");
             PlayerLoop.echo = true;
             if (frames < 0) while (!PlayerLoop.quitRequested) PlayerLoop.Frame();
             else PlayerLoop.Run(frames);
@@ -35,8 +37,7 @@ namespace Host
         public static void Start(string dataDir, string inputFile = null)
         {
             PlayerLoop.Reset();
-            if (Environment.GetEnvironmentVariable("DANDARA_ANALYTICS_URL") == null)
-                Environment.SetEnvironmentVariable("DANDARA_ANALYTICS_URL", "http://127.0.0.1:8765/");
+            GameScenes.analyticsUploads = Environment.GetEnvironmentVariable("DANDARA_ANALYTICS_URL") != null;
             Directory.CreateDirectory(dataDir);
             Application.persistentDataPath = dataDir;
             GameScenes.Register();

@@ -29,9 +29,9 @@ namespace Host
             StoryManager story = Build.Object("StoryManager").AddComponent<StoryManager>();
             TeleportPointManager teleports = Build.Object("TeleportPointManager").AddComponent<TeleportPointManager>();
             var analytics = Build.Object("AnalyticsManager").AddComponent<AnalyticsManager>();
+            analytics.doesActuallySaveAndSend = analyticsUploads;
 
             root.SetActive(true);
-            BuildInputMode();
             // Dandara keeps herself through the room changes; she appears at the room's spawn point behind the black screen.
             PlayerController player = BuildPlayer(Vector2.zero);
             BuildCamera(root.transform);
@@ -42,6 +42,9 @@ namespace Host
             HUDManager hud = BuildHud();
             DialogueSystem.DialogueManager dialogues = BuildDialoguePanels();
             BuildPauseMenu(root.transform);
+            BuildEffectManagers();
+            BuildMoneyManager();
+            BuildRumble(root.transform);
 
             // Once the first room shows, the menu's transition to the game ends.
             var ready = Build.Object("GameReadyToBegin", root.transform).AddComponent<OnSceneVisibleEvent>();
@@ -55,19 +58,6 @@ namespace Host
                 save.gameObject, transitions.gameObject, story.gameObject, teleports.gameObject, analytics.gameObject,
                 map.gameObject, camp.gameObject, hud.gameObject, dialogues.gameObject, player.gameObject, extras,
             };
-        }
-
-        /// <summary>The input mode (gamepad, touch or mouse; the glyphs the interact feedback shows) with the touch and mouse
-        /// screen controllers it switches between; the first scene that shows input glyphs needs it.</summary>
-        private static void BuildInputMode()
-        {
-            if (PersistentSingleton<Dandara.Input.InputModeManager>.instance != null) return;
-            GameObject go = Build.Object("InputModeManager");
-            go.SetActive(false);
-            var inputMode = go.AddComponent<Dandara.Input.InputModeManager>();
-            inputMode.touchScreenController = ScreenController(go.transform, "TouchScreenController", RewiredConsts.CustomController.TouchScreen.name, false);
-            inputMode.mouseScreenController = ScreenController(go.transform, "MouseScreenController", RewiredConsts.CustomController.MouseScreen.name, true);
-            go.SetActive(true);
         }
 
         /// <summary>The session's extras: statistics, achievements (with their popup) and the cheat mode (its button order, the

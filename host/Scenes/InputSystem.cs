@@ -1,6 +1,6 @@
 // The rest of the Rewired Input Manager's data (which map categories bind each action, what the custom controllers' elements
-// drive), the Boot scene's persistent input objects (map categories, the EventSystem with its Rewired input module, the fake
-// gamepad) and the touch and mouse screen controllers.
+// drive), the Boot scene's persistent input objects (map categories, the EventSystem with its Rewired input module, the input
+// mode with its glyphs and menu selection, the fake gamepad) and the touch and mouse screen controllers.
 using System.Collections.Generic;
 using System.Reflection;
 using Dandara.Input;
@@ -100,7 +100,9 @@ namespace Host
         }
 
         /// <summary>Boot: the persistent input objects: the map categories manager, with the EventSystem and its Rewired input
-        /// module beside it (they outlive the boot scene with it), and the fake gamepad that on-screen buttons press.</summary>
+        /// module beside it (they outlive the boot scene with it), the input mode manager (gamepad, touch or mouse; the glyphs
+        /// of the active controller) with the touch and mouse screen controllers it switches between, the selection manager
+        /// that selects menus' default objects, and the fake gamepad that on-screen buttons press.</summary>
         public static void BuildInputSystem()
         {
             GameObject rewired = Build.Object("RewiredInputManager");
@@ -109,7 +111,34 @@ namespace Host
             rewired.AddComponent<EventSystem>();
             rewired.AddComponent<RewiredStandaloneInputModule>();
 
+            GameObject modeGo = Build.Object("InputModeManager");
+            modeGo.SetActive(false);
+            var mode = modeGo.AddComponent<InputModeManager>();
+            mode.uiArtMaps = new InputModeManager.ControllerUIMap { UIEntries = Glyphs() };
+            mode.touchScreenController = ScreenController(modeGo.transform, "TouchScreenController", RewiredConsts.CustomController.TouchScreen.name, false);
+            mode.mouseScreenController = ScreenController(modeGo.transform, "MouseScreenController", RewiredConsts.CustomController.MouseScreen.name, true);
+            modeGo.SetActive(true);
+
+            Build.Object("SelectionManager").AddComponent<SelectionManager>();
+
             Build.Object("FakeController").AddComponent<FakeController>();
+        }
+
+        // The glyphs of the Rewired actions: one per action and controller brand (blank placeholder sprites named after both).
+        private static InputModeManager.ControllerUIMap.ActionIDArtPair[] Glyphs()
+        {
+            var list = new List<InputModeManager.ControllerUIMap.ActionIDArtPair>();
+            foreach (FieldInfo f in typeof(A).GetFields())
+                list.Add(new InputModeManager.ControllerUIMap.ActionIDArtPair
+                {
+                    actionID = (int)f.GetValue(null),
+                    xboxArt = Build.Sprite("Xbox_" + f.Name),
+                    switchArt = Build.Sprite("Switch_" + f.Name),
+                    ps4Art = Build.Sprite("PS4_" + f.Name),
+                    mfiArt = Build.Sprite("MFi_" + f.Name),
+                    mouseAndKeyboardArt = Build.Sprite("MouseAndKeyboard_" + f.Name)
+                });
+            return list.ToArray();
         }
 
         // A touch or mouse screen controller, built inactive (InputModeManager turns the one of its input mode on): a screen-space

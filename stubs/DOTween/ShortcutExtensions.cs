@@ -10,16 +10,6 @@ namespace DG.Tweening
             return Tweeners.Vec3(target, () => target.position, x => target.position = x, endValue, duration, snapping);
         }
 
-        public static Tweener DOMoveX(this Transform target, float endValue, float duration, bool snapping = false)
-        {
-            return Tweeners.Float(target, () => target.position.x, x => { Vector3 p = target.position; p.x = x; target.position = p; }, endValue, duration, snapping);
-        }
-
-        public static Tweener DOMoveY(this Transform target, float endValue, float duration, bool snapping = false)
-        {
-            return Tweeners.Float(target, () => target.position.y, y => { Vector3 p = target.position; p.y = y; target.position = p; }, endValue, duration, snapping);
-        }
-
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             return Tweeners.Vec3(target, () => target.localPosition, x => target.localPosition = x, endValue, duration, snapping);
@@ -35,35 +25,11 @@ namespace DG.Tweening
             return Tweeners.Rotation(target, () => target.localRotation, q => target.localRotation = q, endValue, duration, mode);
         }
 
-        public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
-        {
-            return Tweeners.Vec3(target, () => target.localScale, x => target.localScale = x, endValue, duration);
-        }
-
-        public static Tweener DOScale(this Transform target, float endValue, float duration)
-        {
-            return DOScale(target, new Vector3(endValue, endValue, endValue), duration);
-        }
-
-        public static Tweener DOPunchPosition(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f, bool snapping = false)
-        {
-            Vector3 start = Vector3.zero;
-            return Tweeners.Offsets(target, duration, Tweeners.PunchPoints(punch, duration, vibrato, elasticity),
-                () => start = target.localPosition, o => target.localPosition = Snap(start + o, snapping));
-        }
-
         public static Tweener DOPunchScale(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
         {
             Vector3 start = Vector3.zero;
             return Tweeners.Offsets(target, duration, Tweeners.PunchPoints(punch, duration, vibrato, elasticity),
                 () => start = target.localScale, o => target.localScale = start + o);
-        }
-
-        public static Tweener DOPunchRotation(this Transform target, Vector3 punch, float duration, int vibrato = 10, float elasticity = 1f)
-        {
-            Quaternion start = Quaternion.identity;
-            return Tweeners.Offsets(target, duration, Tweeners.PunchPoints(punch, duration, vibrato, elasticity),
-                () => start = target.localRotation, o => target.localRotation = start * Quaternion.Euler(o));
         }
 
         public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
@@ -88,18 +54,6 @@ namespace DG.Tweening
             Quaternion start = Quaternion.identity;
             return Tweeners.Offsets(target, duration, Tweeners.ShakePoints(strength, duration, vibrato, randomness, fadeOut),
                 () => start = target.localRotation, o => target.localRotation = start * Quaternion.Euler(o));
-        }
-
-        public static Tweener DOShakeScale(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
-        {
-            return DOShakeScale(target, duration, new Vector3(strength, strength, strength), vibrato, randomness, fadeOut);
-        }
-
-        public static Tweener DOShakeScale(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
-        {
-            Vector3 start = Vector3.zero;
-            return Tweeners.Offsets(target, duration, Tweeners.ShakePoints(strength, duration, vibrato, randomness, fadeOut),
-                () => start = target.localScale, o => target.localScale = start + o);
         }
 
         public static int DOComplete(this Component target, bool withCallbacks = false) { return DOTween.Complete(target, withCallbacks); }

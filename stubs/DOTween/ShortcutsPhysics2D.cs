@@ -10,16 +10,6 @@ namespace DG.Tweening
             return Tweeners.Vec2(target, () => target.position, target.MovePosition, endValue, duration, snapping);
         }
 
-        public static Tweener DOMoveX(this Rigidbody2D target, float endValue, float duration, bool snapping = false)
-        {
-            return Tweeners.Float(target, () => target.position.x, x => target.MovePosition(new Vector2(x, target.position.y)), endValue, duration, snapping);
-        }
-
-        public static Tweener DOMoveY(this Rigidbody2D target, float endValue, float duration, bool snapping = false)
-        {
-            return Tweeners.Float(target, () => target.position.y, y => target.MovePosition(new Vector2(target.position.x, y)), endValue, duration, snapping);
-        }
-
         public static Tweener DORotate(this Rigidbody2D target, float endValue, float duration)
         {
             return Tweeners.Float(target, () => target.rotation, target.MoveRotation, endValue, duration);

@@ -22,7 +22,7 @@ namespace DG.Tweening
         internal AnimationCurve easeCurve;
         internal float easeOvershootOrAmplitude, easePeriod;
         internal bool autoKill, isRelative;
-        internal TweenCallback onStart, onPlay, onUpdate, onStepComplete, onComplete, onKill;
+        internal TweenCallback onStart, onUpdate, onStepComplete, onComplete, onKill;
 
         internal bool active = true, isPlaying = true, isComplete, startupDone, playedOnce, delayComplete = true;
         internal double elapsedDelay, position;
@@ -118,8 +118,6 @@ namespace DG.Tweening
                 playedOnce = true;
                 Fire(onStart);
                 if (!active) return;
-                Fire(onPlay);
-                if (!active) return;
             }
             if (isComplete && to >= position) return;
             bool wasComplete = isComplete;
@@ -194,33 +192,10 @@ namespace DG.Tweening
             AfterMove();
         }
 
-        internal void DoGoto(float to, bool andPlay)
-        {
-            if (!active || parent != null) return;
-            delayComplete = true;
-            MoveTo(to, UpdateMode.Goto, false);
-            if (!active) return;
-            isPlaying = andPlay && !isComplete;
-            AfterMove();
-        }
-
-        internal void DoRewind(bool includeDelay)
-        {
-            if (!active || parent != null) return;
-            ResetToStart();
-            isPlaying = false;
-            if (includeDelay)
-            {
-                elapsedDelay = 0;
-                delayComplete = delay <= 0f;
-            }
-        }
-
         internal void DoPlay()
         {
             if (!active || parent != null || isPlaying || isComplete) return;
             isPlaying = true;
-            if (playedOnce) Fire(onPlay);
         }
 
         internal void DoPause()

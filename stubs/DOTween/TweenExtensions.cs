@@ -29,30 +29,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static void TogglePause(this Tween t)
-        {
-            if (t == null) return;
-            if (t.isPlaying) t.DoPause();
-            else t.DoPlay();
-        }
-
-        public static void Restart(this Tween t, bool includeDelay = true)
-        {
-            if (t == null || !t.active || t.parent != null) return;
-            t.DoRewind(includeDelay);
-            t.DoPlay();
-        }
-
-        public static void Rewind(this Tween t, bool includeDelay = true)
-        {
-            if (t != null) t.DoRewind(includeDelay);
-        }
-
-        public static void Goto(this Tween t, float to, bool andPlay = false)
-        {
-            if (t != null) t.DoGoto(to, andPlay);
-        }
-
         public static bool IsActive(this Tween t) { return t != null && t.active; }
 
         public static bool IsPlaying(this Tween t)
@@ -68,12 +44,6 @@ namespace DG.Tweening
             if (t == null || !t.active) return 0f;
             if (!includeLoops) return t.duration;
             return t.loops < 0 ? float.PositiveInfinity : t.duration * t.loops;
-        }
-
-        public static float Elapsed(this Tween t, bool includeLoops = true)
-        {
-            if (t == null || !t.active) return 0f;
-            return includeLoops ? (float)t.position : t.LoopElapsed();
         }
 
         public static float ElapsedPercentage(this Tween t, bool includeLoops = true)

@@ -7,21 +7,9 @@ namespace DG.Tweening
     {
         private static bool Settable(Tween t) { return t != null && t.active; }
 
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
-        {
-            if (Settable(t) && t.parent == null) t.autoKill = autoKillOnCompletion;
-            return t;
-        }
-
         public static T SetId<T>(this T t, object id) where T : Tween
         {
             if (Settable(t)) t.id = id;
-            return t;
-        }
-
-        public static T SetTarget<T>(this T t, object target) where T : Tween
-        {
-            if (Settable(t)) t.target = target;
             return t;
         }
 
@@ -115,7 +103,6 @@ namespace DG.Tweening
         }
 
         public static T OnStart<T>(this T t, TweenCallback action) where T : Tween { if (Settable(t)) t.onStart = action; return t; }
-        public static T OnPlay<T>(this T t, TweenCallback action) where T : Tween { if (Settable(t)) t.onPlay = action; return t; }
         public static T OnUpdate<T>(this T t, TweenCallback action) where T : Tween { if (Settable(t)) t.onUpdate = action; return t; }
         public static T OnStepComplete<T>(this T t, TweenCallback action) where T : Tween { if (Settable(t)) t.onStepComplete = action; return t; }
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween { if (Settable(t)) t.onComplete = action; return t; }
@@ -124,16 +111,6 @@ namespace DG.Tweening
         public static Sequence Append(this Sequence s, Tween t)
         {
             if (Settable(s)) s.Add(s.duration, t);
-            return s;
-        }
-
-        public static Sequence Prepend(this Sequence s, Tween t)
-        {
-            if (Settable(s) && t != null && t.active && t.parent == null)
-            {
-                s.Shift(t.delay + t.FullDuration);
-                s.Add(0, t);
-            }
             return s;
         }
 
@@ -155,21 +132,9 @@ namespace DG.Tweening
             return s;
         }
 
-        public static Sequence PrependInterval(this Sequence s, float interval)
-        {
-            if (Settable(s) && interval > 0f) s.Shift(interval);
-            return s;
-        }
-
         public static Sequence AppendCallback(this Sequence s, TweenCallback callback)
         {
             if (Settable(s) && callback != null) s.AddCallback(s.duration, callback);
-            return s;
-        }
-
-        public static Sequence JoinCallback(this Sequence s, TweenCallback callback)
-        {
-            if (Settable(s) && callback != null) s.AddCallback(s.LastInsert, callback);
             return s;
         }
 

@@ -7,17 +7,21 @@ using System.Net;
 using System.Net.Sockets;
 using System.Threading;
 using Dandara.Analytics;
+using Rewired;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.UI;
 using Xunit;
+using A = RewiredConsts.Action;
 using Server = Dandara.AnalyticsServer.Server;
+using G = Host.GameScenes;
 
 namespace Dandara.Tests
 {
     /// <summary>
-    /// Analytics against the server stand-in (stubs/AnalyticsServer) started in-process on a free 127.0.0.1 port,
-    /// the game pointed at it through DANDARA_ANALYTICS_URL. AnalyticsManager and the viewer components wait for
-    /// PlayerController/GameManager (issue 11/12) and MapRoom (issue 12): the components below start the same
-    /// ServerCommunication coroutines that AnalyticsManager.PostSendablesAsync and AnalyticsViewManager.Request start.
+    /// Analytics against the server stand-in (stubs/AnalyticsServer) started in-process on a free 127.0.0.1 port, the game
+    /// pointed at it through DANDARA_ANALYTICS_URL before the start: collection and upload in play on the host's scenes,
+    /// the player's feedback, and the viewer scene (host/Scenes/AnalyticsView.cs) drawing the server's figures.
     /// </summary>
     public class AnalyticsTests : EngineTest
     {
@@ -27,6 +31,10 @@ namespace Dandara.Tests
 
         public AnalyticsTests()
         {
+            MainMenuManager.HAS_SHOWN_LOGOS = false;
+            GameManager.gameHasStarted = false;
+            GameSaveWidget.CurrentBehaviour = GameSaveWidget.GameSaveButtonBehaviour.Load;
+            SaveManager.SetCurrentSaveName(string.Empty);
             _serverDir = Path.Combine(dataDir, "server");
             _server = new Server(FreePort(), _serverDir);
             _server.Start();
@@ -38,34 +46,11 @@ namespace Dandara.Tests
             Environment.SetEnvironmentVariable(UrlVariable, null);
             _server.Dispose();
             base.Dispose();
-        }
-
-        /// <summary>Does what AnalyticsManager.PostSendablesAsync does with one chunk of its buffer.</summary>
-        private class Uploader : MonoBehaviour
-        {
-            public UserInfo user;
-            public List<GeneralInfo> chunk = new List<GeneralInfo>();
-            public bool succeeded, failed;
-
-            private void Start()
-            {
-                StartCoroutine(ServerCommunication.TestServerAndSend(user, chunk, r => succeeded = true, (m, r) => failed = true));
-            }
-        }
-
-        /// <summary>Does what AnalyticsViewManager.Request does with its inspector filters.</summary>
-        private class ViewerRequest : MonoBehaviour
-        {
-            public UserFilter userFilter = new UserFilter();
-            public PlayFilter playFilter = new PlayFilter();
-            public TransitionFilter transitionFilter = new TransitionFilter();
-            [NonSerialized] public string output, error;
-
-            private void Start()
-            {
-                var post = ServerCommunication.MakePostRequestGet(new List<ISendableInfo> { userFilter, playFilter, transitionFilter });
-                StartCoroutine(ServerCommunication.SendAsync(post, o => output = o, e => error = e));
-            }
+            MainMenuManager.HAS_SHOWN_LOGOS = false;
+            GameManager.gameHasStarted = false;
+            SaveManager.SetCurrentSaveName(string.Empty);
+            Time.timeScale = 1f;
+            AudioListener.pause = false;
         }
 
         private static int FreePort()
@@ -88,173 +73,281 @@ namespace Dandara.Tests
             }
         }
 
-        private static GeneralInfo Row(ISendableInfo info, int health, int money, float ammo, int seconds)
+        private static void Clean() { Assert.True(PlayerLoop.exceptions.Count == 0, string.Join("\n", PlayerLoop.exceptions.Select(e => e.GetType().Name + " " + e.StackTrace.Split((char)10)[0]))); }
+
+        // ---- In play, on the host's scenes ----------------------------------------------------------------------------
+
+        // A gamepad player (InputModeManager ignores the keyboard's first use and stays in touch mode, which selects nothing).
+        private static void Tap(int action) { ReInput.TapButton(0, action, ReInput.controllers.Joysticks.Count > 0 ? ReInput.controllers.Joysticks[0] : ReInput.controllers.AddJoystick("Xbox One Controller")); Frames(2); }
+
+        private static void Submit() { EventSystem.current.Submit(); Frames(2); }
+
+        /// <summary>From the start to the first room of slot 1 (a new game, or the slot's saved game).</summary>
+        private void PlaySlot1()
         {
-            var play = new PlayInfo
+            StartGame();
+            Seconds(4f);
+            Tap(A.NextDialogue);
+            Seconds(4f);
+            Submit();
+            Submit();
+            Seconds(3f);
+        }
+
+        private static void ThroughTheDoor() { Tap(A.Interact); Seconds(3f); }
+
+        private static List<GeneralInfo> Buffer()
+        {
+            return ((List<GeneralInfo>)PersistentSingleton<SaveManager>.instance.Get("analyticsBuffer")) ?? new List<GeneralInfo>();
+        }
+
+        private static string Describe(GeneralInfo g)
+        {
+            switch (g.info_type)
             {
-                app_version = Application.version,
-                play_time = TimeSpan.FromSeconds(seconds).ToString(),
-                datetime = DateTime.Now.ToString("o"),
-                positionObj = SerializableVector3.FromVector3(new Vector3(1, 2, 0)),
-                health = health, maxHealth = 3, money = money, ammo = ammo
-            };
-            return new GeneralInfo(play, info);
-        }
-
-        private static GeneralInfo Move(int n, string pre, string pos, int health, int money, float ammo, int seconds)
-        {
-            return Row(new TransitionInfo { transition_number = n, pre_room = pre, pos_room = pos }, health, money, ammo, seconds);
-        }
-
-        private static Uploader Upload(string device, string slot, params GeneralInfo[] rows)
-        {
-            SystemInfo.deviceUniqueIdentifier = device;
-            var uploader = new GameObject("Analytics " + device).AddComponent<Uploader>();
-            uploader.user = new UserInfo { device_uid = SystemInfo.deviceUniqueIdentifier, slot_id = slot };
-            uploader.chunk.AddRange(rows);
-            Until(() => uploader.succeeded || uploader.failed);
-            return uploader;
-        }
-
-        private static ViewServerOutput View(Action<ViewerRequest> setFilters = null)
-        {
-            var viewer = new GameObject("AnalyticsView").AddComponent<ViewerRequest>();
-            if (setFilters != null) setFilters(viewer);
-            Until(() => viewer.output != null || viewer.error != null);
-            Assert.Null(viewer.error);
-            return JsonUtility.FromJson<ViewServerOutput>(viewer.output);
-        }
-
-        private static void TwoPlayers()
-        {
-            Upload("device-a", "slot1 2026-12-10T10:00:00",
-                Move(0, "InitGame", "RoomA", 3, 0, 10, 5),
-                Move(1, "RoomA", "RoomB", 2, 10, 6, 65),
-                Move(2, "RoomB", "RoomA", 1, 12, 2, 125));
-            Upload("device-b", "slot2 2026-12-10T11:00:00",
-                Move(0, "InitGame", "RoomA", 3, 0, 10, 8),
-                Move(1, "RoomA", "RoomB", 3, 30, 10, 38));
+                case "transition_info": var t = JsonUtility.FromJson<TransitionInfo>(g.info_data); return t.pre_room + " -> " + t.pos_room;
+                case "story_info": var s = JsonUtility.FromJson<StoryInfo>(g.info_data); return s.room + " story " + (StoryEvent)s.story_event;
+                default: var f = JsonUtility.FromJson<FeedbackInfo>(g.info_data); return f.room + " " + f.feedback_value + " " + f.feedback_text;
+            }
         }
 
         [Fact]
-        public void N1_UploadReachesTheServerWhichKeepsTheRows()
+        public void N1_PlayBuffersRoomTransitionsAndStoryEventsAndUploadsThemOnceTheServerAnswers()
         {
-            Uploader uploader = Upload("device-a", "slot1 2026-12-10T10:00:00",
-                Move(0, "InitGame", "RoomA", 3, 0, 10, 5),
-                Move(1, "RoomA", "RoomB", 2, 15, 7.5f, 65));
-
-            Assert.True(uploader.succeeded);
+            PlaySlot1();
+            PlayerController player = PersistentSingleton<GameManager>.instance.GetPlayer();
+            ThroughTheDoor();
+            // Buffered behind the black screen, sent when the transition ends, then cleared.
+            Until(() => _server.store.Count == 1);
+            Frames(5);
             var upload = Assert.Single(_server.store.uploads);
-            Assert.Equal("device-a", upload.user_info.device_uid);
-            Assert.Equal("slot1 2026-12-10T10:00:00", upload.user_info.slot_id);
-            Assert.Equal(new[] { "transition_info", "transition_info" }, upload.data.Select(d => d.info_type));
-            Assert.Contains("\"pre_room\":\"RoomA\",\"pos_room\":\"RoomB\"", upload.data[1].info_data);
-            Assert.Equal(2, upload.data[1].play_info.health);
-            Assert.Equal(15, upload.data[1].play_info.money);
-            Assert.Equal(7.5f, upload.data[1].play_info.ammo);
-            Assert.Equal("00:01:05", upload.data[1].play_info.play_time);
+            Assert.Equal(SystemInfo.deviceUniqueIdentifier, upload.user_info.device_uid);
+            Assert.StartsWith("Slot1", upload.user_info.slot_id);
+            Assert.Equal("transition_info", upload.data[0].info_type);
+            Assert.Contains("\"pre_room\":\"" + G.RoomCamp + "\",\"pos_room\":\"" + G.RoomRoad + "\"", upload.data[0].info_data);
+            Assert.Equal(player.Health.GetMaxHealth(), upload.data[0].play_info.maxHealth);
+            Assert.Equal(player.Health.GetCurrentHealth(), upload.data[0].play_info.health);
+            Assert.Empty(Buffer());
 
-            // Kept on disk: a restarted server still has the rows.
-            Assert.Equal(2, new Dandara.AnalyticsServer.Store(_serverDir).Count);
-            Assert.Empty(PlayerLoop.exceptions);
+            // The server gone: what happens next stays in the slot's buffer (saved with the room change).
+            int port = _server.port;
+            _server.Dispose();
+            var trigger = new GameObject("StoryTrigger");
+            trigger.SetActive(false);
+            var editor = trigger.AddComponent<StoryEventEditor>();
+            editor.toUnlock = new[] { StoryEvent.Boss_Kill_1 };
+            editor.editOnEnable = true;
+            trigger.SetActive(true);
+            Frames(1);
+            ThroughTheDoor();
+            Seconds(1f);
+            List<GeneralInfo> kept = Buffer().ToList();
+            Assert.Equal(G.RoomRoad + " -> " + G.RoomCamp, Describe(kept.Last()));
+            // (StoryManager reports an event both through its event and directly: it is buffered twice.)
+            Assert.All(kept.Take(kept.Count - 1), g => Assert.Equal(G.RoomRoad + " story Boss_Kill_1", Describe(g)));
+            Assert.Equal(1, JsonUtility.FromJson<StoryInfo>(kept[0].info_data).quantity);
+            Clean();
+
+            // The next time the game starts and loads the slot, with the server back: the kept rows are sent, the buffer empties.
+            _server = new Server(port, _serverDir);
+            _server.Start();
+            MainMenuManager.HAS_SHOWN_LOGOS = false;
+            GameManager.gameHasStarted = false;
+            PlaySlot1();
+            Until(() => _server.store.Count >= 1 + kept.Count);
+            Seconds(2f);
+            Assert.Empty(Buffer());
+            // (The load's upload and the first room's can both send the buffer before either clears it.)
+            var again = new Dandara.AnalyticsServer.Store(_serverDir).uploads.Skip(1).ToList();
+            Assert.NotEmpty(again);
+            Assert.All(again, u => Assert.Equal(kept.Select(Describe), u.data.Select(d => Describe(new GeneralInfo { info_type = d.info_type, info_data = d.info_data }))));
+            Clean();
         }
 
         [Fact]
-        public void N2_FeedbackOfEachTypeIsKeptWithItsTextAndCountedPerRoom()
+        public void CheatModeAndTheSwitchOffSendNothing()
         {
-            var types = (FeedbackType[])Enum.GetValues(typeof(FeedbackType));
-            Upload("device-a", "slot1", types.Select((t, i) => Row(new FeedbackInfo
-            {
-                feedback_number = i, feedback_value = t.ToString(), feedback_text = "text " + t, room = i < 3 ? "RoomA" : "RoomB"
-            }, 3, 0, 0, 10 + i)).ToArray());
-            Upload("device-b", "slot1", Row(new FeedbackInfo { feedback_number = 0, feedback_value = "HAPPY", feedback_text = "yay", room = "RoomA" }, 3, 0, 0, 4));
+            // Without an analytics server set by the user the host's AnalyticsManager is off.
+            Environment.SetEnvironmentVariable(UrlVariable, null);
+            PlaySlot1();
+            Assert.False(PersistentSingleton<AnalyticsManager>.instance.doesActuallySaveAndSend);
+            ThroughTheDoor();
+            Assert.Empty(Buffer());
 
-            Assert.Equal(types.Select(t => "text " + t).Concat(new[] { "yay" }),
-                _server.store.Rows().Select(r => JsonUtility.FromJson<FeedbackInfo>(r.info.info_data).feedback_text));
-            ViewServerOutput view = View();
-            var counts = view.feedback_by_type_info.Select(f => f.room + " " + f.feedback_value + " " + f.feedback_count).ToArray();
-            Assert.Equal(new[] { "RoomA ANGRY 1", "RoomA HAPPY 2", "RoomA SAD 1", "RoomB BUG 1", "RoomB TEXT 1" }, counts);
-            Assert.Equal("2", view.general_info.user_count);
-            Assert.Empty(PlayerLoop.exceptions);
+            // Set: on. In cheat mode nothing is buffered or sent.
+            Environment.SetEnvironmentVariable(UrlVariable, _server.url);
+            GameManager.gameHasStarted = false;
+            MainMenuManager.HAS_SHOWN_LOGOS = false;
+            PlaySlot1();
+            foreach (int a in new[] { A.CheatUp, A.CheatUp, A.CheatDown, A.CheatDown, A.CheatLeft, A.CheatRight })
+                Tap(a);
+            Assert.True(Dandara.Cheat.CheatMode.IsInCheatMode);
+            ThroughTheDoor();
+            Assert.Empty(Buffer());
+            Assert.Empty(_server.store.uploads);
+            Tap(A.CheatDown);
+            Assert.False(Dandara.Cheat.CheatMode.IsInCheatMode);
+            ThroughTheDoor();
+            Until(() => _server.store.Count == 1);
+            Clean();
         }
 
         [Fact]
-        public void N3_ViewerGetsFiguresComputedFromWhatTheServerKept()
+        public void N2_FeedbackOfEachTypeIsBufferedWithItsText()
+        {
+            PlaySlot1();
+            // The feedback panel: a text field, a button per feedback type, and the send button.
+            GameObject panel = new GameObject("FeedbackPanel", typeof(RectTransform));
+            panel.AddComponent<Canvas>();
+            var input = new GameObject("FeedbackText", typeof(RectTransform)).AddComponent<InputField>();
+            input.transform.SetParent(panel.transform);
+            var sender = panel.AddComponent<SendAnalyticsFeedback>();
+            sender.whereToGetTextFrom = input;
+            var send = new GameObject("Send", typeof(RectTransform)).AddComponent<Button>();
+            send.transform.SetParent(panel.transform);
+            send.onClick.AddPersistentCall(sender, "Send");
+            var types = (FeedbackType[])Enum.GetValues(typeof(FeedbackType));
+            var typeButtons = types.Select(t =>
+            {
+                var b = new GameObject(t.ToString(), typeof(RectTransform)).AddComponent<Button>();
+                b.transform.SetParent(panel.transform);
+                var change = b.gameObject.AddComponent<ChangeAnalyticsFeedbackType>();
+                change.sender = sender;
+                change.type = t;
+                b.onClick.AddPersistentCall(change, "ChangeType");
+                return b;
+            }).ToArray();
+            Frames(1);
+
+            for (int i = 0; i < types.Length; i++)
+            {
+                EventSystem.current.Click(typeButtons[i].gameObject);
+                input.text = "text " + types[i];
+                EventSystem.current.Click(send.gameObject);
+                Frames(1);
+            }
+
+            Assert.Equal(types.Select(t => G.RoomCamp + " " + t + " text " + t), Buffer().Select(Describe));
+            Assert.Equal(Enumerable.Range(0, types.Length), Buffer().Select(g => JsonUtility.FromJson<FeedbackInfo>(g.info_data).feedback_number));
+            Clean();
+        }
+
+        // ---- The viewer -----------------------------------------------------------------------------------------------
+
+        /// <summary>Rows as players' games uploaded them (kept by the server).</summary>
+        private void Uploaded(string device, string slot, params (ISendableInfo info, int health, int money, int seconds)[] rows)
+        {
+            var data = rows.Select(r => JsonUtility.ToJson(new GeneralInfo(new PlayInfo
+            {
+                app_version = Application.version, play_time = TimeSpan.FromSeconds(r.seconds).ToString(), datetime = DateTime.Now.ToString("o"),
+                health = r.health, maxHealth = 3, money = r.money, ammo = 10
+            }, r.info)));
+            _server.store.Add(JsonUtility.ToJson(new UserInfo { device_uid = device, slot_id = slot }), "[" + string.Join(",", data) + "]");
+        }
+
+        private static (ISendableInfo, int, int, int) Move(int n, string pre, string pos, int health, int money, int seconds)
+        {
+            return (new TransitionInfo { transition_number = n, pre_room = pre, pos_room = pos }, health, money, seconds);
+        }
+
+        private void TwoPlayers()
+        {
+            string c = G.RoomCamp, r = G.RoomRoad;
+            Uploaded("device-a", "slot1 2026-12-10T10:00:00", Move(0, "InitGame", c, 3, 0, 5), Move(1, c, r, 2, 10, 65), Move(2, r, c, 1, 12, 125),
+                (new FeedbackInfo { feedback_number = 0, feedback_value = "SAD", feedback_text = "hard", room = r }, 1, 12, 126));
+            Uploaded("device-b", "slot2 2026-12-10T11:00:00", Move(0, "InitGame", c, 3, 0, 8), Move(1, c, r, 3, 30, 38));
+        }
+
+        private static AnalyticsViewManager OpenViewer()
+        {
+            UnityEngine.SceneManagement.SceneManager.RegisterScene(G.AnalyticsView, G.BuildAnalyticsView);
+            UnityEngine.SceneManagement.SceneManager.LoadScene(G.AnalyticsView);
+            Frames(1);
+            var viewer = Singleton<AnalyticsViewManager>.instance;
+            Until(() => viewer.output.transition_info != null);
+            Frames(1);
+            return viewer;
+        }
+
+        private static ViewServerOutput Refresh(AnalyticsViewManager viewer)
+        {
+            TransitionInfoReturn[] before = viewer.output.transition_info;
+            viewer.UpdateFromNetowk();   // the viewer's "Update From Network" button
+            Until(() => viewer.output.transition_info != before);
+            Frames(1);
+            return viewer.output;
+        }
+
+        [Fact]
+        public void N3_ViewerColoursRoomsAndSizesArrowsFromTheServersFigures()
         {
             TwoPlayers();
-            ViewServerOutput view = View();
+            AnalyticsViewManager viewer = OpenViewer();
+            Assert.Equal("2", viewer.output.general_info.user_count);
 
-            Assert.Equal("2", view.general_info.user_count);
-            Assert.Equal("2", view.general_info.device_count);
-            Assert.Equal("5", view.general_info.transition_count);
-            TransitionInfoReturn ab = view.transition_info.Single(t => t.pre_room == "RoomA" && t.pos_room == "RoomB");
-            Assert.Equal("2", ab.user_count);
-            Assert.Equal("2.5", ab.avg_health);
-            Assert.Equal("20", ab.avg_money);
-            Assert.Equal("00:01:05", ab.max_time);
-            Assert.Equal("00:00:38", ab.min_time);
-            // The arrow's width and colour as AnalyticsTransitionView computes them.
-            Assert.Equal(1f, float.Parse(ab.user_count) / float.Parse(view.general_info.user_count));
-            Assert.Equal(new[] { "RoomA", "RoomB" }, view.quit_transition_info.Select(q => q.pre_room).OrderBy(r => r));
-            Assert.All(view.quit_transition_info, q => Assert.Equal("quit", q.pos_room));
+            // Camp -> road: both players (full width), average health 2.5 of 3; road -> camp: one of two, health 1.
+            var campToRoad = (RectTransform)GameObject.Find(G.RoomCamp + " -> " + G.RoomRoad).transform;
+            var roadToCamp = (RectTransform)GameObject.Find(G.RoomRoad + " -> " + G.RoomCamp).transform;
+            Assert.Equal(10f, campToRoad.rect.width, 3);
+            Assert.Equal(7.5f, roadToCamp.rect.width, 3);
+            Assert.Equal(Color.Lerp(Color.red, Color.white, 2.5f / 3f), campToRoad.GetComponent<Image>().color);
+            Assert.Equal(Color.Lerp(Color.red, Color.white, 1f / 3f), roadToCamp.GetComponent<Image>().color);
+            Assert.Null(GameObject.Find("InitGame -> " + G.RoomCamp));
+            Assert.NotNull(GameObject.Find(G.RoomRoad + " -> quit"));
 
-            RoomInfoReturn roomA = view.room_info.Single(r => r.room == "RoomA");
-            Assert.Equal("2", roomA.user_count);
-            Assert.Equal("3", roomA.arrival_transition_count);
-            Assert.Equal("-0.5", roomA.avg_health_diff);   // (2-3) and (3-3) over the two stays that left RoomA
-            Assert.Equal("20", roomA.avg_money_diff);
-            Assert.Equal("00:00:45", roomA.avg_time_diff);
-            Assert.Empty(PlayerLoop.exceptions);
+            // Rooms coloured by the health lost there (-3 red .. 0 white): the camp cost half a heart on average.
+            var camp = GameObject.Find("Room View For " + G.RoomCamp).GetComponent<AnalyticsRoomView>();
+            Assert.Equal(Color.Lerp(Color.red, Color.white, 2.5f / 3f), camp.GetComponent<Image>().color);
+            Assert.NotNull(GameObject.Find("Room View For " + G.RoomRoad));
+            Assert.Equal(G.RoomRoad + " SAD 1", string.Join(",", viewer.output.feedback_by_type_info.Select(f => f.room + " " + f.feedback_value + " " + f.feedback_count)));
+            Clean();
         }
 
         [Fact]
         public void FiltersNarrowTheFigures()
         {
             TwoPlayers();
+            AnalyticsViewManager viewer = OpenViewer();
 
-            ViewServerOutput reachedBackToA = View(v => v.transitionFilter.pre_room = "RoomB");
-            Assert.Equal("RoomB -> RoomA", string.Join(",", reachedBackToA.transition_info.Select(t => t.pre_room + " -> " + t.pos_room)));
-            Assert.Equal("2", reachedBackToA.general_info.user_count);
+            viewer.transitionFilter.pre_room = G.RoomRoad;
+            ViewServerOutput backToCamp = Refresh(viewer);
+            Assert.Equal(G.RoomRoad + " -> " + G.RoomCamp, string.Join(",", backToCamp.transition_info.Select(t => t.pre_room + " -> " + t.pos_room)));
+            Assert.Null(GameObject.Find(G.RoomCamp + " -> " + G.RoomRoad));
+            viewer.transitionFilter.pre_room = "*";
 
-            ViewServerOutput healthy = View(v => v.playFilter.min_health = "3");
-            Assert.Equal(new[] { "InitGame", "RoomA" }, healthy.transition_info.Select(t => t.pre_room));
+            viewer.playFilter.min_health = "3";
+            ViewServerOutput healthy = Refresh(viewer);
+            Assert.Equal(new[] { "InitGame", G.RoomCamp }, healthy.transition_info.Select(t => t.pre_room));
             Assert.Equal("1", healthy.transition_info[1].user_count);
+            viewer.playFilter.min_health = "0";
 
-            ViewServerOutput longPlays = View(v => v.userFilter.min_play_time = "00:01:00");
+            viewer.userFilter.min_play_time = "00:01:00";
+            ViewServerOutput longPlays = Refresh(viewer);
             Assert.Equal("1", longPlays.general_info.user_count);
             Assert.Equal("3", longPlays.general_info.transition_count);
 
-            ViewServerOutput nobody = View(v => v.userFilter.room_achieved = "RoomC");
+            viewer.userFilter.min_play_time = "00:00:00";
+            viewer.userFilter.room_achieved = "Nowhere";
+            ViewServerOutput nobody = Refresh(viewer);
             Assert.Equal("0", nobody.general_info.user_count);
             Assert.Empty(nobody.transition_info);
+            Clean();
         }
 
         [Fact]
-        public void ServerErrorsAndAnUnreachableServerKeepTheGameSide()
+        public void AFilterTheServerCannotReadIsReportedAndTheFixedAddressIsOnlyTheDefault()
         {
-            // A filter the server cannot read: the viewer's error callback gets the server's last error.
-            var viewer = new GameObject("AnalyticsView").AddComponent<ViewerRequest>();
-            viewer.playFilter.min_health = "lots";
-            Until(() => viewer.output != null || viewer.error != null);
-            Assert.StartsWith("bad filter", viewer.error);
-
-            // No server on the address: the ping fails, the upload reports neither success nor error (the buffer stays).
+            AnalyticsViewManager viewer = OpenViewer();
             var logs = new List<string>();
             Application.logMessageReceived += (m, s, t) => logs.Add(m);
-            _server.Dispose();
-            string url = "http://127.0.0.1:" + FreePort() + "/";
-            Environment.SetEnvironmentVariable(UrlVariable, url);
-            var uploader = new GameObject("Analytics").AddComponent<Uploader>();
-            uploader.user = new UserInfo { device_uid = "device-a", slot_id = "slot1" };
-            uploader.chunk.Add(Move(0, "InitGame", "RoomA", 3, 0, 10, 5));
-            Until(() => logs.Contains("Can't reach " + url));
-            Frames(5);
-            Assert.False(uploader.succeeded || uploader.failed);
+            viewer.playFilter.min_health = "lots";
+            viewer.UpdateFromNetowk();
+            Until(() => logs.Any(l => l.StartsWith("Error: bad filter")));
+            Assert.Equal("0", viewer.output.general_info.user_count);   // the last good figures stay
 
-            // Without the setting the game keeps its fixed address (never called by a test).
             Environment.SetEnvironmentVariable(UrlVariable, null);
             Assert.Equal("http://www.studio.example/games/dandara/analytics/", ServerCommunication.url);
-            Assert.Empty(PlayerLoop.exceptions);
+            Clean();
         }
     }
 }

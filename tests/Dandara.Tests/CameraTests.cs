@@ -348,7 +348,7 @@ namespace Dandara.Tests
         {
             StartGame();
             Seconds(4f);
-            ReInput.TapButton(0, A.NextDialogue);
+            ReInput.TapButton(0, A.NextDialogue, ReInput.controllers.AddJoystick("Xbox One Controller")); // a gamepad player: menus select
             Seconds(6f);
             UnityEngine.EventSystems.EventSystem.current.Submit();
             Frames(2);

@@ -164,7 +164,7 @@ public class EnemyTests : EngineTest
         Body(idle, false).gameObject.AddComponent<AIA_FollowPlayer_Float>().detectionDistance = 5f;
         idle.SetActive(true);
 
-        // A diver holds 3 above her and calls its attack (a spawn) every second.
+        // A diver holds 3 above her and attacks every second.
         GameObject diver = Go("Diver", 4f, 5f, 180f); // its up looks down at her
         Body(diver, false);
         var aim = diver.AddComponent<AIA_AimToPlayerAndAttack>();
@@ -435,7 +435,7 @@ public class EnemyTests : EngineTest
         Equal(AI_Boss_General.GeneralPhase.SECOND, general.currentPhase);
         True(general.head.gameObject.activeSelf);
 
-        // A hand slams and goes; the head comes, shows the boss bar and screams wisps.
+        // A hand slams; the head comes, shows the boss bar and screams wisps.
         int frames = 0;
         while (general.currentAttack != AI_Boss_General.SecondPhaseAttack.Head && frames++ < 600) Frames(1);
         Equal(AI_Boss_General.SecondPhaseAttack.Head, general.currentAttack);
@@ -474,8 +474,9 @@ public class EnemyTests : EngineTest
     {
         GameObject go = Go("ShortJumper", -3f, 0.05f);
         JumperEnemy jumper = GameScenes.AddJumperEnemy(go);
-        jumper.maxJumpDistance = 3f; // the ceiling is 6 away
-        go.AddComponent<AIJ_Random>().groundedMaxAngle = 0f;
+        jumper.maxJumpDistance = 3f; // it aims up, at the ceiling 6 away
+        var ai = go.AddComponent<AIJ_Random>();
+        ai.groundedMaxAngle = ai.floatingMaxAngle = 0f;
         GameObject floater = Go("Floater", -6f, 3f);
         Rigidbody2D body = Body(floater, false);
         floater.AddComponent<AIA_FollowPlayer_Float>();

@@ -35,9 +35,12 @@ namespace Dandara.Tests
         private static string Scene { get { return SceneManager.GetActiveScene().name; } }
         private static GameManager Game { get { return PersistentSingleton<GameManager>.instance; } }
 
-        private static void Tap(int action) { ReInput.TapButton(0, action); Frames(2); }
+        // The player plays on a gamepad (InputModeManager ignores the keyboard's first use and stays in touch mode, which selects nothing).
+        private static Controller Pad { get { return ReInput.controllers.Joysticks.Count > 0 ? ReInput.controllers.Joysticks[0] : ReInput.controllers.AddJoystick("Xbox One Controller"); } }
 
-        private static void Down() { ReInput.SetAxis(0, A.UIVertical, -1f); Frames(2); ReInput.SetAxis(0, A.UIVertical, 0f); Frames(2); }
+        private static void Tap(int action) { ReInput.TapButton(0, action, Pad); Frames(2); }
+
+        private static void Down() { ReInput.SetAxis(0, A.UIVertical, -1f, Pad); Frames(2); ReInput.SetAxis(0, A.UIVertical, 0f, Pad); Frames(2); }
 
         private static void Submit() { EventSystem.current.Submit(); Frames(2); }
 

@@ -16,6 +16,7 @@ namespace Dandara.Tests
     {
         private static Player P0 { get { return ReInput.players.GetPlayer(0); } }
         private static GameObject Selected { get { return EventSystem.current.currentSelectedGameObject; } }
+        private static InputModeManager Mode { get { return PersistentSingleton<InputModeManager>.instance; } }
 
         // The Rewired data and the Boot scene's persistent input objects, as the host builds them.
         private static void InputSystem()
@@ -62,41 +63,84 @@ namespace Dandara.Tests
             return go;
         }
 
-        [Fact] // U8
+        [Fact] // U8: a vertical SelectableGroup (with its default selection) links its items; cancel on an item reaches it
         public void GamepadMovesTheMenuSelectionSubmitsAndCancelGoesBack()
         {
             InputSystem();
-            GameObject menu = new GameObject("Menu");
+            GameObject menu = UI("Menu", null, 960, 540);
+            var group = menu.AddComponent<SelectableGroup>();
+            group.mode = SelectableGroup.GroupMode.Vertical;
+            group.navigation = new Navigation { mode = Navigation.Mode.Explicit };
+            group.OnCancelEvent = new UnityEvent();
+            group.OnCancelEvent.AddPersistentCall(menu, "SetActive", false);
+            menu.AddComponent<DefaultObjectSelection>();
             var items = new SpreadableButton[3];
             for (int i = 0; i < 3; i++)
             {
-                GameObject item = UI("Item" + i, menu.transform, 960, 640 - 100 * i);
+                GameObject item = UI("Item" + i, menu.transform, 0, 100 - 100 * i);
                 var frame = UI("Frame", item.transform, 0, 0).AddComponent<SpreadedButtonImage>();
                 frame.normal = new Sprite { name = "normal" };
                 frame.highlighted = new Sprite { name = "highlighted" };
                 items[i] = item.AddComponent<SpreadableButton>();
+                item.AddComponent<SelectableGroupItem>();
             }
-            for (int i = 0; i < 3; i++) // explicit navigation, as the menus' designer sets it
-                items[i].navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnUp = i > 0 ? items[i - 1] : null, selectOnDown = i < 2 ? items[i + 1] : null };
-            EventSystem.current.firstSelectedGameObject = items[0].gameObject;
             GameObject chosen = Hidden("Chosen");
             items[1].onClick.AddPersistentCall(chosen, "SetActive", true);
-            Listener(A.UICancel, menu, false);
-            Frames(2);
-            Assert.Same(items[0].gameObject, Selected);
+            Frames(3);
+            Assert.Null(Selected); // touch mode: nothing is selected
 
             Joystick pad = ReInput.controllers.AddJoystick("Xbox One Controller");
+            Press(pad, A.UIVertical, 1f); // the pad's first input selects the menu's first item, at the top
+            Assert.Equal(InputModeManager.InputMode.Gamepad, Mode.Mode);
+            Assert.Same(items[0].gameObject, Selected);
             Press(pad, A.UIVertical, -1f);
             Assert.Same(items[1].gameObject, Selected);
             Assert.Equal("highlighted", items[1].GetComponentInChildren<SpreadedButtonImage>().GetComponent<Image>().sprite.name);
             Assert.Equal("normal", items[0].GetComponentInChildren<SpreadedButtonImage>().GetComponent<Image>().sprite.name);
             Press(pad, A.UIVertical, -1f);
+            Press(pad, A.UIVertical, -1f); // the last item stays
+            Assert.Same(items[2].gameObject, Selected);
             Press(pad, A.UIVertical, 1f);
             Assert.Same(items[1].gameObject, Selected);
 
             Press(pad, A.UISubmit);
             Assert.True(chosen.activeSelf);
             Press(pad, A.UICancel);
+            Assert.False(menu.activeSelf);
+            Clean();
+        }
+
+        [Fact] // U8: items that turn off leave the group's navigation; a back button cancels the group
+        public void GroupSkipsInactiveItemsAndBackButtonCancels()
+        {
+            InputSystem();
+            GameObject menu = UI("Menu", null, 960, 540);
+            var group = menu.AddComponent<SelectableGroup>();
+            group.mode = SelectableGroup.GroupMode.Horizontal;
+            group.OnCancelEvent = new UnityEvent();
+            group.OnCancelEvent.AddPersistentCall(menu, "SetActive", false);
+            var items = new Button[3];
+            for (int i = 0; i < 3; i++)
+            {
+                items[i] = UI("Item" + i, menu.transform, -100 + 100 * i, 0).AddComponent<Button>();
+                items[i].gameObject.AddComponent<SelectableGroupItem>();
+            }
+            items[0].gameObject.AddComponent<DefaultObjectSelection>();
+            GameObject back = UI("Back", menu.transform, 0, -200);
+            back.AddComponent<Button>();
+            back.AddComponent<SelectableGroupCancelButton>();
+            Joystick pad = ReInput.controllers.AddJoystick("Xbox One Controller");
+            Frames(2);
+            items[1].gameObject.SetActive(false);
+            Frames(2);
+
+            Press(pad, A.UIHorizontal, 1f);
+            Assert.Same(items[2].gameObject, Selected);
+            Press(pad, A.UIHorizontal, -1f);
+            Assert.Same(items[0].gameObject, Selected);
+
+            EventSystem.current.Click(back);
+            Frames(1);
             Assert.False(menu.activeSelf);
             Clean();
         }
@@ -115,10 +159,10 @@ namespace Dandara.Tests
                 items[i].navigation = new Navigation { mode = Navigation.Mode.Explicit, selectOnDown = i < 9 ? items[i + 1] : null };
             GameObject seen = Hidden("Seen");
             items[9].onSelection.AddPersistentCall(seen, "SetActive", true);
-            EventSystem.current.firstSelectedGameObject = items[0].gameObject;
+            items[0].gameObject.AddComponent<DefaultObjectSelection>();
             Frames(2);
 
-            ReInput.SetAxis(0, A.UIVertical, -1f);
+            ReInput.SetAxis(0, A.UIVertical, -1f, ReInput.controllers.AddJoystick("Xbox One Controller"));
             Frames(1);
             Assert.Same(items[1].gameObject, Selected);
             Seconds(0.45f);
@@ -134,11 +178,9 @@ namespace Dandara.Tests
         [Fact] // U10
         public void TouchDragAimsAndReleaseJumpsThroughTheTouchScreenController()
         {
-            InputSystem();
-            GameObject touch = Host.GameScenes.ScreenController(null, "TouchScreenController", "TouchScreen", false);
+            InputSystem(); // the input mode manager starts in touch mode, its touch screen controller on
             GameObject jumped = Hidden("JumpFeedback");
             Listener(A.Jump, jumped);
-            touch.SetActive(true);
             Frames(2);
             EventSystem es = EventSystem.current;
 
@@ -157,6 +199,7 @@ namespace Dandara.Tests
             Assert.Equal(0f, P0.GetAxis(A.JumpAimHorizontal));
             Assert.False(P0.GetButton(A.Jump));
             Assert.Equal("TouchScreen", ReInput.controllers.GetLastActiveController().tag);
+            Assert.Equal(InputModeManager.InputMode.Touch, Mode.Mode);
             Clean();
         }
 
@@ -258,7 +301,7 @@ namespace Dandara.Tests
             Clean();
         }
 
-        [Fact] // U9 (InputModeManager is left out): the categories menus enable gate their actions, the always-on ones stay
+        [Fact] // U9's map categories: the categories menus enable gate their actions, the always-on ones stay
         public void MapCategoriesAndLayoutsGateTheActionsTheyBind()
         {
             InputSystem();
