@@ -148,10 +148,11 @@ namespace Host
             RoomDoor("DoorToRoad", new Vector2(-3.5f, -1.5f), SpawnID.D1, RoomRoad);
         }
 
-        /// <summary>The village road: a floor and the door back to the camp.</summary>
+        /// <summary>The village road: a floor, a ceiling to jump to and the door back to the camp.</summary>
         public static void BuildRoomRoad()
         {
             Floor("Floor", new Vector2(0f, -2f), new Vector2(30f, 1f));
+            Floor("Ceiling", new Vector2(0f, 3.5f), new Vector2(30f, 1f));
             RoomDoor("DoorToCamp", new Vector2(-6f, -1.5f), SpawnID.D1, RoomCamp);
         }
 
