@@ -15,6 +15,9 @@ namespace Dandara.Tests
         protected EngineTest()
         {
             PlayerLoop.Reset();
+            // The game's own statics live as long as the process: each test is a fresh run of the game.
+            MainMenuManager.HAS_SHOWN_LOGOS = false;
+            HealthContainer.allHealthContainers.Clear();
             dataDir = Path.Combine(Path.GetTempPath(), "dandara-tests", Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(dataDir);
             Application.persistentDataPath = dataDir;
