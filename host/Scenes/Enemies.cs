@@ -26,9 +26,8 @@ namespace Host
             return body;
         }
 
-        /// <summary>A room to fight in: the managers the player talks to, a floor at y=0 and a ceiling at y=6 (20 wide, walls
-        /// at x=±10.25), and Dandara standing on the floor at x=0.</summary>
-        public static PlayerController BuildArena()
+        /// <summary>The managers a room's player talks to: saves, the game manager, the object pool and the input mode.</summary>
+        public static void BuildRoomManagers()
         {
             GameObject save = Hidden("SaveManager", Vector2.zero);
             save.AddComponent<SaveManager>().icon = Build.Object("SaveIcon").AddComponent<Image>();
@@ -38,6 +37,13 @@ namespace Host
             var inputMode = Build.Object("InputModeManager").AddComponent<Dandara.Input.InputModeManager>();
             inputMode.touchScreenController = Build.Object("TouchScreen");
             inputMode.mouseScreenController = Build.Object("MouseScreen");
+        }
+
+        /// <summary>A room to fight in: the managers the player talks to, a floor at y=0 and a ceiling at y=6 (20 wide, walls
+        /// at x=±10.25), and Dandara standing on the floor at x=0.</summary>
+        public static PlayerController BuildArena()
+        {
+            BuildRoomManagers();
             BuildPlatform("Floor", new Vector2(0f, -0.25f), new Vector2(20f, 0.5f));
             BuildPlatform("Ceiling", new Vector2(0f, 6.25f), new Vector2(20f, 0.5f));
             BuildPlatform("LeftWall", new Vector2(-10.25f, 3f), new Vector2(0.5f, 7f));

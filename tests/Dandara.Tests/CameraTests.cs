@@ -14,21 +14,12 @@ namespace Dandara.Tests
         // A room: the managers the player talks to, a floor at y=0 from x=-12 to 12, a wall at x=12, Dandara at the origin.
         public CameraTests()
         {
-            HealthContainer.allHealthContainers.Clear();
             GameScenes.DefineInput();
-            var save = new GameObject("SaveManager");
-            save.SetActive(false);
-            save.AddComponent<SaveManager>().icon = new GameObject("SaveIcon").AddComponent<UnityEngine.UI.Image>();
-            save.SetActive(true);
             var prefs = new GameObject("PlayerPrefsManager");
             prefs.SetActive(false);
             prefs.AddComponent<PlayerPrefsManager>().icon = new GameObject("PrefsIcon").AddComponent<UnityEngine.UI.Image>();
             prefs.SetActive(true);
-            new GameObject("GameManager").AddComponent<GameManager>();
-            new GameObject("ObjectPoolingManager").AddComponent<ObjectPoolingManager>();
-            var inputMode = new GameObject("InputModeManager").AddComponent<Dandara.Input.InputModeManager>();
-            inputMode.touchScreenController = new GameObject("TouchScreen");
-            inputMode.mouseScreenController = new GameObject("MouseScreen");
+            GameScenes.BuildRoomManagers();
             GameScenes.BuildPlatform("Floor", new Vector2(0f, -0.25f), new Vector2(24f, 0.5f));
             GameScenes.BuildPlatform("RightWall", new Vector2(12.25f, 9f), new Vector2(0.5f, 20f));
             _player = GameScenes.BuildPlayer(new Vector2(0f, 0.05f));

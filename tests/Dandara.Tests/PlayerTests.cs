@@ -16,17 +16,8 @@ namespace Dandara.Tests
         // A room of the game scene: the managers the player talks to, a floor at y=0, a ceiling at y=6, and Dandara on the floor.
         public PlayerTests()
         {
-            HealthContainer.allHealthContainers.Clear();
             GameScenes.DefineInput();
-            var save = new GameObject("SaveManager");
-            save.SetActive(false);
-            save.AddComponent<SaveManager>().icon = new GameObject("SaveIcon").AddComponent<UnityEngine.UI.Image>();
-            save.SetActive(true);
-            new GameObject("GameManager").AddComponent<GameManager>();
-            new GameObject("ObjectPoolingManager").AddComponent<ObjectPoolingManager>();
-            var inputMode = new GameObject("InputModeManager").AddComponent<Dandara.Input.InputModeManager>();
-            inputMode.touchScreenController = new GameObject("TouchScreen");
-            inputMode.mouseScreenController = new GameObject("MouseScreen");
+            GameScenes.BuildRoomManagers();
             GameScenes.BuildPlatform("Floor", new Vector2(0f, -0.25f), new Vector2(20f, 0.5f));
             GameScenes.BuildPlatform("Ceiling", new Vector2(0f, 6.25f), new Vector2(20f, 0.5f));
             _player = GameScenes.BuildPlayer(new Vector2(0f, 0.05f));
