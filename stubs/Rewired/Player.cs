@@ -152,29 +152,9 @@ namespace Rewired
             return false;
         }
 
-        public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop)
-        {
-            Add(callback, updateLoop, InputActionEventType.Update, -1);
-        }
-        public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType)
-        {
-            Add(callback, updateLoop, eventType, -1);
-        }
-        public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, int actionId)
-        {
-            Add(callback, updateLoop, InputActionEventType.Update, actionId);
-        }
-        public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, string actionName)
-        {
-            Add(callback, updateLoop, InputActionEventType.Update, ReInput.ActionId(actionName));
-        }
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, int actionId)
         {
             Add(callback, updateLoop, eventType, actionId);
-        }
-        public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName)
-        {
-            Add(callback, updateLoop, eventType, ReInput.ActionId(actionName));
         }
 
         private void Add(Action<InputActionEventData> callback, UpdateLoopType loop, InputActionEventType type, int actionId)
@@ -185,33 +165,10 @@ namespace Rewired
         }
 
         public void RemoveInputEventDelegate(Action<InputActionEventData> callback) { Remove(callback, null, null, null); }
-        public void RemoveInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop) { Remove(callback, updateLoop, null, null); }
-        public void RemoveInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType)
-        {
-            Remove(callback, updateLoop, eventType, -1);
-        }
-        public void RemoveInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, int actionId)
-        {
-            Remove(callback, updateLoop, InputActionEventType.Update, actionId);
-        }
-        public void RemoveInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, string actionName)
-        {
-            Remove(callback, updateLoop, InputActionEventType.Update, ReInput.ActionId(actionName));
-        }
         public void RemoveInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, int actionId)
         {
             Remove(callback, updateLoop, eventType, actionId);
         }
-        public void RemoveInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName)
-        {
-            Remove(callback, updateLoop, eventType, ReInput.ActionId(actionName));
-        }
-        public void ClearInputEventDelegates()
-        {
-            foreach (Listener l in _listeners) l.removed = true;
-            _listeners.Clear();
-        }
-
         private void Remove(Action<InputActionEventData> callback, UpdateLoopType? loop, InputActionEventType? type, int? actionId)
         {
             for (int i = _listeners.Count - 1; i >= 0; i--)
