@@ -104,7 +104,7 @@ namespace Host
             var anim = sprite.AddComponent<Animator>();
             anim.DeclareState("Idle", 0f, true);
             anim.DeclareState("DoorEnter", 0.5f).EnterWhen("Door", 2).AddEvent(0.5f, "OnDoorEnterAnimationEnd");
-            anim.DeclareState("DoorLeave", 0.5f).EnterWhen("Door", 4).AddEvent(0.5f, "OnDoorLeaveAnimationEnd");
+            anim.DeclareState("DoorLeave", 0.5f).EnterWhen("Door", 4).AddEvent(0.5f, "OnDoorLeaveAnimationEnd").next = "Idle";
             anim.SetDefaultState("Idle");
 
             var vanish = sprite.AddComponent<SpriteVanish>();

@@ -108,6 +108,7 @@ namespace Host
         private static TeleportPage TeleportPagePrefab()
         {
             GameObject prefab = PlayerLoop.CreatePrefab("TeleportPage");
+            prefab.SetActive(false);
             prefab.AddComponent<RectTransform>();
             var page = prefab.AddComponent<TeleportPage>();
             page.textLocation = Build.Object("Location", prefab.transform, typeof(RectTransform)).AddComponent<Text>();
@@ -148,11 +149,12 @@ namespace Host
             RoomDoor("DoorToRoad", new Vector2(-3.5f, -1.5f), SpawnID.D1, RoomRoad);
         }
 
-        /// <summary>The village road: a floor, a ceiling to jump to and the door back to the camp.</summary>
+        /// <summary>The village road: a floor, a ceiling to jump to, a second camp and the door back to the camp.</summary>
         public static void BuildRoomRoad()
         {
             Floor("Floor", new Vector2(0f, -2f), new Vector2(30f, 1f));
             Floor("Ceiling", new Vector2(0f, 3.5f), new Vector2(30f, 1f));
+            Camp("Camp", new Vector2(-1.5f, -1.5f));
             RoomDoor("DoorToCamp", new Vector2(-6f, -1.5f), SpawnID.D1, RoomCamp);
         }
 
@@ -167,7 +169,9 @@ namespace Host
         {
             GameObject go = Build.Object(name);
             go.transform.position = position;
-            go.AddComponent<SpawnPoint>().spawnID = SpawnID.Camp;
+            var point = go.AddComponent<CampPoint>();
+            point.spawnID = SpawnID.Camp;
+            point.checkpointDiscoveredID = "HUD.CampDiscovered";
             GameObject flag = Build.Object(name + "Flag", go.transform);
             flag.transform.localPosition = new Vector3(-2.5f, 0f, 0f);
             flag.AddComponent<BoxCollider2D>().isTrigger = true;
@@ -176,6 +180,7 @@ namespace Host
             var interactable = flag.AddComponent<Interactable>();
             var proxy = flag.AddComponent<GameManagerProxy>();
             interactable.onInteract.AddPersistentCall(proxy, "SetBaseCampRoom");
+            interactable.onInteract.AddPersistentCall(point, "SubscribeTeleportPoint");
             interactable.onInteract.AddPersistentCall(PersistentSingleton<CampMenuManager>.instance, "TurnOn");
             return interactable;
         }

@@ -119,7 +119,7 @@ namespace Dandara.Tests
             ThroughTheDoor();
             // Buffered behind the black screen, sent when the transition ends, then cleared.
             Until(() => _server.store.Count == 1);
-            Frames(5);
+            Until(() => Buffer().Count == 0);
             var upload = Assert.Single(_server.store.uploads);
             Assert.Equal(SystemInfo.deviceUniqueIdentifier, upload.user_info.device_uid);
             Assert.StartsWith("Slot1", upload.user_info.slot_id);
@@ -127,7 +127,6 @@ namespace Dandara.Tests
             Assert.Contains("\"pre_room\":\"" + G.RoomCamp + "\",\"pos_room\":\"" + G.RoomRoad + "\"", upload.data[0].info_data);
             Assert.Equal(player.Health.GetMaxHealth(), upload.data[0].play_info.maxHealth);
             Assert.Equal(player.Health.GetCurrentHealth(), upload.data[0].play_info.health);
-            Assert.Empty(Buffer());
 
             // The server gone: what happens next stays in the slot's buffer (saved with the room change).
             int port = _server.port;
@@ -161,6 +160,15 @@ namespace Dandara.Tests
             var again = new Dandara.AnalyticsServer.Store(_serverDir).uploads.Skip(1).ToList();
             Assert.NotEmpty(again);
             Assert.All(again, u => Assert.Equal(kept.Select(Describe), u.data.Select(d => Describe(new GeneralInfo { info_type = d.info_type, info_data = d.info_data }))));
+            Clean();
+
+            // Back to the title screen: the session's objects, the player among them, go with the game scene.
+            Tap(A.Pause);
+            EventSystem.current.Click(GameObject.Find("TitleButton"));
+            Seconds(2f);
+            Assert.Equal("MainMenu", UnityEngine.SceneManagement.SceneManager.GetActiveScene().name);
+            Assert.Null(PersistentSingleton<GameManager>.instance);
+            Assert.Null(GameObject.FindGameObjectWithTag("Player"));
             Clean();
         }
 

@@ -44,6 +44,13 @@ namespace Dandara.Tests
 
         private static void Submit() { EventSystem.current.Submit(); Frames(2); }
 
+        // Aims the jump with the stick and lets go: she jumps to the surface aimed at.
+        private static void JumpAim(float x, float y)
+        {
+            ReInput.SetAxis(0, A.JumpAimHorizontal, x, Pad); ReInput.SetAxis(0, A.JumpAimVertical, y, Pad); Frames(6);
+            ReInput.SetAxis(0, A.JumpAimHorizontal, 0f, Pad); ReInput.SetAxis(0, A.JumpAimVertical, 0f, Pad); Seconds(2f);
+        }
+
         private static void Clean() { Assert.True(PlayerLoop.exceptions.Count == 0, string.Join("\n", PlayerLoop.exceptions.Select(e => e.GetType().Name + " " + e.StackTrace.Split('\n')[0]).Distinct())); }
 
         private string SlotFile(string slot) { return Path.Combine(dataDir, slot + ".banana"); }
@@ -263,21 +270,34 @@ namespace Dandara.Tests
         }
     
         [Fact]
-        public void DyingWithoutLivesTakesThePlayerBackToTheBaseCampRestored()
+        public void DyingWithALifeRespawnsAtTheDoorAndWithoutLivesAtTheBaseCampRestored()
         {
+            var save = new SaveManager.SaveState();
+            save.savedObjects[PlayerController.SAVE_ID_PLAYER_STATE] = new PlayerController.PlayerState { lives = 1 };
+            SaveManager.SaveSaveState("Slot1", save);
             PlayerController player = PlaySlot1();
             Tap(A.Interact);
             Seconds(3f);
             Assert.Equal(Host.GameScenes.RoomRoad, Scene);
             Assert.Equal(Host.GameScenes.RoomCamp, Game.GetBaseCampScene());
 
-            var spikes = new GameObject("Spikes");
-            spikes.transform.position = player.transform.position;
-            spikes.AddComponent<BoxCollider2D>().isTrigger = true;
-            Host.Build.Set(spikes.AddComponent<HealthChanger>(), "_amount", 100);
-            Frames(3);
-            Assert.True(player.IsLocked());
-            Seconds(5f);
+            System.Action spikes = () =>
+            {
+                var go = new GameObject("Spikes");
+                go.transform.position = player.transform.position;
+                go.AddComponent<BoxCollider2D>().isTrigger = true;
+                Host.Build.Set(go.AddComponent<HealthChanger>(), "_amount", 100);
+                Frames(3);
+                Assert.True(player.IsLocked());
+                Seconds(5f);
+            };
+            player.transform.position += new Vector3(3f, 0f, 0f);
+            spikes();
+            Assert.Equal(Host.GameScenes.RoomRoad, Scene);
+            Assert.Equal(new Vector3(-6f, -1.5f, 0f), player.transform.position);
+            Assert.False(player.IsLocked());
+
+            spikes();
             Assert.Equal(Host.GameScenes.RoomCamp, Scene);
             Assert.Equal(new Vector3(-4f, -1.5f, 0f), player.transform.position);
             Assert.False(player.IsLocked());
@@ -350,8 +370,6 @@ namespace Dandara.Tests
             Clean();
         }
 
-        private class CampPoint : TeleportPoint { }
-
         [Fact]
         public void ACampOpensItsMenuIsSavedAsATeleportPointAndSleepsToAnotherCamp()
         {
@@ -362,13 +380,9 @@ namespace Dandara.Tests
             };
             SaveManager.SaveSaveState("Slot1", save);
             PlayerController player = PlaySlot1();
-            Interactable flag = Host.GameScenes.Camp("TestCamp", player.transform.position + new Vector3(2.5f, 0f, 0f));
-            var point = flag.gameObject.AddComponent<CampPoint>();
-            point.checkpointDiscoveredID = "HUD.CampDiscovered";
-            flag.onInteract.AddPersistentCall(point, "SubscribeTeleportPoint");
             Game.SaveSceneAsBaseCamp(string.Empty);
-            Frames(3);
-            Assert.Equal(flag, player.GetInteractable());
+            JumpAim(-1f, -0.3f);
+            Assert.Equal("CampFlag", ((Component)player.GetInteractable()).name);
 
             Tap(A.Interact);
             CampMenuManager camp = PersistentSingleton<CampMenuManager>.instance;
@@ -379,19 +393,20 @@ namespace Dandara.Tests
             Assert.Equal("Camp discovered", GameObject.Find("SmallTextTitle").GetComponent<UnityEngine.UI.Text>().text);
             TeleportPage[] pages = Object.FindObjectsOfType<TeleportPage>();
             Assert.Equal(new[] { "Village road", "Village camp" }, pages.Select(p => p.textLocation.text).ToArray());
+            EventSystem.current.Click(pages[0].gameObject);
+            Frames(2);
 
             Tap(A.Back);
             Assert.False(camp.IsOn());
             Assert.False(player.IsLocked());
             Tap(A.Interact);
-            EventSystem.current.Click(pages[0].gameObject);
-            Frames(2);
             EventSystem.current.Click(GameObject.Find("SleepButton"));
             Frames(2);
             Assert.False(camp.IsOn());
             Seconds(4f);
             Assert.Equal(Host.GameScenes.RoomRoad, Scene);
             Assert.Equal(Host.GameScenes.RoomRoad, Game.GetBaseCampScene());
+            Assert.Equal(new Vector3(-1.5f, -1.5f, 0f), player.transform.position);
             Clean();
         }
 
@@ -413,6 +428,7 @@ namespace Dandara.Tests
             Seconds(4f);
             Assert.Equal(Host.GameScenes.RoomRoad, Scene);
             Assert.Equal(SpawnID.Camp, Game.GetCurrentSpawnPoint());
+            Assert.Equal(new Vector3(-1.5f, -1.5f, 0f), player.transform.position);
             Clean();
         }
 

@@ -158,7 +158,7 @@ public class GameManager : PersistentSingleton<GameManager>
         if (stillHasLives)
         {
             _player.ConsumeLife();
-            ChangeRoom(_gameState.currentScene, _gameState.currentSpawnID, ScreenTransitionManager.TransitionStyle.Dead);
+            ChangeRoom(_gameState.lastScene, _gameState.currentScene, _gameState.currentSpawnID, ScreenTransitionManager.TransitionStyle.Dead);
         }
         else
         {

@@ -36,6 +36,11 @@ public class Transition : MonoBehaviour
         Fade(1f, _fadeInTime);
         yield return new WaitForSecondsRealtime(_fadeInTime);
 
+        GameManager gameManager = PersistentSingleton<GameManager>.instance;
+        if (gameManager != null && gameManager.GetPlayer() != null)
+        {
+            gameManager.GetPlayer().KeepThroughRoomChange();
+        }
         AsyncOperation loading = SceneManager.LoadSceneAsync(scene, LoadSceneMode.Single);
         while (!loading.isDone)
         {

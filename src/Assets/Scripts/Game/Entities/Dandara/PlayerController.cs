@@ -518,7 +518,7 @@ public class PlayerController : MonoBehaviour
     }
 
     // The room is about to be replaced: leave its platforms so the player is not unloaded with them.
-    private void KeepThroughRoomChange()
+    public void KeepThroughRoomChange()
     {
         _jumper.StopMoving();
         _jumper.RemoveFromGround();
