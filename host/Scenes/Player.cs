@@ -133,6 +133,7 @@ namespace Host
             feedback.vfxTrail.SetGameObject(PlayerVFX("TrailVFX", sprite.transform));
             feedback.stompParticles.SetGameObject(PlayerVFX("StompVFX", sprite.transform));
             feedback.jumpParticles.SetGameObject(PlayerVFX("JumpParticles", sprite.transform));
+            feedback.vfxOnMeditatingInstance = Build.Object("MeditateVFX", sprite.transform).AddComponent<Switchable>();
 
             GameObject aimLine = Build.Object("AimLine", player);
             feedback.aimJumpFeedback.theObject = aimLine.AddComponent<Animator>();

@@ -24,7 +24,7 @@ public class GreyableText : MonoBehaviour, IGreyable {
         public Color shadowColor = new Color(0f, 0f, 0f, 0f);
 
         public void SetProperties(Text text, Shadow shadow = null) {
-            text.text = translatedText;
+            text.text = Translate.Get(translatedText);
             text.color = color;
             if (shadow != null) {
                 shadow.effectColor = shadowColor;

@@ -63,11 +63,11 @@ public class VFX : MonoBehaviour, IReusable {
 
     private void Finish() {
         _playing = false;
-        if (deactivateOnFinish) {
-            gameObject.SetActive(false);
-        }
         if (OnFinish != null) {
             OnFinish();
+        }
+        if (deactivateOnFinish) {
+            gameObject.SetActive(false);
         }
     }
 

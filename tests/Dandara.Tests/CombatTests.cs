@@ -108,23 +108,26 @@ public class CombatTests : EngineTest
         Hold(0f, 0f, 3);
         Assert.Equal(new[] { -0.71f, 0f, 0.71f }, Live().Select(p => (float)Math.Round(p.transform.up.x, 2)).OrderBy(x => x));
 
-        // An enemy's gun, its own modifier: bursts of 3 (+1: its check is "< 0").
+        // An enemy's gun, its own modifier: a burst of 3 is 3 shots.
         var gun = Make<ProjectileGun>("Turret", g => { g.shotsPerSecond = 10f; g.amountOfShotsInBurst = 3; g.projectilePrefab = Bullet("T", 5f); }, null, new Vector2(0f, 5f));
         int shots = 0;
         gun.OnShoot += g => shots++;
         gun.SetAim(Vector2.right, 1f);
         gun.StartFiring();
         Seconds(2f);
-        Assert.Equal(4, shots);
+        Assert.Equal(3, shots);
     }
 
     [Fact]
     public void C9_ShotDamagesAndDiesAtRangeOrLifetime()
     {
         HealthContainer enemy = Enemy("Enemy", 3f, 0.6f, 3);
+        HealthContainer statue = Enemy("Statue", -3f, 0.6f, 3, go => go.layer = 11); // a layer that never takes damage
+        GameManager.instance.objectsThatNeverTakeDamage = 1 << 11;
         var repeater = Mod<RepeaterStyle>(r => r.projectilePrefab = Bullet("Bullet", 12f, 6f));
         Hold(1f, 0f, 20);
-        Assert.Equal(2, enemy.GetCurrentHealth());
+        Hold(-1f, 0f, 60); // the next shot, a second after the first
+        Assert.Equal((2, 3), (enemy.GetCurrentHealth(), statue.GetCurrentHealth()));
         Assert.Equal(5, _player.Health.GetCurrentHealth()); // her own shots spare her
         Hold(0f, 0f, 30);
         Assert.Empty(Live()); // flew its 6 units back to the pool
@@ -246,6 +249,8 @@ public class CombatTests : EngineTest
         PowerupManager manager = Powerups();
         var shown = new GameObject("ShownWithAmmo");
         Make<PowerupCountDependency>("AmmoDependency", d => { d.powerupEvent = StoryEvent.PU_Ammo; d.objs = new[] { shown }; });
+        var bought = new GameObject("ShownWithHealth2");
+        Make<PowerupCountDependency>("HealthDependency", d => { d.powerupEvent = StoryEvent.PU_Health; d.minPowerupCount = 2; d.objs = new[] { bought }; });
         Assert.False(shown.activeSelf);
         PowerupShow show = GameScenes.BuildPowerupShow();
         GameObject buy = show.button.gameObject;
@@ -264,7 +269,7 @@ public class CombatTests : EngineTest
         _player.AddMoney(250);
         Click(buy);
         Assert.Equal((50, 1f), (_player.GetCurrentMoney(), fill.fillAmount));
-        Assert.True(show.maxedObject.activeSelf && !show.canPurchaseObject.activeSelf);
+        Assert.True(show.maxedObject.activeSelf && !show.canPurchaseObject.activeSelf && bought.activeSelf);
         Assert.Equal(2, ((PowerupManager.State)SaveManager.instance.Get(PowerupManager.SAVE_STATE_ID)).powerupStates[StoryEvent.PU_Health].currentCount);
         _player.AddMoney(5000);
         Click(buy);
@@ -300,6 +305,12 @@ public class CombatTests : EngineTest
         Tap();
         Tap();
         Assert.Equal(1, failed);
+        Assert.Equal(2f, Gun.ammo, 2);
+
+        // Mine (5) and barrier (2) together take their sum once.
+        Mod<ActivateObjectSecondaryStyle>(b => b.cost = 2f);
+        Gun.ammo = 9f;
+        Tap();
         Assert.Equal(2f, Gun.ammo, 2);
     }
 

@@ -384,6 +384,7 @@ public class DialogueTests : EngineTest
         ((RectTransform)menuGo.transform).sizeDelta = V(80f, 80f);
         menuGo.transform.localPosition = new Vector3(200f, 200f, 0f);
         var menu = menuGo.AddComponent<HUDSwipeSwitchableMenu>();
+        Sprite grey = menuGo.AddComponent<GreyableImage>().imageOnDisabled = Build.Sprite("MenuGrey");
         menu.direction = 90f;
         menu.radiusOn = 100f;
         menu.onlyUsableOnPlayerUnlocked = true;
@@ -444,6 +445,8 @@ public class DialogueTests : EngineTest
         False(list.IsOn());
         False(items[0].gameObject.activeSelf);
         Near(0f, 0f, items[1]);
+        menu.SetInteractable(false); // not interactable shows it grey
+        Same(grey, menuGo.GetComponent<Image>().sprite);
         Empty(PlayerLoop.exceptions);
     }
 }

@@ -196,6 +196,21 @@ public class EnemyTests : EngineTest
         Seconds(1.2f);
         Equal(2, Count("Spit"));
         True(aim.enabled && !attack.enabled);
+
+        // A shooter floating above her, away from the origin, shoots down at her.
+        _player.transform.position = new Vector3(6f, 0.05f);
+        GameObject shooter = Go("Shooter", 6f, 4f);
+        Body(shooter, false);
+        GameObject bullet = PlayerLoop.CreatePrefab("ShooterBullet");
+        Body(bullet, true);
+        bullet.AddComponent<CircleCollider2D>().isTrigger = true;
+        bullet.AddComponent<HealthChanger>();
+        var shoot = shooter.AddComponent<AIA_FollowPlayer_Float_And_Shoot>();
+        (shoot.gun, shoot.projectilePrefab, shoot.timeBetweenShots, shoot._floatingVelocity) = (shooter.AddComponent<Gun>(), bullet.AddComponent<Projectile>(), 0.5f, 0f);
+        shoot.projectilePrefab.speed = 15f;
+        shooter.SetActive(true);
+        Seconds(1f);
+        Equal(4, _player.Health.GetCurrentHealth());
         Clean();
     }
 

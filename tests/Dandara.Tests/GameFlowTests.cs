@@ -372,8 +372,10 @@ namespace Dandara.Tests
 
             Tap(A.Interact);
             CampMenuManager camp = PersistentSingleton<CampMenuManager>.instance;
+            Animator anim = player.GetComponentInChildren<DandaraFeedback>().GetComponent<Animator>();
             Assert.True(camp.IsOn());
             Assert.True(player.IsLocked());
+            Assert.True(anim.GetBool("Meditate")); // she meditates while the camp menu is open
             Assert.True(Game.IsInBaseCampRoom());
             Assert.Equal(new[] { Host.GameScenes.RoomRoad, Host.GameScenes.RoomCamp }, PersistentSingleton<TeleportPointManager>.instance.GetAvailablePoints().ToArray());
             Assert.Equal("Camp discovered", GameObject.Find("SmallTextTitle").GetComponent<UnityEngine.UI.Text>().text);
@@ -382,7 +384,7 @@ namespace Dandara.Tests
 
             Tap(A.Back);
             Assert.False(camp.IsOn());
-            Assert.False(player.IsLocked());
+            Assert.False(player.IsLocked() || anim.GetBool("Meditate"));
             Tap(A.Interact);
             EventSystem.current.Click(pages[0].gameObject);
             Frames(2);

@@ -93,7 +93,8 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // U2: a greyable button greys its image and label and still answers clicks.
+        // U2: a greyable button greys its image and its translated label and still answers clicks; a child hidden at its
+        // Awake is left alone.
         [Fact]
         public void GreyableButtonGreysItsImageAndLabelAndStillClicks()
         {
@@ -106,8 +107,9 @@ namespace Dandara.Tests
             image.imageOnEnabled = on;
             image.imageOnDisabled = off;
             var label = Ui<Text>("Label", go.transform).gameObject.AddComponent<GreyableText>();
-            label.whenNotGrayed = new GreyableText.TextProperties { translatedText = "Buy", color = Color.white };
-            label.whenGrayed = new GreyableText.TextProperties { translatedText = "Buy", color = Color.grey };
+            label.whenNotGrayed = new GreyableText.TextProperties { translatedText = "Powerup.Buy", color = Color.white };
+            label.whenGrayed = new GreyableText.TextProperties { translatedText = "Powerup.BuyMax", color = Color.grey };
+            Ui<Image>("Hidden", go.transform).gameObject.AddComponent<GreyableImage>().gameObject.SetActive(false);
             int clicks = 0;
             button.onClick.AddListener(() => clicks++);
             go.SetActive(true);
@@ -118,7 +120,7 @@ namespace Dandara.Tests
 
             button.SetGrayed(true);
             Assert.Same(off, image.GetComponent<Image>().sprite);
-            Assert.Equal(Color.grey, text.color);
+            Assert.Equal((Color.grey, "Max level"), (text.color, text.text));
             EventSystem.current.Click(go);
             Frames(1);
             Assert.Equal(1, clicks);

@@ -176,6 +176,20 @@ namespace Dandara.Tests
             Frames(2);
             Assert.Null(_player.GetInteractable());
             Assert.False(icon.gameObject.activeSelf);
+
+            // A fresh powerup chest: she turns her back to open it, though opening uses it up.
+            GameScenes.BuildPowerupManager(new[] { 100 }, (StoryEvent.PU_Health, 2, true));
+            var boxGo = new GameObject("PowerupChest");
+            boxGo.SetActive(false);
+            boxGo.transform.position = new Vector3(0.2f, 0.5f, 0f);
+            boxGo.AddComponent<BoxCollider2D>().isTrigger = true;
+            boxGo.AddComponent<DramaticZoomController>();
+            boxGo.AddComponent<ZoomAndFunctionChest>().savingStoryEvent = StoryEvent.PU_Health;
+            boxGo.SetActive(true);
+            Frames(3);
+            ReInput.TapButton(0, A.Interact);
+            Frames(2);
+            Assert.True(anim.GetBool("TurnBack"));
             Assert.Empty(PlayerLoop.exceptions);
         }
 

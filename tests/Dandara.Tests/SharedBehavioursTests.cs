@@ -179,8 +179,9 @@ namespace Dandara.Tests
             periodic.OnEventInvoked += () => ticks++;
             periodic.initiateOnEnable = true;
             Build.Set(periodic, "period", 1f);
+            Build.Set(periodic, "extraSecondsOnFirstTime", 0.5f); // waited once: ticks at 0.5, 1.5, 2.5, 3.5
             periodic.gameObject.SetActive(true);
-            Assert.Equal(1, ticks);
+            Assert.Equal(0, ticks);
             timer.initiateOnStart = true;
             timer.reinitiateAutomatically = true;
             Build.Set(timer, "secondsToInvoke", 1f);
@@ -356,12 +357,19 @@ namespace Dandara.Tests
             int finished = 0;
             system.OnFinish += () => finished++;
             explosion.SetActive(true);
+            GameObject flash = Inactive("Flash"); // a VFX whose own VFXEvents hears it finish
+            Build.Set(flash.AddComponent<VFX>(), "duration", 0.2f);
+            var flashEvents = flash.AddComponent<VFXEvents>();
+            flashEvents.whereToGetFrom = flash.transform;
+            int flashed = 0;
+            flashEvents.onFinishVFX.AddListener(() => flashed++);
+            flash.SetActive(true);
 
             system.Play();
             Assert.Equal(new Vector3(2, 3, 0), GameObject.Find("Burst(Clone)").transform.position);
             Seconds(0.4f);
             Assert.Equal(1, Count("Smoke(Clone)"));
-            Assert.Equal(1, finished);
+            Assert.Equal((1, 1, false), (finished, flashed, flash.activeSelf));
             Seconds(1f);
             system.Play();
             Seconds(0.4f);

@@ -80,7 +80,7 @@ public class AIA_FollowPlayer_Float_And_Shoot : AIA_FollowPlayer_Float {
     protected void Shoot()
     {
         var dir = GetShootDirection();
-        gun.SetAim(dir);
+        gun.SetAim(dir, 1f);
 
         gun.Shoot(projectilePrefab);
         if(knockBackShootForce > 0)

@@ -160,10 +160,10 @@ public class AmmoGun : AutoAimGun
             for (int i = 0; i < amount; ++i)
             {
                 secondaryShots[i].SecondaryShot(this);
-                TakeAmmo(cost);
                 if (delay > 0)
                     SetDelay(delay);
             }
+            TakeAmmo(cost);
 
             if (raiseSuccessEvent && OnSecondaryAmmoSuccess != null)
             {

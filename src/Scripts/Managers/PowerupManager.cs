@@ -331,6 +331,8 @@ public class PowerupManager : PersistentSingleton<PowerupManager>
       if (player.SpendMoney(PowerupPrice()))
       {
         powerup.Unlock();
+        if (onPowerupUnlock != null)
+          onPowerupUnlock(powerup.character.storyEvent, powerup.CurrentCount());
         buyFadeFlash.SetColor(buyFadeFlash.inColor);
         buyFadeFlash.FadeOut();
 

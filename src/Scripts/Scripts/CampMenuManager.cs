@@ -46,6 +46,7 @@ public class CampMenuManager : PersistentSingleton<CampMenuManager>
             return;
         }
         PersistentSingleton<GameManager>.instance.GetPlayer().Lock(CampLockID, false, false);
+        PersistentSingleton<GameManager>.instance.GetPlayer().SetExchangingMoney(true);
         PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(true, RewiredConsts.Category.MenuCamp);
         _switchable.TurnOn();
     }
@@ -59,5 +60,6 @@ public class CampMenuManager : PersistentSingleton<CampMenuManager>
         _switchable.TurnOff();
         PersistentSingleton<RewiredCategoryAndLayoutManager>.instance.SetMapsEnabled(false, RewiredConsts.Category.MenuCamp);
         PersistentSingleton<GameManager>.instance.GetPlayer().Unlock(CampLockID);
+        PersistentSingleton<GameManager>.instance.GetPlayer().SetExchangingMoney(false);
     }
 }

@@ -49,6 +49,7 @@ public class PeriodicTimerEvent : GeneralUnityEvent
 			{
 				yield return new WaitForSeconds(extraSecondsOnFirstTime);
 			}
+			delayed = true;
 			InvokeEvent();
 			yield return new WaitForSeconds(period + Random.Range(0, randomPeriodAdd));
 		}

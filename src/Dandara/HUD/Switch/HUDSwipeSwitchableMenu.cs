@@ -54,7 +54,7 @@ public class HUDSwipeSwitchableMenu : HUDSwipeSwitchable
 	{
 		base.SetInteractable(set);
 		foreach (var greyable in grayables) {
-			greyable.SetGrayed(set);
+			greyable.SetGrayed(!set);
 		}
 	}
 

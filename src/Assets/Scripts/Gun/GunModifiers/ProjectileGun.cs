@@ -41,7 +41,7 @@ public class ProjectileGun : Gun, IGunModifier {
 	public virtual void FixedUpdateHold(Gun origin) {
 		if (shootOnlyOnce)
 			return;
-		if (HasLimitedAmmo() && remainingAmmo < 0)
+		if (HasLimitedAmmo() && remainingAmmo <= 0)
             return;
 
 		if (_nextShotTimer >= 0)

@@ -27,10 +27,8 @@ public class PlayerController : MonoBehaviour
     public event DelPlayerInteractEvent OnInteract;
     public event DelPlayerEvent OnInteractableUpdated;
     public event DelPlayerEvent OnRestoredPlayer;
-#pragma warning disable 0067 // raised by the camp's salt exchange, which is not among the scripts
     public event DelPlayerEvent OnStartExchangingMoney;
     public event DelPlayerEvent OnFinishExchangingMoney;
-#pragma warning restore 0067
     public event DelPlayerAimEvent OnUpdateJumpInput;
     public event DelPlayerAimEvent OnUpdateNoJumpInput;
     public event DelPlayerEvent OnUpdateJumpInputStop;
@@ -378,6 +376,14 @@ public class PlayerController : MonoBehaviour
     {
         return _locks.Count > 0;
     }
+
+    // The camp menu opens and closes her money exchange (DandaraFeedback has her meditate meanwhile).
+    public void SetExchangingMoney(bool exchanging)
+    {
+        DelPlayerEvent exchangeEvent = exchanging ? OnStartExchangingMoney : OnFinishExchangingMoney;
+        if (exchangeEvent != null)
+            exchangeEvent();
+    }
     #endregion
 
     #region Interaction
@@ -450,10 +456,10 @@ public class PlayerController : MonoBehaviour
 
         IInteractable interactable = _interactable;
         interactable.PreInteractFeedback(1f);
-        interactable.Interact(this);
-
         if (OnInteract != null)
             OnInteract(interactable);
+
+        interactable.Interact(this);
     }
 
     public void InteractAnimationCallback()
