@@ -160,7 +160,8 @@ namespace Host
         }
 
         /// <summary>The persistent GameMenuTransitionManager: its animator's "On" state (entered when the slot is chosen) tells it
-        /// to load the game scene; the game scene turns it off again once its first room shows (GameReadyToBegin).</summary>
+        /// to load the game scene; the game scene turns it off again once its first room shows (GameReadyToBegin), and its
+        /// "Offing" state (event 5) tells it to hide the animator with the chosen slot.</summary>
         public static GameMenuTransitionManager BuildMenuToGameTransition()
         {
             GameObject go = Build.Object("GameMenuTransitionManager", null, typeof(RectTransform));
@@ -175,6 +176,9 @@ namespace Host
             animator.DeclareParameter("On", AnimatorControllerParameterType.Bool);
             animator.DeclareState("Off");
             animator.DeclareState("On", 1f).AddBehaviour<CallEventOutside>().eventID = 1;
+            Animator.State offing = animator.DeclareState("Offing", 0.5f).EnterWhen("On", false);
+            offing.next = "Off";
+            offing.AddBehaviour<CallEventOutside>().eventID = 5;
             animator.SetDefaultState("Off");
             GameObject container = Build.Object("SelectedSlot", animated.transform, typeof(RectTransform));
             animated.SetActive(false);

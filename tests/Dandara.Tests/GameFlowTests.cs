@@ -160,6 +160,7 @@ namespace Dandara.Tests
             Seconds(2f);
             Assert.Equal(Host.GameScenes.RoomCamp, Scene);
             Assert.False(transition.GetBool("On"));
+            Assert.False(transition.gameObject.activeSelf);
             Clean();
         }
 

@@ -72,9 +72,8 @@ namespace Dandara.Tests
             MainMenuManager.HAS_SHOWN_LOGOS = false;
             Boot(SystemLanguage.English);
             Seconds(4f);
-            Rewired.ReInput.SetButton(0, 37, true);
-            Frames(1);
-            Rewired.ReInput.SetButton(0, 37, false);
+            Rewired.Controller pad = Rewired.ReInput.controllers.AddJoystick("Xbox One Controller");
+            Rewired.ReInput.TapButton(0, 37, pad);
             Seconds(6f);
             Click("OptionsButton");
             Click("LanguageButton");
@@ -89,7 +88,16 @@ namespace Dandara.Tests
             Assert.Equal(Color.yellow, pages.GetChild(2).GetComponent<LanguagePage>().textLanguage.color);
             Assert.Equal(2, GameObject.Find("LanguageScroll").GetComponent<VerticalScrollSnap>().CurrentPage);
 
-            EventSystem.current.Click(pt.transform.parent.gameObject);
+            // On a gamepad: up from Confirm past the down arrow to the up arrow, which pages up.
+            for (int i = 0; i < 2; i++)
+            {
+                Rewired.ReInput.SetAxis(0, RewiredConsts.Action.UIVertical, 1f, pad);
+                Frames(2);
+                Rewired.ReInput.SetAxis(0, RewiredConsts.Action.UIVertical, 0f, pad);
+                Frames(2);
+            }
+            Assert.Equal("UpButton", EventSystem.current.currentSelectedGameObject.name);
+            EventSystem.current.Submit();
             Frames(1);
             Assert.Equal(1, GameObject.Find("LanguageScroll").GetComponent<VerticalScrollSnap>().CurrentPage);
             Click("ConfirmButton");

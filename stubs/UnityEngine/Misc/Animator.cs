@@ -113,6 +113,10 @@ namespace UnityEngine
             public State EnterWhen(string intParameter, int value) { enterWhenInt = intParameter; enterWhenValue = value; return this; }
             public string enterWhenInt;
             public int enterWhenValue;
+            // Stand-in only: the state is also entered when the bool parameter turns to value (a transition on "param == value").
+            public State EnterWhen(string boolParameter, bool value) { enterWhenBool = boolParameter; enterWhenBoolValue = value; return this; }
+            public string enterWhenBool;
+            public bool enterWhenBoolValue;
             public T AddBehaviour<T>() where T : StateMachineBehaviour
             {
                 T b = ScriptableObject.CreateInstance<T>();
@@ -289,7 +293,8 @@ namespace UnityEngine
             Param p = Get(name, id, AnimatorControllerParameterType.Bool);
             if (p.b == value) return;
             p.b = value;
-            _requests.Add(new Request { hash = id, kind = value ? BoolOnKind : BoolOffKind });
+            State to = _states.FirstOrDefault(s => s.enterWhenBool != null && StringToHash(s.enterWhenBool) == id && s.enterWhenBoolValue == value);
+            _requests.Add(to != null ? new Request { hash = StringToHash(to.name), kind = IntKind } : new Request { hash = id, kind = value ? BoolOnKind : BoolOffKind });
         }
         public bool GetBool(string name) { return GetBool(StringToHash(name)); }
         public bool GetBool(int id) { Param p = FindParam(id); return p != null && p.b; }
