@@ -12,7 +12,6 @@ namespace BehaviorDesigner.Runtime
 
         public bool IsShared { get { return mIsShared; } set { mIsShared = value; } }
         public string Name { get { return mName; } set { mName = value; } }
-        public bool IsNone { get { return mIsShared && string.IsNullOrEmpty(mName); } }
 
         public abstract object GetValue();
         public abstract void SetValue(object value);
@@ -27,16 +26,7 @@ namespace BehaviorDesigner.Runtime
 
         public override object GetValue() { return mValue; }
 
-        public override void SetValue(object value)
-        {
-            if (value == null) mValue = default(T);
-            else if (value is T t) mValue = t;
-            else if (value is SharedVariable shared) SetValue(shared.GetValue());
-            else if (value is IConvertible && typeof(IConvertible).IsAssignableFrom(typeof(T))) mValue = (T)Convert.ChangeType(value, typeof(T));
-            else throw new InvalidCastException("Cannot set " + GetType().Name + " from " + value.GetType().Name);
-        }
-
-        public override string ToString() { return mValue == null ? "(null)" : mValue.ToString(); }
+        public override void SetValue(object value) { mValue = (T)value; }
     }
 
     [Serializable]
@@ -58,18 +48,6 @@ namespace BehaviorDesigner.Runtime
     }
 
     [Serializable]
-    public class SharedString : SharedVariable<string>
-    {
-        public static implicit operator SharedString(string value) { return new SharedString { mValue = value }; }
-    }
-
-    [Serializable]
-    public class SharedVector2 : SharedVariable<Vector2>
-    {
-        public static implicit operator SharedVector2(Vector2 value) { return new SharedVector2 { mValue = value }; }
-    }
-
-    [Serializable]
     public class SharedVector3 : SharedVariable<Vector3>
     {
         public static implicit operator SharedVector3(Vector3 value) { return new SharedVector3 { mValue = value }; }
@@ -85,11 +63,5 @@ namespace BehaviorDesigner.Runtime
     public class SharedGameObject : SharedVariable<GameObject>
     {
         public static implicit operator SharedGameObject(GameObject value) { return new SharedGameObject { mValue = value }; }
-    }
-
-    [Serializable]
-    public class SharedObject : SharedVariable<UnityEngine.Object>
-    {
-        public static implicit operator SharedObject(UnityEngine.Object value) { return new SharedObject { mValue = value }; }
     }
 }

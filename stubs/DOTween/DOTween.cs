@@ -135,33 +135,11 @@ namespace DG.Tweening
             return n;
         }
 
-        public static int KillAll(bool complete = false)
-        {
-            int n = 0;
-            foreach (Tween t in TweenManager.TopLevel())
-                if (t.active) { t.Kill(complete); n++; }
-            return n;
-        }
-
         public static int Complete(object targetOrId, bool withCallbacks = false)
         {
             int n = 0;
             foreach (Tween t in TweenManager.TopLevel())
                 if (t.active && !t.isComplete && t.loops >= 0 && t.Matches(targetOrId)) { t.DoComplete(withCallbacks); n++; }
-            return n;
-        }
-
-        public static int TotalActiveTweens()
-        {
-            int n = 0;
-            foreach (Tween t in TweenManager.TopLevel()) if (t.active) n++;
-            return n;
-        }
-
-        public static int TotalPlayingTweens()
-        {
-            int n = 0;
-            foreach (Tween t in TweenManager.TopLevel()) if (t.active && t.isPlaying) n++;
             return n;
         }
     }

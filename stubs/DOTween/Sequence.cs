@@ -62,12 +62,6 @@ namespace DG.Tweening
             duration += (float)interval;
         }
 
-        internal void Shift(double by)
-        {
-            foreach (Item it in _items) it.at += by;
-            duration += (float)by;
-        }
-
         internal double LastInsert { get { return _lastInsert; } }
 
         internal override bool Startup() { return true; }

@@ -37,7 +37,6 @@ namespace Rewired
         public string tag { get; set; }
         public ControllerType type { get; private set; }
         public bool enabled { get; set; } = true;
-        public bool isConnected { get; internal set; } = true;
 
         internal Controller(ControllerType type, int id, string name)
         {
@@ -195,9 +194,6 @@ namespace Rewired
 
         internal CustomController(int id, string name, string tag) : base(ControllerType.Custom, id, name) { this.tag = tag; }
 
-        public int axisCount { get { return _axisIds != null ? _axisIds.Length : 0; } }
-        public int buttonCount { get { return _buttonIdsByIndex != null ? _buttonIdsByIndex.Length : 0; } }
-
         // Stand-in only: the element ids of the axes and buttons by index (as the Rewired editor defines them); default: index == id.
         public void SetElementIds(int[] axisIds, int[] buttonIds)
         {
@@ -219,7 +215,6 @@ namespace Rewired
         private int AxisId(int index) { return _axisIds != null && index >= 0 && index < _axisIds.Length ? _axisIds[index] : index; }
         private int ButtonId(int index) { return _buttonIdsByIndex != null && index >= 0 && index < _buttonIdsByIndex.Length ? _buttonIdsByIndex[index] : index; }
 
-        public void SetAxisValue(int index, float value) { SetAxisValueById(AxisId(index), value); }
         public void SetAxisValueById(int elementId, float value) { _values[elementId] = Mathf.Clamp(value, -1f, 1f); }
         public void SetButtonValue(int index, bool value) { SetButtonValueById(ButtonId(index), value); }
         public void SetButtonValueById(int elementId, bool value)
@@ -227,7 +222,6 @@ namespace Rewired
             _buttonIds.Add(elementId);
             _values[elementId] = value ? 1f : 0f;
         }
-        public void ClearElementValues() { _values.Clear(); }
 
         public override float GetAxis(int index) { return GetAxisById(AxisId(index)); }
         public override float GetAxisById(int elementId) { return _values.TryGetValue(elementId, out float v) ? v : 0f; }

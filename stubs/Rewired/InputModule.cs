@@ -10,11 +10,7 @@ namespace Rewired.Integration.UnityUI
     [RequireComponent(typeof(EventSystem))]
     public class RewiredStandaloneInputModule : UIBehaviour
     {
-        [SerializeField] private bool useAllRewiredGamePlayers;
-        [SerializeField] private bool useRewiredSystemPlayer;
         [SerializeField] private int[] rewiredPlayerIds = { 0 };
-        [SerializeField] private bool usePlayingPlayersOnly;
-        [SerializeField] private bool moveOneElementPerAxisPress;
         [SerializeField] private string m_HorizontalAxis = "UIHorizontal";
         [SerializeField] private string m_VerticalAxis = "UIVertical";
         [SerializeField] private string m_SubmitButton = "UISubmit";
@@ -25,18 +21,6 @@ namespace Rewired.Integration.UnityUI
         private float m_PrevActionTime;
         private Vector2 m_LastMoveVector;
         private int m_ConsecutiveMoveCount;
-
-        public bool UseAllRewiredGamePlayers { get { return useAllRewiredGamePlayers; } set { useAllRewiredGamePlayers = value; } }
-        public bool UseRewiredSystemPlayer { get { return useRewiredSystemPlayer; } set { useRewiredSystemPlayer = value; } }
-        public int[] RewiredPlayerIds { get { return (int[])rewiredPlayerIds.Clone(); } set { rewiredPlayerIds = value != null ? (int[])value.Clone() : new int[0]; } }
-        public bool UsePlayingPlayersOnly { get { return usePlayingPlayersOnly; } set { usePlayingPlayersOnly = value; } }
-        public bool MoveOneElementPerAxisPress { get { return moveOneElementPerAxisPress; } set { moveOneElementPerAxisPress = value; } }
-        public string horizontalAxis { get { return m_HorizontalAxis; } set { m_HorizontalAxis = value; } }
-        public string verticalAxis { get { return m_VerticalAxis; } set { m_VerticalAxis = value; } }
-        public string submitButton { get { return m_SubmitButton; } set { m_SubmitButton = value; } }
-        public string cancelButton { get { return m_CancelButton; } set { m_CancelButton = value; } }
-        public float inputActionsPerSecond { get { return m_InputActionsPerSecond; } set { m_InputActionsPerSecond = value; } }
-        public float repeatDelay { get { return m_RepeatDelay; } set { m_RepeatDelay = value; } }
 
         private EventSystem eventSystem { get { return GetComponent<EventSystem>(); } }
 
@@ -57,10 +41,7 @@ namespace Rewired.Integration.UnityUI
         private List<Player> Players()
         {
             var list = new List<Player>();
-            if (useAllRewiredGamePlayers) list.AddRange(ReInput.players.GetPlayers(false));
-            else foreach (int id in rewiredPlayerIds) list.Add(ReInput.players.GetPlayer(id));
-            if (useRewiredSystemPlayer) list.Add(ReInput.players.SystemPlayer);
-            if (usePlayingPlayersOnly) list.RemoveAll(p => !p.isPlaying);
+            foreach (int id in rewiredPlayerIds) list.Add(ReInput.players.GetPlayer(id));
             return list;
         }
 
@@ -90,7 +71,7 @@ namespace Rewired.Integration.UnityUI
                 if (hasH)
                 {
                     bool down = p.GetButtonDown(m_HorizontalAxis), negDown = p.GetNegativeButtonDown(m_HorizontalAxis);
-                    float x = moveOneElementPerAxisPress ? (down ? 1f : negDown ? -1f : 0f) : p.GetAxis(m_HorizontalAxis);
+                    float x = p.GetAxis(m_HorizontalAxis);
                     if (down) x = 1f; else if (negDown) x = -1f;
                     pressedThisFrame |= down || negDown;
                     move.x += x;
@@ -98,7 +79,7 @@ namespace Rewired.Integration.UnityUI
                 if (hasV)
                 {
                     bool down = p.GetButtonDown(m_VerticalAxis), negDown = p.GetNegativeButtonDown(m_VerticalAxis);
-                    float y = moveOneElementPerAxisPress ? (down ? 1f : negDown ? -1f : 0f) : p.GetAxis(m_VerticalAxis);
+                    float y = p.GetAxis(m_VerticalAxis);
                     if (down) y = 1f; else if (negDown) y = -1f;
                     pressedThisFrame |= down || negDown;
                     move.y += y;
@@ -118,7 +99,7 @@ namespace Rewired.Integration.UnityUI
             }
             bool similarDir = Vector2.Dot(movement, m_LastMoveVector) > 0f;
             bool allow = pressed;
-            if (!allow && !moveOneElementPerAxisPress)
+            if (!allow)
             {
                 if (similarDir && m_ConsecutiveMoveCount == 1) allow = time > m_PrevActionTime + m_RepeatDelay;
                 else allow = time > m_PrevActionTime + 1f / m_InputActionsPerSecond;

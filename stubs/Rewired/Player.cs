@@ -48,7 +48,6 @@ namespace Rewired
 
         public Player player { get { return ReInput.players.GetPlayer(playerId); } }
         public string actionName { get { return ReInput.GetActionName(actionId); } }
-        public string actionDescriptiveName { get { return actionName; } }
         private bool Fixed { get { return updateLoop == UpdateLoopType.FixedUpdate; } }
 
         public bool GetButton() { return Player.Pressed(player.Value(actionId)); }
@@ -86,7 +85,6 @@ namespace Rewired
         public int id { get; private set; }
         public string name { get; set; }
         public string descriptiveName { get; set; }
-        public bool isPlaying { get; set; } = true;
         public ControllerHelper controllers { get; private set; }
 
         internal readonly Dictionary<int, Feed> _feeds = new Dictionary<int, Feed>();
@@ -141,16 +139,6 @@ namespace Rewired
             foreach (var e in _cur) if (Pressed(e.Value)) return true;
             return false;
         }
-        public bool GetAnyButtonDown()
-        {
-            foreach (var e in _cur) if (Pressed(e.Value) && !Pressed(Prev(e.Key))) return true;
-            return false;
-        }
-        public bool GetAnyButtonUp()
-        {
-            foreach (var e in Time.inFixedTimeStep ? _fixedPrev : _prev) if (Pressed(e.Value) && !Pressed(Value(e.Key))) return true;
-            return false;
-        }
 
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, int actionId)
         {
@@ -180,9 +168,6 @@ namespace Rewired
                 _listeners.RemoveAt(i);
             }
         }
-
-        // Stand-in only: the number of input event delegates registered (tests check that scripts unregister).
-        public int inputEventDelegateCount { get { return _listeners.Count; } }
 
         private static bool Matches(InputActionEventType type, float c, float p)
         {
@@ -330,8 +315,6 @@ namespace Rewired
                 if (_lastActive == controller) _lastActive = null;
                 return _list.Remove(controller);
             }
-
-            public void ClearAllControllers() { _list.Clear(); _lastActive = null; }
 
             public Controller GetLastActiveController() { return _lastActive; }
 

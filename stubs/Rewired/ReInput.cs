@@ -43,8 +43,6 @@ namespace Rewired
         // Fired each frame before input is read: scripts push their custom controllers' element values here.
         public static event Action InputSourceUpdateEvent;
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent;
-        public static event Action<ControllerStatusChangedEventArgs> ControllerPreDisconnectEvent;
-        public static event Action<ControllerStatusChangedEventArgs> ControllerDisconnectedEvent;
 
         static ReInput()
         {
@@ -64,7 +62,7 @@ namespace Rewired
             _seq = 0;
             _pendingActive = null;
             InputSourceUpdateEvent = null;
-            ControllerConnectedEvent = ControllerPreDisconnectEvent = ControllerDisconnectedEvent = null;
+            ControllerConnectedEvent = null;
             controllers = new ControllerHelper();
             touch = new TouchInputHelper();
             players = new PlayerHelper(controllers);
@@ -223,8 +221,6 @@ namespace Rewired
             _queue.Add(new Queued { frame = frame, seq = _seq++, playerId = playerId, action = actionIdOrName, kind = kind, value = value, source = source });
         }
 
-        public static int queuedInputCount { get { return _queue.Count; } }
-
         // The host's --input file, for player 0: `<frame> <action id or name> down|up` or `<frame> <action> axis <value>`
         // per line; blank lines and text after '#' are ignored.
         // source: the controller the file's input comes from (as QueueInput).
@@ -360,10 +356,6 @@ namespace Rewired
                 return list;
             }
             public IList<Player> Players { get { return GetPlayers(false); } }
-            public IList<Player> AllPlayers { get { return GetPlayers(true); } }
-            public int playerCount { get { return _players.Count - 1; } }
-            public int allPlayerCount { get { return _players.Count; } }
-            public Player SystemPlayer { get { return GetPlayer(SystemPlayerId); } }
 
             internal Player[] All()
             {
@@ -427,7 +419,6 @@ namespace Rewired
 
             public void AddLastActiveControllerChangedDelegate(Action<Controller> callback) { if (callback != null) _changed.Add(callback); }
             public void RemoveLastActiveControllerChangedDelegate(Action<Controller> callback) { _changed.RemoveAll(d => Equals(d, callback)); }
-            public void ClearLastActiveControllerChangedDelegates() { _changed.Clear(); }
 
             // Stand-in only (also what input from a controller does): makes controller the last active one and tells the delegates.
             public void SetLastActiveController(Controller controller)
@@ -450,20 +441,6 @@ namespace Rewired
                 if (playerId >= 0) players.GetPlayer(playerId).controllers.AddController(j, false);
                 ControllerConnectedEvent?.Invoke(new ControllerStatusChangedEventArgs(j.name, j.id, ControllerType.Joystick));
                 return j;
-            }
-
-            // Stand-in only: disconnects a joystick (ControllerPreDisconnectEvent, then ControllerDisconnectedEvent).
-            public void RemoveJoystick(Joystick joystick)
-            {
-                if (joystick == null || !_joysticks.Contains(joystick)) return;
-                var args = new ControllerStatusChangedEventArgs(joystick.name, joystick.id, ControllerType.Joystick);
-                ControllerPreDisconnectEvent?.Invoke(args);
-                joystick.StopVibration();
-                _joysticks.Remove(joystick);
-                foreach (Player p in players.All()) p.controllers.RemoveController(joystick);
-                joystick.isConnected = false;
-                if (lastActive == joystick) SetLastActiveController(Keyboard);
-                ControllerDisconnectedEvent?.Invoke(args);
             }
 
             // Stand-in only: a custom controller (as the game's Rewired data declares them), assigned to playerId unless negative.

@@ -44,8 +44,6 @@ namespace SmartLocalization
             }
         }
 
-        public static bool HasInstance { get { return instance != null; } }
-
         public static void SetDontDestroyOnLoad()
         {
             dontDestroyOnLoad = true;
@@ -53,7 +51,6 @@ namespace SmartLocalization
         }
 
         public SmartCultureInfo CurrentlyLoadedCulture { get { return _current; } }
-        public int NumberOfSupportedLanguages { get { return Supported.Count; } }
         public Dictionary<string, string> LanguageDatabase { get { return _database; } }
 
         private List<SmartCultureInfo> Supported { get { return _supported ?? (_supported = LoadSupportedLanguages()); } }
@@ -86,11 +83,6 @@ namespace SmartLocalization
 
         public bool IsCultureSupported(string languageCode) { return FindCulture(languageCode) != null; }
         public bool IsCultureSupported(SmartCultureInfo cultureInfo) { return cultureInfo != null && IsCultureSupported(cultureInfo.languageCode); }
-
-        public bool IsLanguageSupportedEnglishName(string englishName)
-        {
-            return Supported.Any(c => string.Equals(c.englishName, englishName, StringComparison.OrdinalIgnoreCase));
-        }
 
         public SmartCultureInfo GetDeviceCultureIfSupported()
         {

@@ -326,6 +326,7 @@ namespace Dandara.Tests
             var click = button.AddComponent<UISoundPlayer>();
             click.sound = UISoundID.Button_Load;
             click.attachToButton = true;
+            button.GetComponent<Button>().onClick.AddPersistentCall(button, "SetActive", false); // it closes its own panel, as Resume does
             button.SetActive(true);
             Events();
             Walker(6f, 5f);

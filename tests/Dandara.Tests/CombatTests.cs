@@ -110,12 +110,18 @@ public class CombatTests : EngineTest
 
         // An enemy's gun, its own modifier: bursts of 3 (+1: its check is "< 0").
         var gun = Make<ProjectileGun>("Turret", g => { g.shotsPerSecond = 10f; g.amountOfShotsInBurst = 3; g.projectilePrefab = Bullet("T", 5f); }, null, new Vector2(0f, 5f));
-        int shots = 0;
+        int shots = 0, bursts = 0;
         gun.OnShoot += g => shots++;
         gun.SetAim(Vector2.right, 1f);
         gun.StartFiring();
+        // A gun bursting 3 shots every 2 s, its feedback left at the defaults.
+        var burster = Make<Gun>("Burster", g => { }, null, new Vector2(0f, 8f));
+        Make<BurstRepeaterStyle>("Burst", b => { b.projectilePrefab = Bullet("B", 5f); b.enableInBurst = true; }, burster.transform);
+        burster.OnShoot += g => bursts++;
+        burster.SetAim(Vector2.right, 1f);
+        burster.StartFiring();
         Seconds(2f);
-        Assert.Equal(4, shots);
+        Assert.Equal((4, 3), (shots, bursts));
     }
 
     [Fact]

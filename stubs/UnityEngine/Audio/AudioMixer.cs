@@ -125,13 +125,6 @@ namespace UnityEngine.Audio
             return true;
         }
 
-        public bool ClearFloat(string name)
-        {
-            if (name == null || !_defaults.ContainsKey(name)) return false;
-            _overrides.Remove(name);
-            return true;
-        }
-
         public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach)
         {
             if (snapshots == null || weights == null || snapshots.Length != weights.Length || snapshots.Length == 0) return;

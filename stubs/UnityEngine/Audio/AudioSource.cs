@@ -5,13 +5,9 @@ using UnityEngine.Audio;
 
 namespace UnityEngine
 {
-    public enum AudioDataLoadState { Unloaded = 0, Loading = 1, Loaded = 2, Failed = 3 }
-    public enum AudioRolloffMode { Logarithmic = 0, Linear = 1, Custom = 2 }
-
     public sealed class AudioClip : Object
     {
         private int _samples, _channels = 1, _frequency = 44100;
-        private bool _stream;
 
         private AudioClip() { name = ""; }
 
@@ -21,18 +17,13 @@ namespace UnityEngine
             if (channels <= 0) throw new ArgumentException("Number of channels in created clip must be greater than 0.");
             if (lengthSamples <= 0) throw new ArgumentException("Length of created clip must be larger than 0.");
             if (frequency <= 0) throw new ArgumentException("Frequency in created clip must be greater than 0.");
-            return new AudioClip { name = name ?? "", _samples = lengthSamples, _channels = channels, _frequency = frequency, _stream = stream };
+            return new AudioClip { name = name ?? "", _samples = lengthSamples, _channels = channels, _frequency = frequency };
         }
 
         public float length { get { return (float)_samples / _frequency; } }
         public int samples { get { return _samples; } }
         public int channels { get { return _channels; } }
         public int frequency { get { return _frequency; } }
-        public bool preloadAudioData { get { return !_stream; } }
-        public bool loadInBackground { get { return false; } }
-        public AudioDataLoadState loadState { get { return AudioDataLoadState.Loaded; } }
-        public bool LoadAudioData() { return true; }
-        public bool UnloadAudioData() { return true; }
     }
 
     public class AudioBehaviour : Behaviour { }
@@ -48,7 +39,6 @@ namespace UnityEngine
     public sealed class AudioSettings
     {
         public static double dspTime { get { return Time.unscaledTime; } }
-        public static int outputSampleRate { get { return 48000; } }
     }
 
     public sealed class AudioSource : AudioBehaviour
@@ -87,23 +77,13 @@ namespace UnityEngine
         public float volume { get { return _volume; } set { _volume = Mathf.Clamp01(value); } }
         public float pitch { get { return _pitch; } set { _pitch = Mathf.Clamp(value, -3f, 3f); } }
         public bool loop { get; set; }
-        public bool mute { get; set; }
         public bool playOnAwake { get; set; } = true;
         public bool ignoreListenerPause { get; set; }
-        public bool ignoreListenerVolume { get; set; }
-        public bool bypassEffects { get; set; }
-        public float spatialBlend { get; set; }
-        public float panStereo { get; set; }
         public int priority { get; set; } = 128;
         public float minDistance { get; set; } = 1f;
         public float maxDistance { get; set; } = 500f;
-        public float dopplerLevel { get; set; } = 1f;
         public float spread { get; set; }
-        public AudioRolloffMode rolloffMode { get; set; }
         public AudioMixerGroup outputAudioMixerGroup { get; set; }
-
-        // Stand-in only: every clip given to PlayOneShot, in order.
-        public IList<AudioClip> oneShots { get { return _oneShots.AsReadOnly(); } }
 
         public bool isPlaying { get { return (_state != State.Stopped && !_paused) || _oneShotsLeft.Count > 0; } }
         public float time
@@ -155,7 +135,6 @@ namespace UnityEngine
             _oneShotsLeft.Clear();
         }
         public void Pause() { if (_state != State.Stopped) _paused = true; }
-        public void UnPause() { _paused = false; }
 
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position) { PlayClipAtPoint(clip, position, 1f); }
         public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)

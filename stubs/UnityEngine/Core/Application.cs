@@ -15,7 +15,6 @@ namespace UnityEngine
     }
 
     public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16, PS4 = 25, XboxOne = 27, Switch = 32 }
-    public enum NetworkReachability { NotReachable = 0, ReachableViaCarrierDataNetwork = 1, ReachableViaLocalAreaNetwork = 2 }
 
     public static class Application
     {
@@ -34,26 +33,15 @@ namespace UnityEngine
             }
             set { _persistentDataPath = value; }
         }
-        public static string dataPath { get { return AppContext.BaseDirectory; } }
-        public static string streamingAssetsPath { get { return Path.Combine(AppContext.BaseDirectory, "StreamingAssets"); } }
-        public static string temporaryCachePath { get { return Path.GetTempPath(); } }
         public static bool isPlaying { get { return true; } }
-        public static bool isEditor { get { return false; } }
-        public static bool isMobilePlatform { get { return false; } }
         public static bool isFocused { get { return true; } }
         public static RuntimePlatform platform { get { return RuntimePlatform.LinuxPlayer; } }
         public static string version { get; set; } = "1.0";
-        public static string productName { get { return "Dandara"; } }
-        public static string companyName { get { return "Long Hat House"; } }
-        public static string unityVersion { get { return "2017.4"; } }
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
         public static int targetFrameRate { get; set; } = -1;
-        public static bool runInBackground { get; set; }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
         public static event LogCallback logMessageReceived;
 
         public static void Quit() { PlayerLoop.RequestQuit(); }
-        public static void OpenURL(string url) { PlayerLoop.Print("[app] open url " + url); }
 
         internal static void RaiseLog(string message, LogType type) { logMessageReceived?.Invoke(message, "", type); }
         internal static void Reset()

@@ -29,10 +29,8 @@ namespace UnityEngine
     {
         private static Logger _logger = new Logger();
 
-        public static ILogger unityLogger { get { return _logger; } }
         [Obsolete] public static ILogger logger { get { return _logger; } }
         public static bool isDebugBuild { get; set; }
-        public static bool developerConsoleVisible { get; set; }
 
         internal static void Reset() { _logger = new Logger(); isDebugBuild = false; }
 
@@ -57,7 +55,6 @@ namespace UnityEngine
         }
         public static void Assert(bool condition) { if (!condition) _logger.Log(LogType.Assert, "Assertion failed"); }
         public static void Assert(bool condition, object message) { if (!condition) _logger.Log(LogType.Assert, message); }
-        public static void Break() { }
 
         public static void DrawLine(Vector3 start, Vector3 end) { }
         public static void DrawLine(Vector3 start, Vector3 end, Color color) { }

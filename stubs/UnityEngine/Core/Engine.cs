@@ -70,27 +70,34 @@ namespace UnityEngine
         }
 
         // Unity's serializer never leaves a serialized string, array, list or [Serializable] class (UnityEvents) null.
-        private static void InitSerializedFields(object obj, int depth)
+        internal static void InitSerializedFields(object obj, int depth)
         {
             if (depth > 7) return;
             for (Type t = obj.GetType(); t != null && t.Assembly != _stubAssembly; t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (f.IsInitOnly || f.IsNotSerialized || !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.GetValue(obj) != null) continue;
                     Type ft = f.FieldType;
+                    object cur = f.GetValue(obj);
+                    if (cur != null && cur.GetType().Assembly != typeof(object).Assembly && IsPlainSerializable(cur.GetType())) InitSerializedFields(cur, depth + 1); // Unity fills what an initializer made too
+                    if (cur != null) continue;
                     object v = null;
                     if (ft == typeof(string)) v = "";
                     else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
                     else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-                    else if (ft.IsClass && !ft.IsAbstract && ft.IsSerializable && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
-                             && !ft.IsGenericTypeDefinition && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
+                    else if (IsPlainSerializable(ft) && !ft.IsAbstract && !ft.IsGenericTypeDefinition
+                             && ft.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null)
                     {
                         v = Activator.CreateInstance(ft, true);
                         InitSerializedFields(v, depth + 1);
                     }
                     if (v != null) f.SetValue(obj, v);
                 }
+        }
+
+        private static bool IsPlainSerializable(Type t)
+        {
+            return t.IsClass && t.IsSerializable && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t);
         }
 
         private static void ReplaceTransform(GameObject go, RectTransform rt)

@@ -5,8 +5,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 52, HideAndDontSave = 61 }
-
     public class Object
     {
         private static int _nextId = 1;
@@ -15,7 +13,6 @@ namespace UnityEngine
         internal bool _destroyed;
 
         public virtual string name { get { return _name; } set { _name = value; } }
-        public HideFlags hideFlags { get; set; }
 
         public int GetInstanceID() { return _id; }
 

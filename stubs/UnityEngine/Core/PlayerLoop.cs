@@ -98,13 +98,6 @@ namespace UnityEngine
             Print("[app] quit");
         }
 
-        /// <summary>Sends a message with an argument to every live behaviour (OnApplicationPause and the like).</summary>
-        public static void SendToAll(string message, object arg)
-        {
-            foreach (Component c in Engine.components.ToArray())
-                if (c is MonoBehaviour m && m.isActiveAndEnabled) Messages.Call(m, message, arg);
-        }
-
         private static void CallStarts()
         {
             foreach (Component c in Engine.components.ToArray())

@@ -162,12 +162,6 @@ namespace UnityEngine.SceneManagement
         public int buildIndex { get { return Rec == null ? -1 : Rec.buildIndex; } }
         public bool isLoaded { get { return Rec != null && Rec.isLoaded; } }
         public bool IsValid() { return Rec != null; }
-        public int rootCount { get { return GetRootGameObjects().Length; } }
-        public GameObject[] GetRootGameObjects()
-        {
-            int h = _handle;
-            return Engine.objects.Where(g => !g._destroyed && !g._isPrefab && g.transform.parent == null && g._scene == h).ToArray();
-        }
         public static bool operator ==(Scene a, Scene b) { return a._handle == b._handle; }
         public static bool operator !=(Scene a, Scene b) { return a._handle != b._handle; }
         public override bool Equals(object o) { return o is Scene s && s._handle == _handle; }
@@ -178,25 +172,12 @@ namespace UnityEngine.SceneManagement
     {
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
         public static event UnityAction<Scene> sceneUnloaded;
-        public static event UnityAction<Scene, Scene> activeSceneChanged;
 
         /// <summary>Stand-in only: adds a scene to the build settings; its builder creates the scene's objects.</summary>
         public static void RegisterScene(string name, Action build) { Scenes.registered.Add(new KeyValuePair<string, Action>(name, build)); }
 
-        public static int sceneCount { get { return Scenes.loaded.Count; } }
-        public static int sceneCountInBuildSettings { get { return Scenes.registered.Count; } }
         public static Scene GetActiveScene() { return new Scene(Scenes.active == null ? 0 : Scenes.active.handle); }
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!scene.isLoaded) return false;
-            Scene old = GetActiveScene();
-            Scenes.active = Scenes.all[scene.handle];
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-        public static Scene GetSceneAt(int index) { return new Scene(Scenes.loaded[index].handle); }
         public static Scene GetSceneByName(string name) { var r = Scenes.loaded.FirstOrDefault(x => x.name == name); return new Scene(r == null ? 0 : r.handle); }
-        public static Scene GetSceneByBuildIndex(int index) { var r = Scenes.loaded.FirstOrDefault(x => x.buildIndex == index); return new Scene(r == null ? 0 : r.handle); }
 
         public static void LoadScene(int sceneBuildIndex) { LoadScene(sceneBuildIndex, LoadSceneMode.Single); }
         public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { Scenes.QueueLoad(sceneBuildIndex, mode); }
@@ -212,6 +193,6 @@ namespace UnityEngine.SceneManagement
 
         internal static void RaiseLoaded(Scene s, LoadSceneMode m) { sceneLoaded?.Invoke(s, m); }
         internal static void RaiseUnloaded(Scene s) { sceneUnloaded?.Invoke(s); }
-        internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; activeSceneChanged = null; }
+        internal static void ClearEvents() { sceneLoaded = null; sceneUnloaded = null; }
     }
 }

@@ -12,18 +12,13 @@ namespace UnityEngine
         public static float fixedDeltaTime { get; set; } = 0.02f;
         public static float maximumDeltaTime { get; set; } = 1f / 3f;
         public static float deltaTime { get { return _inFixed ? fixedDeltaTime : _deltaTime; } }
-        public static float smoothDeltaTime { get { return deltaTime; } }
         public static float unscaledDeltaTime { get { return _inFixed ? fixedDeltaTime : _unscaledDeltaTime; } }
         public static float fixedUnscaledDeltaTime { get { return fixedDeltaTime; } }
         public static float time { get { return _inFixed ? _fixedTime : _time; } }
-        public static float fixedTime { get { return _fixedTime; } }
         public static float unscaledTime { get { return _unscaledTime; } }
-        public static float fixedUnscaledTime { get { return _fixedUnscaled; } }
         public static float realtimeSinceStartup { get { return _unscaledTime; } }
-        public static float timeSinceLevelLoad { get { return _time - _levelLoadTime; } }
         public static int frameCount { get; private set; }
         public static bool inFixedTimeStep { get { return _inFixed; } }
-        public static int captureFramerate { get; set; }
 
         internal static void Reset()
         {

@@ -18,7 +18,6 @@ namespace UnityEngine
         public Vector3 localPosition { get { return _localPosition; } set { _localPosition = value; } }
         public Quaternion localRotation { get { return _localRotation; } set { _localRotation = value; } }
         public Vector3 localScale { get { return _localScale; } set { _localScale = value; } }
-        public Vector3 localEulerAngles { get { return _localRotation.eulerAngles; } set { _localRotation = Quaternion.Euler(value); } }
 
         public Vector3 position
         {
@@ -43,7 +42,6 @@ namespace UnityEngine
         public Transform parent { get { return _parent; } set { SetParent(value, true); } }
         public Transform root { get { Transform t = this; while (t._parent != null) t = t._parent; return t; } }
         public int childCount { get { return _children.Count; } }
-        public bool hasChanged { get; set; }
 
         public void SetParent(Transform parent) { SetParent(parent, true); }
         public void SetParent(Transform newParent, bool worldPositionStays)
@@ -68,15 +66,6 @@ namespace UnityEngine
 
         public Transform GetChild(int index) { return _children[index]; }
         public int GetSiblingIndex() { return _parent == null ? 0 : _parent._children.IndexOf(this); }
-        public void SetSiblingIndex(int index)
-        {
-            if (_parent == null) return;
-            _parent._children.Remove(this);
-            _parent._children.Insert(Mathf.Clamp(index, 0, _parent._children.Count), this);
-        }
-        public void SetAsFirstSibling() { SetSiblingIndex(0); }
-        public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-        public void DetachChildren() { foreach (Transform c in _children.ToArray()) c.SetParent(null); }
         public bool IsChildOf(Transform parent) { for (Transform t = this; t != null; t = t._parent) if (t == parent) return true; return false; }
 
         public Transform Find(string n)
@@ -91,7 +80,6 @@ namespace UnityEngine
             }
             return cur;
         }
-        [Obsolete] public Transform FindChild(string n) { return Find(n); }
 
         public Vector3 TransformPoint(Vector3 p)
         {
@@ -106,9 +94,6 @@ namespace UnityEngine
             return new Vector3(Div(v.x, _localScale.x), Div(v.y, _localScale.y), Div(v.z, _localScale.z));
         }
         public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-        public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-        public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(Vector3.zero); }
-        public Vector3 InverseTransformVector(Vector3 v) { return InverseTransformPoint(v) - InverseTransformPoint(Vector3.zero); }
 
         public void Translate(Vector3 translation) { Translate(translation, Space.Self); }
         public void Translate(Vector3 translation, Space relativeTo)
@@ -132,16 +117,9 @@ namespace UnityEngine
             if (relativeTo == Space.Self) localRotation = localRotation * Quaternion.AngleAxis(angle, axis);
             else rotation = Quaternion.AngleAxis(angle, axis) * rotation;
         }
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            Quaternion q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
         public void LookAt(Transform target) { LookAt(target.position, Vector3.up); }
         public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
         public void LookAt(Vector3 worldPosition, Vector3 worldUp) { rotation = Quaternion.LookRotation(worldPosition - position, worldUp); }
-        public void SetPositionAndRotation(Vector3 p, Quaternion r) { position = p; rotation = r; }
 
         public IEnumerator GetEnumerator() { return _children.ToArray().GetEnumerator(); }
     }
@@ -156,9 +134,6 @@ namespace UnityEngine
         public Vector2 pivot { get; set; } = new Vector2(0.5f, 0.5f);
         public Vector2 sizeDelta { get; set; } = new Vector2(100f, 100f);
         public Vector2 anchoredPosition { get { return localPosition; } set { localPosition = new Vector3(value.x, value.y, localPosition.z); } }
-        public Vector3 anchoredPosition3D { get { return localPosition; } set { localPosition = value; } }
-        public Vector2 offsetMin { get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); } }
-        public Vector2 offsetMax { get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); } }
         public Rect rect { get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); } }
 
         public void SetSizeWithCurrentAnchors(Axis axis, float size)

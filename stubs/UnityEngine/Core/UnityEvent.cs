@@ -39,15 +39,13 @@ namespace UnityEngine.Events
 
         public int GetPersistentEventCount() { return m_PersistentCalls.Count; }
         public Object GetPersistentTarget(int index) { return m_PersistentCalls[index].target; }
-        public string GetPersistentMethodName(int index) { return m_PersistentCalls[index].methodName; }
-        public void SetPersistentListenerState(int index, UnityEventCallState state) { m_PersistentCalls[index].callState = state; }
-        public void RemoveAllListeners() { Runtime.Clear(); }
 
         protected void AddDelegate(Delegate d) { if (d != null) Runtime.Add(d); }
         protected void RemoveDelegate(Delegate d) { int i = Runtime.LastIndexOf(d); if (i >= 0) Runtime.RemoveAt(i); }
 
         protected void InvokeAll(object[] args)
         {
+            Delegate[] runtime = Runtime.ToArray(); // like Unity, the whole call list is taken before any of it runs
             foreach (PersistentCall call in m_PersistentCalls.ToArray())
             {
                 if (call.callState == UnityEventCallState.Off || !Object.Alive(call.target) || string.IsNullOrEmpty(call.methodName)) continue;
@@ -56,7 +54,7 @@ namespace UnityEngine.Events
                 try { m.Invoke(call.target, callArgs); }
                 catch (TargetInvocationException e) { Debug.LogException(e.InnerException ?? e); }
             }
-            foreach (Delegate d in Runtime.ToArray())
+            foreach (Delegate d in runtime)
             {
                 try { d.DynamicInvoke(args); }
                 catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException ?? e).Throw(); }

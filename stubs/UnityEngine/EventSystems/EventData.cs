@@ -59,7 +59,6 @@ namespace UnityEngine.EventSystems
         public Vector2 pressPosition { get; set; }
         public float clickTime { get; set; }
         public int clickCount { get; set; }
-        public Vector2 scrollDelta { get; set; }
         public bool useDragThreshold { get; set; }
         public bool dragging { get; set; }
         public InputButton button { get; set; }
@@ -75,9 +74,6 @@ namespace UnityEngine.EventSystems
                 m_PointerPress = value;
             }
         }
-
-        public bool IsPointerMoving() { return delta.sqrMagnitude > 0f; }
-        public bool IsScrolling() { return scrollDelta.sqrMagnitude > 0f; }
 
         public override string ToString()
         {

@@ -22,7 +22,6 @@ namespace UnityEngine.EventSystems
             }
         }
 
-        [SerializeField] private GameObject m_FirstSelected;
         [SerializeField] private bool m_sendNavigationEvents = true;
         [SerializeField] private int m_DragThreshold = 10;
         private GameObject m_CurrentSelected;
@@ -30,10 +29,8 @@ namespace UnityEngine.EventSystems
         private readonly Dictionary<int, PointerEventData> m_Pointers = new Dictionary<int, PointerEventData>();
         private readonly HashSet<int> m_Pressed = new HashSet<int>();
 
-        public GameObject firstSelectedGameObject { get { return m_FirstSelected; } set { m_FirstSelected = value; } }
         public GameObject currentSelectedGameObject { get { return m_CurrentSelected; } }
         public bool sendNavigationEvents { get { return m_sendNavigationEvents; } set { m_sendNavigationEvents = value; } }
-        public int pixelDragThreshold { get { return m_DragThreshold; } set { m_DragThreshold = value; } }
         public bool alreadySelecting { get { return m_SelectionGuard; } }
 
         protected override void Awake()
@@ -52,12 +49,6 @@ namespace UnityEngine.EventSystems
         {
             m_EventSystems.Remove(this);
             base.OnDisable();
-        }
-
-        protected override void Start()
-        {
-            base.Start();
-            if (m_CurrentSelected == null && m_FirstSelected != null) SetSelectedGameObject(m_FirstSelected);
         }
 
         public void SetSelectedGameObject(GameObject selected) { SetSelectedGameObject(selected, new BaseEventData(this)); }

@@ -69,9 +69,6 @@ namespace UnityEngine
         public int length => m_Curve.Length;
         public Keyframe this[int index] => m_Curve[index];
 
-        public WrapMode preWrapMode { get => m_PreInfinity; set => m_PreInfinity = value; }
-        public WrapMode postWrapMode { get => m_PostInfinity; set => m_PostInfinity = value; }
-
         public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
@@ -104,22 +101,6 @@ namespace UnityEngine
             list.Insert(at, key);
             m_Curve = list.ToArray();
             return at;
-        }
-
-        public int MoveKey(int index, Keyframe key)
-        {
-            if (index < 0 || index >= m_Curve.Length) throw new ArgumentOutOfRangeException(nameof(index));
-            RemoveKey(index);
-            int at = AddKey(key);
-            return at >= 0 ? at : index;
-        }
-
-        public void RemoveKey(int index)
-        {
-            if (index < 0 || index >= m_Curve.Length) throw new ArgumentOutOfRangeException(nameof(index));
-            var list = new List<Keyframe>(m_Curve);
-            list.RemoveAt(index);
-            m_Curve = list.ToArray();
         }
 
         void SmoothTangentAt(int index)

@@ -27,27 +27,5 @@ namespace UnityEngine
             if (layer < 0 || layer >= 32) throw new ArgumentOutOfRangeException(nameof(layer));
             layerNames[layer] = name ?? "";
         }
-
-        public static string LayerToName(int layer) => layer >= 0 && layer < 32 ? layerNames[layer] ?? "" : "";
-
-        public static int NameToLayer(string layerName)
-        {
-            if (string.IsNullOrEmpty(layerName)) return -1;
-            for (int i = 0; i < 32; i++)
-                if (layerNames[i] == layerName) return i;
-            return -1;
-        }
-
-        public static int GetMask(params string[] layerNames)
-        {
-            if (layerNames == null) throw new ArgumentNullException(nameof(layerNames));
-            int mask = 0;
-            foreach (string name in layerNames)
-            {
-                int layer = NameToLayer(name);
-                if (layer != -1) mask |= 1 << layer;
-            }
-            return mask;
-        }
     }
 }

@@ -27,7 +27,6 @@ namespace UnityEngine
         public static float Log(float f, float p) => (float)Math.Log(f, p);
         public static float Log(float f) => (float)Math.Log(f);
         public static float Log10(float f) => (float)Math.Log10(f);
-        public static float Ceil(float f) => (float)Math.Ceiling(f);
         public static float Floor(float f) => (float)Math.Floor(f);
         public static float Round(float f) => (float)Math.Round(f);
         public static int CeilToInt(float f) => (int)Math.Ceiling(f);
@@ -182,68 +181,6 @@ namespace UnityEngine
         {
             target = current + DeltaAngle(current, target);
             return SmoothDamp(current, target, ref currentVelocity, smoothTime, maxSpeed, deltaTime);
-        }
-
-        public static bool IsPowerOfTwo(int value) => value > 0 && (value & (value - 1)) == 0;
-
-        public static int NextPowerOfTwo(int value)
-        {
-            if (value <= 0) return 0;
-            int p = 1;
-            while (p < value && p > 0) p <<= 1;
-            return p;
-        }
-
-        public static int ClosestPowerOfTwo(int value)
-        {
-            int next = NextPowerOfTwo(value);
-            int prev = next >> 1;
-            return next - value < value - prev ? next : (prev > 0 ? prev : next);
-        }
-
-        // Classic 2D gradient noise on a fixed permutation; result in [0, 1], 0.5 at integer lattice points.
-        static readonly int[] s_perm = BuildPermutation();
-
-        static int[] BuildPermutation()
-        {
-            var p = new int[512];
-            var rng = new System.Random(1234);
-            var basis = new int[256];
-            for (int i = 0; i < 256; i++) basis[i] = i;
-            for (int i = 255; i > 0; i--) { int j = rng.Next(i + 1); int t = basis[i]; basis[i] = basis[j]; basis[j] = t; }
-            for (int i = 0; i < 512; i++) p[i] = basis[i & 255];
-            return p;
-        }
-
-        static double Fade(double t) => t * t * t * (t * (t * 6 - 15) + 10);
-
-        static double Grad(int hash, double x, double y)
-        {
-            switch (hash & 7)
-            {
-                case 0: return x + y;
-                case 1: return -x + y;
-                case 2: return x - y;
-                case 3: return -x - y;
-                case 4: return x;
-                case 5: return -x;
-                case 6: return y;
-                default: return -y;
-            }
-        }
-
-        public static float PerlinNoise(float x, float y)
-        {
-            double fx = Math.Floor(x), fy = Math.Floor(y);
-            int xi = (int)((long)fx & 255), yi = (int)((long)fy & 255);
-            double dx = x - fx, dy = y - fy;
-            double u = Fade(dx), v = Fade(dy);
-            int aa = s_perm[s_perm[xi] + yi], ab = s_perm[s_perm[xi] + yi + 1];
-            int ba = s_perm[s_perm[xi + 1] + yi], bb = s_perm[s_perm[xi + 1] + yi + 1];
-            double x1 = Grad(aa, dx, dy) + u * (Grad(ba, dx - 1, dy) - Grad(aa, dx, dy));
-            double x2 = Grad(ab, dx, dy - 1) + u * (Grad(bb, dx - 1, dy - 1) - Grad(ab, dx, dy - 1));
-            double n = x1 + v * (x2 - x1);
-            return Clamp01((float)((n + 1.0) * 0.5));
         }
 
         // ToString helper for the math types: invariant culture, and no "-0.0" for values that round to zero.

@@ -105,15 +105,6 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
         }
 
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            double w = Math.Max(-1.0, Math.Min(1.0, q.w));
-            angle = (float)(2.0 * Math.Acos(w)) * Mathf.Rad2Deg;
-            double s = Math.Sqrt(1.0 - w * w);
-            axis = s < 1e-6 ? Vector3.right : new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
-        }
-
         // Unity order: rotate about z, then x, then y (q = qy * qx * qz).
         public static Quaternion Euler(float x, float y, float z)
         {
@@ -235,8 +226,6 @@ namespace UnityEngine
             float invs = 1f / s;
             return Normalize(new Quaternion(c.x * invs, c.y * invs, c.z * invs, s * 0.5f));
         }
-
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
 
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => LerpUnclamped(a, b, Mathf.Clamp01(t));
 

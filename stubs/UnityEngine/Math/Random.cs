@@ -46,19 +46,6 @@ namespace UnityEngine
             }
         }
 
-        public static Vector3 onUnitSphere
-        {
-            get
-            {
-                double z = s_rng.NextDouble() * 2.0 - 1.0;
-                double angle = s_rng.NextDouble() * 2.0 * Math.PI;
-                double r = Math.Sqrt(1.0 - z * z);
-                return new Vector3((float)(r * Math.Cos(angle)), (float)(r * Math.Sin(angle)), (float)z);
-            }
-        }
-
-        public static Vector3 insideUnitSphere => onUnitSphere * (float)Math.Pow(s_rng.NextDouble(), 1.0 / 3.0);
-
         public static Quaternion rotationUniform
         {
             get

@@ -10,7 +10,6 @@ namespace UnityEngine
 {
     public enum AnimatorControllerParameterType { Float = 1, Int = 3, Bool = 4, Trigger = 9 }
     public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-    public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
 
     public class AnimatorControllerParameter
     {
@@ -49,23 +48,12 @@ namespace UnityEngine
             int h = Animator.StringToHash(name);
             return h == _shortNameHash || h == _fullPathHash;
         }
-        public bool IsTag(string tag) { return _name != null && tag == _tag; }
         public int fullPathHash { get { return _fullPathHash; } }
         [Obsolete("Use AnimatorStateInfo.fullPathHash instead.")] public int nameHash { get { return _fullPathHash; } }
-        public int shortNameHash { get { return _shortNameHash; } }
         public float normalizedTime { get { return _normalizedTime; } }
         public float length { get { return _length; } }
         public float speed { get { return _speed; } }
-        public float speedMultiplier { get { return 1f; } }
-        public int tagHash { get { return Animator.StringToHash(_tag ?? ""); } }
         public bool loop { get { return _loop; } }
-    }
-
-    public class RuntimeAnimatorController : Object
-    {
-        // Stand-in only: the controller is art; builders name one (the state machine is the Animator's declaration).
-        public RuntimeAnimatorController() { name = ""; }
-        public RuntimeAnimatorController(string name) { this.name = name; }
     }
 
     public abstract class StateMachineBehaviour : ScriptableObject
@@ -73,10 +61,6 @@ namespace UnityEngine
         public virtual void OnStateEnter(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateUpdate(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
         public virtual void OnStateExit(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMove(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateIK(Animator animator, AnimatorStateInfo stateInfo, int layerIndex) { }
-        public virtual void OnStateMachineEnter(Animator animator, int stateMachinePathHash) { }
-        public virtual void OnStateMachineExit(Animator animator, int stateMachinePathHash) { }
     }
 
     public sealed class Animator : Behaviour
@@ -133,7 +117,6 @@ namespace UnityEngine
         private List<Param> _params = new List<Param>();
         private string _defaultState;
         private int _ownerId;
-        private RuntimeAnimatorController _controller;
         private float _speed = 1f;
         private AnimatorUpdateMode _updateMode;
 
@@ -208,16 +191,11 @@ namespace UnityEngine
         #endregion
 
         #region properties
-        public RuntimeAnimatorController runtimeAnimatorController { get { return _controller; } set { _controller = value; } }
         public bool isInitialized { get { return _initialized; } }
         public float speed { get { return _speed; } set { _speed = value; } }
         public AnimatorUpdateMode updateMode { get { return _updateMode; } set { _updateMode = value; } }
-        public AnimatorCullingMode cullingMode { get; set; }
-        public bool applyRootMotion { get; set; }
         public bool keepAnimatorControllerStateOnDisable { get; set; }
         public int layerCount { get { return 1; } }
-        public bool hasBoundPlayables { get { return _initialized; } }
-        public int parameterCount { get { return _params.Count; } }
         public AnimatorControllerParameter[] parameters
         {
             get
@@ -228,10 +206,6 @@ namespace UnityEngine
                 }).ToArray();
             }
         }
-        public AnimatorControllerParameter GetParameter(int index) { return parameters[index]; }
-        public string GetLayerName(int layerIndex) { return layerIndex == 0 ? BaseLayer : null; }
-        public int GetLayerIndex(string layerName) { return layerName == BaseLayer ? 0 : -1; }
-        public float GetLayerWeight(int layerIndex) { return layerIndex == 0 ? 1f : 0f; }
         #endregion
 
         #region parameters
@@ -329,8 +303,6 @@ namespace UnityEngine
             if (layerIndex != 0 || _current < 0 || _current >= _states.Count) return new AnimatorStateInfo();
             return new AnimatorStateInfo(_states[_current], _time, _speed);
         }
-        public AnimatorStateInfo GetNextAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo(); }
-        public bool IsInTransition(int layerIndex) { return false; }
 
         public void Play(string stateName) { Play(StringToHash(stateName), -1, float.NegativeInfinity); }
         public void Play(string stateName, int layer) { Play(StringToHash(stateName), layer, float.NegativeInfinity); }

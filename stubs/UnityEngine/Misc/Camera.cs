@@ -8,14 +8,6 @@ namespace UnityEngine
     public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
     public enum FullScreenMode { ExclusiveFullScreen = 0, FullScreenWindow = 1, MaximizedWindow = 2, Windowed = 3 }
 
-    public struct Resolution
-    {
-        public int width { get; set; }
-        public int height { get; set; }
-        public int refreshRate { get; set; }
-        public override string ToString() { return width + " x " + height + " @ " + refreshRate + "Hz"; }
-    }
-
     public static class Screen
     {
         private const int DefaultWidth = 1920, DefaultHeight = 1080;
@@ -31,12 +23,9 @@ namespace UnityEngine
 
         public static int width { get { return _width; } }
         public static int height { get { return _height; } }
-        public static float dpi { get { return 96f; } }
         public static bool fullScreen { get; set; } = true;
         public static FullScreenMode fullScreenMode { get; set; } = FullScreenMode.FullScreenWindow;
         public static int sleepTimeout { get; set; } = -2;
-        public static Resolution currentResolution { get { return new Resolution { width = _width, height = _height, refreshRate = 60 }; } }
-        public static Resolution[] resolutions { get { return new[] { currentResolution }; } }
 
         public static void SetResolution(int width, int height, bool fullscreen) { SetResolution(width, height, fullscreen, 0); }
         public static void SetResolution(int width, int height, bool fullscreen, int preferredRefreshRate)
@@ -65,8 +54,6 @@ namespace UnityEngine
 
         public static Camera main { get { return Live().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
         public static Camera current { get { return null; } }
-        public static Camera[] allCameras { get { return Live().ToArray(); } }
-        public static int allCamerasCount { get { return Live().Count(); } }
 
         public bool orthographic { get; set; }
         public float orthographicSize { get; set; } = 5f;
@@ -77,9 +64,6 @@ namespace UnityEngine
         public int cullingMask { get; set; } = -1;
         public CameraClearFlags clearFlags { get; set; } = CameraClearFlags.Skybox;
         public Color backgroundColor { get; set; } = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
-        public bool allowHDR { get; set; }
-        public bool allowMSAA { get; set; }
-        public Texture targetTexture { get; set; }
 
         public Rect rect { get { return _rect; } set { _rect = value; } }
         public Rect pixelRect
@@ -87,14 +71,11 @@ namespace UnityEngine
             get { return new Rect(_rect.x * Screen.width, _rect.y * Screen.height, _rect.width * Screen.width, _rect.height * Screen.height); }
             set { _rect = new Rect(value.x / Screen.width, value.y / Screen.height, value.width / Screen.width, value.height / Screen.height); }
         }
-        public int pixelWidth { get { return (int)pixelRect.width; } }
-        public int pixelHeight { get { return (int)pixelRect.height; } }
         public float aspect
         {
             get { return _aspect > 0f ? _aspect : pixelRect.height > 0f ? pixelRect.width / pixelRect.height : 1f; }
             set { _aspect = value; }
         }
-        public void ResetAspect() { _aspect = -1f; }
 
         #region conversions
         // Camera space here: x right, y up, z = distance along the camera's forward.

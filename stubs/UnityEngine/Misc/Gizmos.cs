@@ -15,7 +15,6 @@ namespace UnityEngine
         public static void DrawWireCube(Vector3 center, Vector3 size) { }
         public static void DrawIcon(Vector3 center, string name) { }
         public static void DrawIcon(Vector3 center, string name, bool allowScaling) { }
-        public static void DrawFrustum(Vector3 center, float fov, float maxRange, float minRange, float aspect) { }
     }
 
     public class GUIContent
@@ -79,21 +78,17 @@ namespace UnityEngine
         public static void BeginVertical(string style, params GUILayoutOption[] options) { }
         public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
         public static void EndVertical() { }
-        public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
-        public static void EndScrollView() { }
 
         public static void Label(string text, params GUILayoutOption[] options) { }
         public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
         public static void Label(GUIContent content, params GUILayoutOption[] options) { }
         public static void Box(string text, params GUILayoutOption[] options) { }
         public static void Space(float pixels) { }
-        public static void FlexibleSpace() { }
         public static bool Button(string text, params GUILayoutOption[] options) { return false; }
         public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
         public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
         public static string TextField(string text, params GUILayoutOption[] options) { return text; }
         public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return text; }
-        public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return value; }
 
         public static GUILayoutOption Width(float width) { return new GUILayoutOption("Width", width); }
         public static GUILayoutOption Height(float height) { return new GUILayoutOption("Height", height); }

@@ -11,19 +11,14 @@ namespace UnityEngine
     public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
     public enum TouchType { Direct = 0, Indirect = 1, Stylus = 2 }
     public enum CursorLockMode { None = 0, Locked = 1, Confined = 2 }
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
 
     public struct Touch
     {
         public int fingerId { get; set; }
         public Vector2 position { get; set; }
-        public Vector2 rawPosition { get; set; }
         public Vector2 deltaPosition { get; set; }
         public float deltaTime { get; set; }
-        public int tapCount { get; set; }
         public TouchPhase phase { get; set; }
-        public float pressure { get; set; }
-        public float maximumPossiblePressure { get; set; }
         public TouchType type { get; set; }
         public float radius { get; set; }
     }
@@ -51,7 +46,6 @@ namespace UnityEngine
         public static Vector2 mouseScrollDelta { get; set; }
         public static bool mousePresent { get; set; } = true;
         public static bool touchSupported { get; set; }
-        public static bool multiTouchEnabled { get; set; } = true;
         public static bool simulateMouseWithTouches { get; set; } = true;
 
         public static int touchCount { get { return _touches.Length; } }
@@ -63,10 +57,6 @@ namespace UnityEngine
         }
 
         public static bool GetMouseButton(int button) { return Held(button); }
-        public static bool GetMouseButtonDown(int button) { return Held(button) && !_prev[button]; }
-        public static bool GetMouseButtonUp(int button) { return InRange(button) && !_held[button] && _prev[button]; }
-        public static bool anyKey { get { return _held.Any(h => h); } }
-        public static bool anyKeyDown { get { return _held.Where((h, i) => h && !_prev[i]).Any(); } }
 
         private static bool InRange(int button) { return button >= 0 && button < _held.Length; }
         private static bool Held(int button)
@@ -88,14 +78,10 @@ namespace UnityEngine
 
         public static CursorLockMode lockState { get; set; }
         public static bool visible { get; set; } = true;
-        public static void SetCursor(Texture2D texture, Vector2 hotspot, CursorMode cursorMode) { }
     }
-
-    public enum CursorMode { Auto = 0, ForceSoftware = 1 }
 
     public static class SystemInfo
     {
-        public const string unsupportedIdentifier = "n/a";
         private static string _id;
 
         static SystemInfo() { PlayerLoop.reset += () => _id = null; }
@@ -114,14 +100,6 @@ namespace UnityEngine
             }
             set { _id = value; }
         }
-        public static string deviceName { get { return Environment.MachineName; } }
-        public static string deviceModel { get { return "PC"; } }
-        public static DeviceType deviceType { get { return DeviceType.Desktop; } }
-        public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-        public static int processorCount { get { return Environment.ProcessorCount; } }
-        public static int systemMemorySize { get { return (int)(GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024 * 1024)); } }
-        public static string graphicsDeviceName { get { return "Null Device"; } }
-        public static int graphicsMemorySize { get { return 0; } }
         public static bool supportsVibration { get { return false; } }
     }
 }

@@ -54,14 +54,6 @@ namespace UnityEngine
             return Overwrite(json, target);
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json)) return;
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (objectToOverwrite is Object o && IsEngineObject(o)) throw new ArgumentException("Engine types cannot be overwritten from JSON outside of the Editor.");
-            Overwrite(json, objectToOverwrite);
-        }
-
         private static object Overwrite(string json, object target)
         {
             try

@@ -5,9 +5,7 @@ using System.Collections.Generic;
 namespace UnityEngine
 {
     public enum ParticleSystemCurveMode { Constant = 0, Curve = 1, TwoCurves = 2, TwoConstants = 3 }
-    public enum ParticleSystemGradientMode { Color = 0, Gradient = 1, TwoColors = 2, TwoGradients = 3, RandomColor = 4 }
     public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
-    public enum ParticleSystemSimulationSpace { Local = 0, World = 1, Custom = 2 }
     public enum ParticleSystemShapeType
     {
         Sphere = 0, SphereShell = 1, Hemisphere = 2, HemisphereShell = 3, Cone = 4, Box = 5, Mesh = 6, ConeShell = 7, ConeVolume = 8,
@@ -32,12 +30,9 @@ namespace UnityEngine
 
             public ParticleSystemCurveMode mode { get { return m_Mode; } set { m_Mode = value; } }
             public float constant { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
-            public float constantMin { get { return m_ConstantMin; } set { m_ConstantMin = value; } }
             public float constantMax { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
             public AnimationCurve curve { get { return m_CurveMax; } set { m_CurveMax = value; } }
-            public AnimationCurve curveMin { get { return m_CurveMin; } set { m_CurveMin = value; } }
             public AnimationCurve curveMax { get { return m_CurveMax; } set { m_CurveMax = value; } }
-            public float curveMultiplier { get { return m_CurveMultiplier; } set { m_CurveMultiplier = value; } }
 
             public float Evaluate(float time) { return Evaluate(time, 1f); }
             public float Evaluate(float time, float lerpFactor)
@@ -56,53 +51,14 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant) { return new MinMaxCurve(constant); }
         }
 
-        public struct MinMaxGradient
-        {
-            private ParticleSystemGradientMode m_Mode;
-            private Color m_ColorMin, m_ColorMax;
-
-            public MinMaxGradient(Color color) : this() { m_Mode = ParticleSystemGradientMode.Color; m_ColorMax = color; }
-            public MinMaxGradient(Color min, Color max) : this() { m_Mode = ParticleSystemGradientMode.TwoColors; m_ColorMin = min; m_ColorMax = max; }
-
-            public ParticleSystemGradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
-            public Color color { get { return m_ColorMax; } set { m_ColorMax = value; } }
-            public Color colorMin { get { return m_ColorMin; } set { m_ColorMin = value; } }
-            public Color colorMax { get { return m_ColorMax; } set { m_ColorMax = value; } }
-            public Color Evaluate(float time) { return Evaluate(time, 1f); }
-            public Color Evaluate(float time, float lerpFactor) { return m_Mode == ParticleSystemGradientMode.TwoColors ? Color.Lerp(m_ColorMin, m_ColorMax, lerpFactor) : m_ColorMax; }
-
-            public static implicit operator MinMaxGradient(Color color) { return new MinMaxGradient(color); }
-        }
-
         public struct MainModule
         {
             private readonly ParticleSystem s;
             internal MainModule(ParticleSystem system) { s = system; }
             public float duration { get { return s._duration; } set { s._duration = Mathf.Max(0.05f, value); } }
             public bool loop { get { return s._loop; } set { s._loop = value; } }
-            public bool prewarm { get { return s._prewarm; } set { s._prewarm = value; } }
-            public MinMaxCurve startDelay { get { return s._startDelay; } set { s._startDelay = value; } }
             public MinMaxCurve startLifetime { get { return s._startLifetime; } set { s._startLifetime = value; } }
-            public float startLifetimeMultiplier { get { return s._startLifetime.constant; } set { s._startLifetime.constant = value; } }
-            public MinMaxCurve startSpeed { get { return s._startSpeed; } set { s._startSpeed = value; } }
-            public MinMaxCurve startSize { get { return s._startSize; } set { s._startSize = value; } }
-            public MinMaxCurve startRotation { get { return s._startRotation; } set { s._startRotation = value; } }
-            public MinMaxGradient startColor { get { return s._startColor; } set { s._startColor = value; } }
-            public MinMaxCurve gravityModifier { get { return s._gravityModifier; } set { s._gravityModifier = value; } }
-            public ParticleSystemSimulationSpace simulationSpace { get { return s._simulationSpace; } set { s._simulationSpace = value; } }
-            public float simulationSpeed { get { return s._simulationSpeed; } set { s._simulationSpeed = value; } }
-            public bool useUnscaledTime { get { return s._useUnscaledTime; } set { s._useUnscaledTime = value; } }
             public bool playOnAwake { get { return s._playOnAwake; } set { s._playOnAwake = value; } }
-            public int maxParticles { get { return s._maxParticles; } set { s._maxParticles = Mathf.Max(0, value); } }
-        }
-
-        public struct EmissionModule
-        {
-            private readonly ParticleSystem s;
-            internal EmissionModule(ParticleSystem system) { s = system; }
-            public bool enabled { get { return s._emissionEnabled; } set { s._emissionEnabled = value; } }
-            public MinMaxCurve rateOverTime { get { return s._rateOverTime; } set { s._rateOverTime = value; } }
-            public float rateOverTimeMultiplier { get { return s._rateOverTime.constant; } set { s._rateOverTime.constant = value; } }
         }
 
         public struct ShapeModule
@@ -112,7 +68,6 @@ namespace UnityEngine
             public bool enabled { get { return s._shapeEnabled; } set { s._shapeEnabled = value; } }
             public ParticleSystemShapeType shapeType { get { return s._shapeType; } set { s._shapeType = value; } }
             public float radius { get { return s._radius; } set { s._radius = value; } }
-            public float radiusThickness { get { return s._radiusThickness; } set { s._radiusThickness = value; } }
             public float arc { get { return s._arc; } set { s._arc = value; } }
             public float angle { get { return s._angle; } set { s._angle = value; } }
             public float length { get { return s._length; } set { s._length = value; } }
@@ -124,20 +79,16 @@ namespace UnityEngine
         private enum State { Stopped, Playing, Paused }
         private static readonly List<ParticleSystem> _all = new List<ParticleSystem>();
 
-        private float _duration = 5f, _simulationSpeed = 1f;
-        private bool _loop = true, _prewarm, _useUnscaledTime, _playOnAwake = true;
-        private MinMaxCurve _startDelay = 0f, _startLifetime = 5f, _startSpeed = 5f, _startSize = 1f, _startRotation = 0f, _gravityModifier = 0f;
-        private MinMaxGradient _startColor = Color.white;
-        private ParticleSystemSimulationSpace _simulationSpace;
+        private float _duration = 5f;
+        private bool _loop = true, _playOnAwake = true;
+        private MinMaxCurve _startDelay = 0f, _startLifetime = 5f;
         private int _maxParticles = 1000;
-        private bool _emissionEnabled = true;
         private MinMaxCurve _rateOverTime = 10f;
         private bool _shapeEnabled = true;
         private ParticleSystemShapeType _shapeType = ParticleSystemShapeType.Cone;
-        private float _radius = 1f, _radiusThickness = 1f, _arc = 360f, _angle = 25f, _length = 5f;
+        private float _radius = 1f, _arc = 360f, _angle = 25f, _length = 5f;
         private Vector3 _shapePosition, _shapeRotation, _shapeScale = Vector3.one;
         private uint _randomSeed;
-        private bool _useAutoRandomSeed = true;
 
         private int _ownerId;
         private State _state;
@@ -155,17 +106,13 @@ namespace UnityEngine
         public ParticleSystem() { _all.Add(this); }
 
         public MainModule main { get { return new MainModule(this); } }
-        public EmissionModule emission { get { return new EmissionModule(this); } }
         public ShapeModule shape { get { return new ShapeModule(this); } }
 
         public bool isPlaying { get { return _state == State.Playing; } }
         public bool isPaused { get { return _state == State.Paused; } }
-        public bool isStopped { get { return _state == State.Stopped; } }
         public bool isEmitting { get { return _state == State.Playing && _emitting; } }
-        public int particleCount { get { return _lives.Count; } }
         public float time { get { return _time; } set { _time = Mathf.Max(0f, value); } }
         public uint randomSeed { get { return _randomSeed; } set { _randomSeed = value; } }
-        public bool useAutoRandomSeed { get { return _useAutoRandomSeed; } set { _useAutoRandomSeed = value; } }
 
         private IEnumerable<ParticleSystem> Targets(bool withChildren)
         {
@@ -195,7 +142,7 @@ namespace UnityEngine
                 _lives.Add(_startLifetime.Evaluate(_duration > 0f ? Mathf.Clamp01(_time / _duration) : 0f, (float)_rng.NextDouble()));
         }
 
-        private void Seed() { _rng = new System.Random(_useAutoRandomSeed ? Environment.TickCount ^ GetInstanceID() : (int)_randomSeed); }
+        private void Seed() { _rng = new System.Random(Environment.TickCount ^ GetInstanceID()); }
 
         private void PlaySelf()
         {
@@ -233,7 +180,7 @@ namespace UnityEngine
             foreach (ParticleSystem p in _all.ToArray())
             {
                 if (p._destroyed) { _all.Remove(p); continue; }
-                if (p.isActiveAndEnabled && p._state != State.Paused) p.Tick((p._useUnscaledTime ? Time.unscaledDeltaTime : Time.deltaTime) * p._simulationSpeed);
+                if (p.isActiveAndEnabled && p._state != State.Paused) p.Tick(Time.deltaTime);
             }
         }
 
@@ -250,7 +197,7 @@ namespace UnityEngine
                 if (to > 0f)
                 {
                     if (!_loop) to = Mathf.Min(to, _duration);
-                    if (_emissionEnabled && to > from)
+                    if (to > from)
                     {
                         _emitDebt += _rateOverTime.Evaluate(Mathf.Clamp01(to / _duration), (float)_rng.NextDouble()) * (to - from);
                         int n = (int)_emitDebt;
@@ -267,6 +214,4 @@ namespace UnityEngine
             if (!_emitting && _lives.Count == 0) { _state = State.Stopped; _time = 0f; }
         }
     }
-
-    public sealed class ParticleSystemRenderer : Renderer { }
 }

@@ -6,7 +6,6 @@ using System.Linq;
 namespace UnityEngine
 {
     public enum SpriteDrawMode { Simple = 0, Sliced = 1, Tiled = 2 }
-    public enum SpriteMaskInteraction { None = 0, VisibleInsideMask = 1, VisibleOutsideMask = 2 }
 
     public sealed class Shader : Object
     {
@@ -20,7 +19,6 @@ namespace UnityEngine
             if (!_found.TryGetValue(name, out Shader s) || !Alive(s)) _found[name] = s = new Shader { name = name };
             return s;
         }
-        public static int PropertyToID(string name) { return Animator.StringToHash(name); }
     }
 
     public class Material : Object
@@ -45,23 +43,13 @@ namespace UnityEngine
         public Shader shader { get { return _shader; } set { _shader = value; } }
         public int renderQueue { get; set; } = 2000;
         public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-        public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 
-        public bool HasProperty(string name) { return _colors.ContainsKey(name) || _floats.ContainsKey(name) || _textures.ContainsKey(name); }
         public void SetColor(string name, Color value) { _colors[name] = value; }
         public Color GetColor(string name) { return _colors.TryGetValue(name, out Color c) ? c : new Color(0f, 0f, 0f, 0f); }
         public void SetFloat(string name, float value) { _floats[name] = value; }
         public float GetFloat(string name) { return _floats.TryGetValue(name, out float f) ? f : 0f; }
         public void SetInt(string name, int value) { _floats[name] = value; }
         public int GetInt(string name) { return (int)GetFloat(name); }
-        public void SetTexture(string name, Texture value) { _textures[name] = value; }
-        public Texture GetTexture(string name) { return _textures.TryGetValue(name, out Texture t) ? t : null; }
-        public void CopyPropertiesFromMaterial(Material mat)
-        {
-            _colors = new Dictionary<string, Color>(mat._colors);
-            _floats = new Dictionary<string, float>(mat._floats);
-            _textures = new Dictionary<string, Texture>(mat._textures);
-        }
     }
 
     public abstract class Renderer : Component
@@ -83,9 +71,6 @@ namespace UnityEngine
         public bool enabled { get { return _enabled; } set { _enabled = value; } }
         public bool isVisible { get { return _visibleFor != 0 && _visibleFor == GetInstanceID(); } }
         public int sortingOrder { get; set; }
-        public string sortingLayerName { get; set; } = "Default";
-        public int sortingLayerID { get; set; }
-        public int rendererPriority { get; set; }
 
         public Material sharedMaterial
         {
@@ -161,7 +146,6 @@ namespace UnityEngine
         public bool flipX { get; set; }
         public bool flipY { get; set; }
         public SpriteDrawMode drawMode { get; set; }
-        public SpriteMaskInteraction maskInteraction { get; set; }
         public Vector2 size
         {
             get { return _sizeSet ? _size : (Alive(_sprite) ? (Vector2)_sprite.bounds.size : Vector2.zero); }

@@ -26,7 +26,6 @@ namespace UnityEngine
             }
         }
         public byte[] bytes { get { return _bytes ?? (_bytes = Encoding.UTF8.GetBytes(_text)); } }
-        public long dataSize { get { return bytes.LongLength; } }
         public override string ToString() { return text; }
     }
 
@@ -117,8 +116,5 @@ namespace UnityEngine
             r.isDone = true;
             return r;
         }
-
-        public static void UnloadAsset(Object assetToUnload) { }
-        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation { progress = 1f, isDone = true }; }
     }
 }

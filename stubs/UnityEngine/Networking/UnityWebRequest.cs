@@ -38,7 +38,6 @@ namespace UnityEngine.Networking
 
     public sealed class DownloadHandlerBuffer : DownloadHandler
     {
-        public static string GetContent(UnityWebRequest www) { return www.downloadHandler == null ? null : www.downloadHandler.text; }
     }
 
     public class UploadHandler : IDisposable
@@ -128,9 +127,6 @@ namespace UnityEngine.Networking
         public Uri uri { get { return new Uri(url); } set { url = value.AbsoluteUri; } }
         public string method { get; set; }
         public int timeout { get; set; }
-        public int redirectLimit { get; set; } = 32;
-        public bool chunkedTransfer { get; set; }
-        public bool useHttpContinue { get; set; } = true;
         public DownloadHandler downloadHandler { get; set; }
         public UploadHandler uploadHandler { get; set; }
         public bool disposeDownloadHandlerOnDispose { get; set; } = true;
@@ -140,13 +136,7 @@ namespace UnityEngine.Networking
         public string error { get; private set; }
         public bool isDone { get; private set; }
         public bool isNetworkError { get; private set; }
-        public bool isHttpError { get { return !isNetworkError && responseCode >= 400; } }
         [Obsolete("UnityWebRequest.isError has been renamed to isNetworkError for clarity.")] public bool isError { get { return isNetworkError; } }
-        public bool isModifiable { get { return _task == null; } }
-        public float downloadProgress { get { return isDone ? 1f : _task == null ? -1f : 0f; } }
-        public float uploadProgress { get { return isDone || _task != null && uploadHandler == null ? 1f : _task == null ? -1f : 0f; } }
-        public ulong downloadedBytes { get { return downloadHandler?._data == null ? 0UL : (ulong)downloadHandler._data.Length; } }
-        public ulong uploadedBytes { get { return isDone && uploadHandler?.data != null ? (ulong)uploadHandler.data.Length : 0UL; } }
 
         public void SetRequestHeader(string name, string value)
         {
@@ -154,9 +144,6 @@ namespace UnityEngine.Networking
             if (string.IsNullOrEmpty(name)) throw new ArgumentException("Cannot set a Request Header with a null or empty name");
             _requestHeaders[name] = value;
         }
-        public string GetRequestHeader(string name) { return _requestHeaders.TryGetValue(name, out string v) ? v : ""; }
-        public string GetResponseHeader(string name) { return _responseHeaders != null && _responseHeaders.TryGetValue(name, out string v) ? v : null; }
-        public Dictionary<string, string> GetResponseHeaders() { return _responseHeaders == null ? null : new Dictionary<string, string>(_responseHeaders); }
 
         [Obsolete("Use SendWebRequest.  It returns a UnityWebRequestAsyncOperation which contains a reference to the WebRequest object.")]
         public AsyncOperation Send() { return SendWebRequest(); }
@@ -279,8 +266,5 @@ namespace UnityEngine.Networking
             if (disposeDownloadHandlerOnDispose) downloadHandler?.Dispose();
             if (disposeUploadHandlerOnDispose) uploadHandler?.Dispose();
         }
-
-        public static string EscapeURL(string s) { return s == null ? null : WWWForm.UrlEncode(Encoding.UTF8.GetBytes(s)); }
-        public static string UnEscapeURL(string s) { return s == null ? null : Uri.UnescapeDataString(s.Replace('+', ' ')); }
     }
 }

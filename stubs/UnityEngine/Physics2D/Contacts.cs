@@ -32,13 +32,6 @@ namespace UnityEngine
         public Transform transform { get { return gameObject == null ? null : gameObject.transform; } }
         public ContactPoint2D[] contacts { get { return (ContactPoint2D[])_contacts.Clone(); } }
         public Vector2 relativeVelocity { get { return _relativeVelocity; } }
-
-        public int GetContacts(ContactPoint2D[] contacts)
-        {
-            int n = Math.Min(contacts.Length, _contacts.Length);
-            Array.Copy(_contacts, contacts, n);
-            return n;
-        }
     }
 
     public struct RaycastHit2D

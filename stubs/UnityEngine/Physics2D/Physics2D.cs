@@ -8,7 +8,6 @@ namespace UnityEngine
     public static class Physics2D
     {
         public const int DefaultRaycastLayers = ~(1 << 2);
-        public const int AllLayers = ~0;
 
         private static readonly int[] _ignoreLayers = new int[32];
         private static readonly HashSet<long> _ignorePairs = new HashSet<long>();
@@ -108,12 +107,6 @@ namespace UnityEngine
             return hits.Count > 0 ? hits[0] : new RaycastHit2D();
         }
 
-        public static RaycastHit2D[] CircleCastAll(Vector2 origin, float radius, Vector2 direction, float distance = Mathf.Infinity,
-            int layerMask = DefaultRaycastLayers, float minDepth = Mathf.NegativeInfinity, float maxDepth = Mathf.Infinity)
-        {
-            return CastHits(Shape2D.Circle(origin, radius), direction, distance, layerMask, minDepth, maxDepth).ToArray();
-        }
-
         public static RaycastHit2D BoxCast(Vector2 origin, Vector2 size, float angle, Vector2 direction, float distance = Mathf.Infinity,
             int layerMask = DefaultRaycastLayers, float minDepth = Mathf.NegativeInfinity, float maxDepth = Mathf.Infinity)
         {
@@ -151,37 +144,6 @@ namespace UnityEngine
             return Candidates(layerMask, minDepth, maxDepth).Where(s => s.Contains(point)).Select(s => s.collider).ToArray();
         }
 
-        public static Collider2D OverlapCircle(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = Mathf.NegativeInfinity, float maxDepth = Mathf.Infinity)
-        {
-            return OverlapCircleAll(point, radius, layerMask, minDepth, maxDepth).FirstOrDefault();
-        }
-        public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask = DefaultRaycastLayers, float minDepth = Mathf.NegativeInfinity, float maxDepth = Mathf.Infinity)
-        {
-            return Overlapping(Shape2D.Circle(point, radius), layerMask, minDepth, maxDepth);
-        }
-        public static int OverlapCircleNonAlloc(Vector2 point, float radius, Collider2D[] results, int layerMask = DefaultRaycastLayers,
-            float minDepth = Mathf.NegativeInfinity, float maxDepth = Mathf.Infinity)
-        {
-            return Fill(OverlapCircleAll(point, radius, layerMask, minDepth, maxDepth), results);
-        }
-
-        public static Collider2D OverlapBox(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers,
-            float minDepth = Mathf.NegativeInfinity, float maxDepth = Mathf.Infinity)
-        {
-            return OverlapBoxAll(point, size, angle, layerMask, minDepth, maxDepth).FirstOrDefault();
-        }
-        public static Collider2D[] OverlapBoxAll(Vector2 point, Vector2 size, float angle, int layerMask = DefaultRaycastLayers,
-            float minDepth = Mathf.NegativeInfinity, float maxDepth = Mathf.Infinity)
-        {
-            return Overlapping(Shape2D.Box(point, size, angle), layerMask, minDepth, maxDepth);
-        }
-
-        private static Collider2D[] Overlapping(Shape2D query, int layerMask, float minDepth, float maxDepth)
-        {
-            return Candidates(layerMask, minDepth, maxDepth)
-                .Where(s => query.AabbOverlaps(s, 0f) && query.Touch(s, 0f, out Vector2 _, out float _, null))
-                .Select(s => s.collider).ToArray();
-        }
         #endregion
 
         #region helpers

@@ -122,7 +122,6 @@ namespace UnityEngine
             if (mode == ForceMode2D.Impulse) _velocity += force / _mass;
             else _force += force;
         }
-        public void AddRelativeForce(Vector2 relativeForce, ForceMode2D mode = ForceMode2D.Force) { AddForce(Rotate(relativeForce, rotation), mode); }
         public void AddForceAtPosition(Vector2 force, Vector2 position, ForceMode2D mode = ForceMode2D.Force)
         {
             if (_bodyType != RigidbodyType2D.Dynamic) return;

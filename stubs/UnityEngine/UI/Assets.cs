@@ -41,7 +41,6 @@ namespace UnityEngine
         }
 
         public Rect rect { get { return _rect; } }
-        public Rect textureRect { get { return _rect; } }
         public Texture2D texture { get { return _texture; } }
         public Vector2 pivot { get { return _pivot; } }
         public float pixelsPerUnit { get { return _pixelsPerUnit; } }

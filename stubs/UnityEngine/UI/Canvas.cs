@@ -21,18 +21,6 @@ namespace UnityEngine
         }
         public float referencePixelsPerUnit { get; set; } = 100f;
         public int sortingOrder { get; set; }
-        public bool overrideSorting { get; set; }
-        public bool pixelPerfect { get; set; }
-        public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
-        public Canvas rootCanvas
-        {
-            get
-            {
-                Canvas root = this;
-                foreach (Canvas c in GetComponentsInParent<Canvas>()) root = c;
-                return root;
-            }
-        }
     }
 
     public sealed class CanvasGroup : Behaviour
@@ -92,8 +80,6 @@ namespace UnityEngine
         private float _start, _duration;
         private bool _unscaled;
 
-        public bool cull { get; set; }
-
         public Color GetColor()
         {
             if (_duration <= 0f) return _to;
@@ -101,10 +87,6 @@ namespace UnityEngine
             return Color.Lerp(_from, _to, (now - _start) / _duration);
         }
         public void SetColor(Color color) { _from = _to = color; _duration = 0f; }
-        public float GetAlpha() { return GetColor().a; }
-        public void SetAlpha(float alpha) { Color c = GetColor(); c.a = alpha; SetColor(c); }
-        // The colour the renderer shows, times the CanvasGroup alpha above it.
-        public float GetInheritedAlpha() { return GetAlpha() * CanvasGroup.Alpha(gameObject); }
 
         internal void Fade(Color target, float duration, bool ignoreTimeScale, bool useAlpha, bool useRGB)
         {

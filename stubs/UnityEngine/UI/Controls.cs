@@ -142,14 +142,6 @@ namespace UnityEngine.UI
         public void UnregisterToggle(Toggle toggle) { m_Toggles.Remove(toggle); }
         public void RegisterToggle(Toggle toggle) { if (!m_Toggles.Contains(toggle)) m_Toggles.Add(toggle); }
         public bool AnyTogglesOn() { return m_Toggles.Any(t => t.isOn); }
-        public IEnumerable<Toggle> ActiveToggles() { return m_Toggles.Where(t => t.isOn); }
-        public void SetAllTogglesOff()
-        {
-            bool old = m_AllowSwitchOff;
-            m_AllowSwitchOff = true;
-            foreach (Toggle t in m_Toggles.ToArray()) t.isOn = false;
-            m_AllowSwitchOff = old;
-        }
     }
 
     public class Slider : Selectable, IDragHandler, IInitializePotentialDragHandler
@@ -157,8 +149,6 @@ namespace UnityEngine.UI
         public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
         [Serializable] public class SliderEvent : UnityEvent<float> { }
 
-        [SerializeField] private RectTransform m_FillRect;
-        [SerializeField] private RectTransform m_HandleRect;
         [SerializeField] private Direction m_Direction = Direction.LeftToRight;
         [SerializeField] private float m_MinValue = 0f;
         [SerializeField] private float m_MaxValue = 1f;
@@ -166,12 +156,10 @@ namespace UnityEngine.UI
         [SerializeField] protected float m_Value;
         [SerializeField] private SliderEvent m_OnValueChanged = new SliderEvent();
 
-        public RectTransform fillRect { get { return m_FillRect; } set { m_FillRect = value; UpdateVisuals(); } }
-        public RectTransform handleRect { get { return m_HandleRect; } set { m_HandleRect = value; UpdateVisuals(); } }
-        public Direction direction { get { return m_Direction; } set { m_Direction = value; UpdateVisuals(); } }
-        public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); UpdateVisuals(); } }
-        public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); UpdateVisuals(); } }
-        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); UpdateVisuals(); } }
+        public Direction direction { get { return m_Direction; } set { m_Direction = value; } }
+        public float minValue { get { return m_MinValue; } set { if (m_MinValue == value) return; m_MinValue = value; Set(m_Value); } }
+        public float maxValue { get { return m_MaxValue; } set { if (m_MaxValue == value) return; m_MaxValue = value; Set(m_Value); } }
+        public bool wholeNumbers { get { return m_WholeNumbers; } set { if (m_WholeNumbers == value) return; m_WholeNumbers = value; Set(m_Value); } }
         public virtual float value { get { return wholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value); } }
         public float normalizedValue
         {
@@ -188,7 +176,6 @@ namespace UnityEngine.UI
         {
             base.OnEnable();
             Set(m_Value, false);
-            UpdateVisuals();
         }
 
         protected void Set(float input) { Set(input, true); }
@@ -199,35 +186,14 @@ namespace UnityEngine.UI
             if (wholeNumbers) newValue = Mathf.Round(newValue);
             if (m_Value == newValue) return;
             m_Value = newValue;
-            UpdateVisuals();
             if (sendCallback) m_OnValueChanged.Invoke(newValue);
-        }
-
-        private void UpdateVisuals()
-        {
-            float n = reverseValue ? 1f - normalizedValue : normalizedValue;
-            if (m_FillRect != null)
-            {
-                Vector2 min = Vector2.zero, max = Vector2.one;
-                if (reverseValue) min[axis] = n; else max[axis] = n;
-                m_FillRect.anchorMin = min;
-                m_FillRect.anchorMax = max;
-            }
-            if (m_HandleRect != null)
-            {
-                Vector2 min = Vector2.zero, max = Vector2.one;
-                min[axis] = max[axis] = n;
-                m_HandleRect.anchorMin = min;
-                m_HandleRect.anchorMax = max;
-            }
         }
 
         private bool MayDrag(PointerEventData eventData) { return IsActive() && IsInteractable() && eventData.button == PointerEventData.InputButton.Left; }
 
         private void UpdateDrag(PointerEventData eventData)
         {
-            RectTransform clickRect = m_HandleRect != null && m_HandleRect.parent is RectTransform hp ? hp
-                : m_FillRect != null && m_FillRect.parent is RectTransform fp ? fp : transform as RectTransform;
+            RectTransform clickRect = transform as RectTransform;
             if (clickRect == null || clickRect.rect.size[axis] <= 0f) return;
             RectTransformUtility.ScreenToLocal(clickRect, eventData.position, out Vector2 local);
             float n = Mathf.Clamp01((local[axis] - clickRect.rect.min[axis]) / clickRect.rect.size[axis]);
@@ -308,9 +274,6 @@ namespace UnityEngine.UI
 
         [SerializeField] private RectTransform m_Template;
         [SerializeField] private Text m_CaptionText;
-        [SerializeField] private Image m_CaptionImage;
-        [SerializeField] private Text m_ItemText;
-        [SerializeField] private Image m_ItemImage;
         [SerializeField] private int m_Value;
         [SerializeField] private OptionDataList m_Options = new OptionDataList();
         [SerializeField] private DropdownEvent m_OnValueChanged = new DropdownEvent();
@@ -318,9 +281,6 @@ namespace UnityEngine.UI
 
         public RectTransform template { get { return m_Template; } set { m_Template = value; } }
         public Text captionText { get { return m_CaptionText; } set { m_CaptionText = value; RefreshShownValue(); } }
-        public Image captionImage { get { return m_CaptionImage; } set { m_CaptionImage = value; RefreshShownValue(); } }
-        public Text itemText { get { return m_ItemText; } set { m_ItemText = value; } }
-        public Image itemImage { get { return m_ItemImage; } set { m_ItemImage = value; } }
         public List<OptionData> options { get { return m_Options.options; } set { m_Options.options = value; RefreshShownValue(); } }
         public DropdownEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public int value
@@ -339,7 +299,6 @@ namespace UnityEngine.UI
         {
             base.Awake();
             m_Dropdown = null;
-            if (m_CaptionImage != null) m_CaptionImage.enabled = m_CaptionImage.sprite != null;
             if (m_Template != null) m_Template.gameObject.SetActive(false);
         }
 
@@ -359,17 +318,11 @@ namespace UnityEngine.UI
         {
             OptionData data = options.Count > 0 ? options[Mathf.Clamp(m_Value, 0, options.Count - 1)] : new OptionData();
             if (m_CaptionText != null) m_CaptionText.text = data.text ?? "";
-            if (m_CaptionImage != null)
-            {
-                m_CaptionImage.sprite = data.image;
-                m_CaptionImage.enabled = data.image != null;
-            }
         }
 
         public void AddOptions(List<OptionData> options) { this.options.AddRange(options); RefreshShownValue(); }
         public void AddOptions(List<string> options) { this.options.AddRange(options.Select(t => new OptionData(t))); RefreshShownValue(); }
         public void AddOptions(List<Sprite> options) { this.options.AddRange(options.Select(s => new OptionData(s))); RefreshShownValue(); }
-        public void ClearOptions() { options.Clear(); RefreshShownValue(); }
 
         public virtual void OnPointerClick(PointerEventData eventData) { Show(); }
         public virtual void OnSubmit(BaseEventData eventData) { Show(); }
@@ -381,7 +334,7 @@ namespace UnityEngine.UI
             if (!IsActive() || !IsInteractable() || m_Dropdown != null) return;
             m_Dropdown = new GameObject("Dropdown List", typeof(RectTransform));
             m_Dropdown.transform.SetParent(transform, false);
-            float height = m_ItemText != null ? m_ItemText.rectTransform.rect.height : (transform as RectTransform).rect.height;
+            float height = (transform as RectTransform).rect.height;
             var items = new List<Toggle>();
             for (int i = 0; i < options.Count; i++)
             {
@@ -442,18 +395,12 @@ namespace UnityEngine.UI
 
         [SerializeField] protected Text m_TextComponent;
         [SerializeField] protected Graphic m_Placeholder;
-        [SerializeField] private int m_CharacterLimit;
-        [SerializeField] private bool m_ReadOnly;
         [SerializeField] protected string m_Text = string.Empty;
         [SerializeField] private SubmitEvent m_OnEndEdit = new SubmitEvent();
         [SerializeField] private OnChangeEvent m_OnValueChanged = new OnChangeEvent();
         private bool m_AllowInput;
 
-        public Text textComponent { get { return m_TextComponent; } set { m_TextComponent = value; UpdateLabel(); } }
         public Graphic placeholder { get { return m_Placeholder; } set { m_Placeholder = value; UpdateLabel(); } }
-        public int characterLimit { get { return m_CharacterLimit; } set { m_CharacterLimit = Math.Max(0, value); text = m_Text; } }
-        public bool readOnly { get { return m_ReadOnly; } set { m_ReadOnly = value; } }
-        public SubmitEvent onEndEdit { get { return m_OnEndEdit; } set { m_OnEndEdit = value; } }
         public OnChangeEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public bool isFocused { get { return m_AllowInput; } }
         public string text
@@ -462,7 +409,6 @@ namespace UnityEngine.UI
             set
             {
                 string v = value ?? "";
-                if (m_CharacterLimit > 0 && v.Length > m_CharacterLimit) v = v.Substring(0, m_CharacterLimit);
                 if (m_Text == v) return;
                 m_Text = v;
                 UpdateLabel();

@@ -18,7 +18,6 @@ namespace UnityEngine.UI
         [SerializeField] private float m_Elasticity = 0.1f;
         [SerializeField] private bool m_Inertia = true;
         [SerializeField] private float m_DecelerationRate = 0.135f;
-        [SerializeField] private float m_ScrollSensitivity = 1f;
         [SerializeField] private RectTransform m_Viewport;
         [SerializeField] private ScrollRectEvent m_OnValueChanged = new ScrollRectEvent();
 
@@ -34,8 +33,6 @@ namespace UnityEngine.UI
         public MovementType movementType { get { return m_MovementType; } set { m_MovementType = value; } }
         public float elasticity { get { return m_Elasticity; } set { m_Elasticity = value; } }
         public bool inertia { get { return m_Inertia; } set { m_Inertia = value; } }
-        public float decelerationRate { get { return m_DecelerationRate; } set { m_DecelerationRate = value; } }
-        public float scrollSensitivity { get { return m_ScrollSensitivity; } set { m_ScrollSensitivity = value; } }
         public RectTransform viewport { get { return m_Viewport; } set { m_Viewport = value; } }
         public ScrollRectEvent onValueChanged { get { return m_OnValueChanged; } set { m_OnValueChanged = value; } }
         public Vector2 velocity { get { return m_Velocity; } set { m_Velocity = value; } }

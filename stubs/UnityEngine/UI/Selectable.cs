@@ -98,8 +98,6 @@ namespace UnityEngine.UI
 
         static Selectable() { PlayerLoop.reset += () => s_List.Clear(); }
 
-        public static List<Selectable> allSelectables { get { return s_List; } }
-
         [SerializeField] private Navigation m_Navigation = Navigation.defaultNavigation;
         [SerializeField] private Transition m_Transition = Transition.ColorTint;
         [SerializeField] private ColorBlock m_Colors = ColorBlock.defaultColorBlock;
@@ -115,7 +113,6 @@ namespace UnityEngine.UI
         public Transition transition { get { return m_Transition; } set { m_Transition = value; OnSetProperty(); } }
         public ColorBlock colors { get { return m_Colors; } set { m_Colors = value; OnSetProperty(); } }
         public SpriteState spriteState { get { return m_SpriteState; } set { m_SpriteState = value; OnSetProperty(); } }
-        public AnimationTriggers animationTriggers { get { return m_AnimationTriggers; } set { m_AnimationTriggers = value; OnSetProperty(); } }
         public Graphic targetGraphic { get { return m_TargetGraphic; } set { m_TargetGraphic = value; OnSetProperty(); } }
         public Image image { get { return m_TargetGraphic as Image; } set { m_TargetGraphic = value; } }
         public bool interactable
