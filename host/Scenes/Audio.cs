@@ -11,10 +11,12 @@ namespace Host
     public static partial class GameScenes
     {
         /// <summary>The game's mixer: music and sound effect groups, the volumes the options expose, and the snapshots the
-        /// managers and designers name (normal, paused, muffled for scene changes, music down, battle).</summary>
+        /// managers and designers name (normal, paused, muffled for scene changes, music down, battle). It runs on unscaled
+        /// time, so that its snapshots still change while the pause stops the game's time.</summary>
         public static AudioMixer BuildMixer()
         {
             AudioMixer mixer = AudioMixer.Create("MainMixer");
+            mixer.updateMode = AudioMixerUpdateMode.UnscaledTime;
             mixer.AddGroup("Music");
             mixer.AddGroup("SFX");
             mixer.ExposeParameter("MusicVolume", 0f);

@@ -36,14 +36,20 @@ namespace Host
             return manager;
         }
 
-        /// <summary>The PowerupManager with one child Powerup per (story event, max count, counts for the level);
-        /// the first levels cost the price table, later ones the manager's formula.</summary>
-        public static PowerupManager BuildPowerupManager(int[] prices, params (StoryEvent storyEvent, int max, bool countsForLevel)[] powerups)
+        /// <summary>The PowerupManager with one child Powerup per (story event, max count, counts for the level, counts as a
+        /// chest); the first levels cost the price table, later ones the manager's formula. The unlock show is a line in the
+        /// bottom panel that the manager fills with the powerup's character and description.</summary>
+        public static PowerupManager BuildPowerupManager(int[] prices, params (StoryEvent storyEvent, int max, bool countsForLevel, bool countsAsChest)[] powerups)
         {
             GameObject go = Build.Object("PowerupManager");
             go.SetActive(false);
             var manager = go.AddComponent<PowerupManager>();
-            Build.Set(manager, "_dialogueUnlockBase", Build.Object("UnlockDialogue", go.transform).AddComponent<DialogueController>());
+            var unlock = Build.Object("UnlockDialogue", go.transform).AddComponent<DialogueController>();
+            unlock.dialogues.Add(new Dialogue { requiredEvents = new StoryEvent[0], lines = new List<DialogueLine>
+            {
+                new DialogueLine { panelID = DialoguePanelID.Bottom, panelSide = DialogueSide.LeftSide, onBegin = new UnityEngine.Events.UnityEvent() }
+            } });
+            Build.Set(manager, "_dialogueUnlockBase", unlock);
             Build.Set(manager, "_dialogueAlreadyUnlocked", Build.Object("AlreadyUnlockedDialogue", go.transform).AddComponent<DialogueController>());
             Build.Set(manager, "preDefinedPrices", prices);
             manager.buyFadeFlash = Build.Object("BuyFlash", go.transform, typeof(RectTransform)).AddComponent<Image>().gameObject.AddComponent<Fade>();
@@ -53,7 +59,7 @@ namespace Host
             {
                 var powerup = Build.Object(p.storyEvent.ToString(), go.transform).AddComponent<Powerup>();
                 powerup.character = CombatCharacter(p.storyEvent);
-                Build.Set(powerup, "_startingState", new Powerup.State { unlockIds = new List<string>(), maxCount = p.max, countsForLevel = p.countsForLevel });
+                Build.Set(powerup, "_startingState", new Powerup.State { unlockIds = new List<string>(), maxCount = p.max, countsForLevel = p.countsForLevel, countsAsChest = p.countsAsChest });
             }
             go.SetActive(true);
             return manager;
@@ -80,7 +86,10 @@ namespace Host
             var character = ScriptableObject.CreateInstance<DialogueCharacter>();
             character.name = storyEvent.ToString();
             character.storyEvent = storyEvent;
+            character.characterNameID = storyEvent.ToString();
+            character.characterInfoID = storyEvent + ".Info";
             character.normalIcon = Build.Sprite(storyEvent + "Icon");
+            character.sprites = new[] { character.normalIcon };
             return character;
         }
 
@@ -148,6 +157,10 @@ namespace Host
             var info = go.AddComponent<HUDWeaponInformation>();
             info.img = Build.Object("Icon", go.transform, typeof(RectTransform)).AddComponent<Image>();
             info.title = Build.Object("Title", go.transform, typeof(RectTransform)).AddComponent<Text>();
+            GameObject ammo = Build.Object("AmmoBar", go.transform, typeof(RectTransform));
+            info.ammoFill = ammo.AddComponent<HUDFillBar>();
+            info.ammoFill.fillImg = Build.Object("Fill", ammo.transform, typeof(RectTransform)).AddComponent<Image>();
+            info.ammoFill.borderArea = (RectTransform)ammo.transform;
             go.SetActive(true);
             return info;
         }

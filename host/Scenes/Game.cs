@@ -1,6 +1,7 @@
 // Scene content for the game scene (scene 2, "InitGame"): the persistent managers of a play session (GameManager with the
 // player under it, SaveManager, MapManager with the map of the rooms, ScreenTransitionManager with its four transitions,
-// StoryManager, TeleportPointManager, CampMenuManager, the analytics), the HUD, the dialogue panels and the pause menu.
+// StoryManager, TeleportPointManager, CampMenuManager, PowerupManager, the analytics), the HUD, the dialogue panels and
+// the pause menu.
 using Dandara.Analytics;
 using UnityEngine;
 using UnityEngine.UI;
@@ -36,6 +37,15 @@ namespace Host
             PlayerController player = BuildPlayer(Vector2.zero);
             BuildCamera(root.transform);
 
+            // The powerups the game's code names: found in chests (the flasks), bought at the camps (they count for the level),
+            // or given once (the weapons' counter, the map, the shield, the stones).
+            PowerupManager powerups = BuildPowerupManager(new[] { 100, 200, 400, 800 },
+                (StoryEvent.PU_Health, 10, true, false), (StoryEvent.PU_Ammo, 10, true, false),
+                (StoryEvent.PU_HealthFlaskUpgrade, 5, true, false), (StoryEvent.PU_ManaFlaskUpgrade, 5, true, false),
+                (StoryEvent.PU_HealthFlask, 4, false, true), (StoryEvent.PU_ManaFlask, 4, false, true),
+                (StoryEvent.PU_ManaWeapon, 10, false, false), (StoryEvent.PU_Map, 1, false, false), (StoryEvent.PU_Shield, 1, false, false),
+                (StoryEvent.PU_Stone_Creation, 1, false, false), (StoryEvent.PU_Stone_Remembrance, 1, false, false),
+                (StoryEvent.PU_Stone_Intention, 1, false, false), (StoryEvent.PU_Stone_Dreams, 1, false, false));
             MapManager map = BuildMapManager();
             CampMenuManager camp = BuildCampMenu();
             GameObject extras = BuildSessionExtras();
@@ -56,7 +66,7 @@ namespace Host
             game.objectsToDeleteOnQuit = new[]
             {
                 save.gameObject, transitions.gameObject, story.gameObject, teleports.gameObject, analytics.gameObject,
-                map.gameObject, camp.gameObject, hud.gameObject, dialogues.gameObject, player.gameObject, extras,
+                map.gameObject, camp.gameObject, hud.gameObject, dialogues.gameObject, player.gameObject, extras, powerups.gameObject,
             };
         }
 

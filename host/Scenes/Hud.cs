@@ -1,5 +1,5 @@
-// Scene content for the interface: the HUD canvas (HUDManager with its banners and interact icons) and the dialogue
-// panels (DialogueManager with its top, bottom and centre panels), as the game scene holds them.
+// Scene content for the interface: the HUD canvas (HUDManager with the combat HUD, its banners, the boss bar and interact
+// icons) and the dialogue panels (DialogueManager with its top, bottom and centre panels), as the game scene holds them.
 using DialogueSystem;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,8 +8,8 @@ namespace Host
 {
     public static partial class GameScenes
     {
-        /// <summary>The HUD canvas: a group the HUDManager shows and hides, a small, a big and a boss banner (hidden until a
-        /// text is shown) and the icons the interactables ask for.</summary>
+        /// <summary>The HUD canvas: a group the HUDManager shows and hides (her hearts, money, weapon and ammo), a small, a big
+        /// and a boss banner (hidden until a text is shown), the boss bar and the icons the interactables ask for.</summary>
         public static HUDManager BuildHud()
         {
             GameObject canvas = Build.Object("HUDCanvas", null, typeof(RectTransform));
@@ -18,6 +18,9 @@ namespace Host
             var hud = canvas.AddComponent<HUDManager>();
             GameObject group = Build.Object("HUD", canvas.transform, typeof(RectTransform));
             Build.Set(hud, "_hud", group.AddComponent<CanvasGroup>());
+            BuildHealthHud(group.transform);
+            BuildMoneyHud(group.transform);
+            BuildWeaponHud(group.transform);
             Build.Set(hud, "_smallText", HudBanner("SmallText", canvas.transform, 0.3f, 2f));
             Build.Set(hud, "_bigText", HudBanner("BigText", canvas.transform, 0.5f, 3f));
             Build.Set(hud, "_bossText", HudBanner("BossText", canvas.transform, 0.5f, 3f));
@@ -27,6 +30,7 @@ namespace Host
                 new HUDManager.InteractIcon { id = HUDManager.InteractIconID.Door, icon = Build.Sprite("InteractDoor") },
                 new HUDManager.InteractIcon { id = HUDManager.InteractIconID.Talk, icon = Build.Sprite("InteractTalk") }
             });
+            BuildBossBar(hud);
             canvas.SetActive(true);
             return hud;
         }

@@ -60,6 +60,9 @@ namespace Host
 
             Button language = MenuButton("Language", options.transform, "Menu.Language");
             language.onClick.AddPersistentCall(menu, "ChangeMenu", menu.languageMenu);
+            var volume = options.AddComponent<VolumeController>();
+            volume.musicSlider = MenuSlider("Music", options.transform, volume, "SetMusicVolume");
+            volume.sfxSlider = MenuSlider("Effects", options.transform, volume, "SetSFXVolume");
             MenuButton("Back", options.transform, "Menu.Back").onClick.AddPersistentCall(menu, "ButtonBack");
             menu.optionsMenu.eventOn.AddPersistentCall(language, "Select");
             Button creditsBack = MenuButton("Back", credits.transform, "Menu.Back");
@@ -111,6 +114,18 @@ namespace Host
             Text text = Build.Object("Text", go.transform, typeof(RectTransform)).AddComponent<Text>();
             text.text = Translate.Get(translationID, name);
             return button;
+        }
+
+        /// <summary>A volume slider (0 to 1) placed as MenuButton places the buttons, so that a gamepad reaches it and moves it.</summary>
+        private static Slider MenuSlider(string name, Transform parent, VolumeController volume, string method)
+        {
+            int index = parent.childCount;
+            GameObject go = Build.Object(name + "Slider", parent, typeof(RectTransform));
+            go.transform.localPosition = new Vector3(0f, -60f * index, 0f);
+            var slider = go.AddComponent<Slider>();
+            slider.targetGraphic = go.AddComponent<Image>();
+            slider.onValueChanged.AddPersistentCall(volume, method);
+            return slider;
         }
 
         /// <summary>A save slot: its load button and info texts, the click feedback, the delete prompt (whose confirm button

@@ -143,6 +143,7 @@ namespace Host
         /// rests, and right by the camp the door to the road.</summary>
         public static void BuildRoomCamp()
         {
+            RoomMusic(Dandara.Audio.MusicID.CampTheme);
             Floor("Floor", new Vector2(0f, -2f), new Vector2(30f, 1f));
             Camp("Camp", new Vector2(-4f, -1.5f));
             RoomDoor("DoorToRoad", new Vector2(-3.5f, -1.5f), SpawnID.D1, RoomRoad);
@@ -151,9 +152,24 @@ namespace Host
         /// <summary>The village road: a floor, a ceiling to jump to and the door back to the camp.</summary>
         public static void BuildRoomRoad()
         {
+            RoomMusic(Dandara.Audio.MusicID.MainTheme);
             Floor("Floor", new Vector2(0f, -2f), new Vector2(30f, 1f));
             Floor("Ceiling", new Vector2(0f, 3.5f), new Vector2(30f, 1f));
             RoomDoor("DoorToCamp", new Vector2(-6f, -1.5f), SpawnID.D1, RoomCamp);
+        }
+
+        /// <summary>The room's music: a MusicChanger that crossfades to the track when the room starts.</summary>
+        private static void RoomMusic(Dandara.Audio.MusicID music)
+        {
+            GameObject go = Build.Object("RoomMusic");
+            go.SetActive(false);
+            var changer = go.AddComponent<Dandara.Audio.MusicChanger>();
+            changer.music = music;
+            changer.customTransition = new Dandara.Audio.MusicTransitionParameters
+            {
+                snapshotChangeTime = 1f, fadingType = Dandara.Audio.MusicTransitionParameters.FadeType.CrossFade, volumeFadeOutTime = 1f, volumeFadeTime = 1f,
+            };
+            go.SetActive(true);
         }
 
         private static void Floor(string name, Vector2 position, Vector2 size)

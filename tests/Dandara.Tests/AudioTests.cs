@@ -226,16 +226,20 @@ namespace Dandara.Tests
             Assert.DoesNotContain(GameObject.Find("MusicManager").transform.Find("Battle").GetComponents<AudioSource>(), s => s.isPlaying);
         }
 
-        private static void OptionsPanel(out Slider sfx, out Slider music)
+        // The menu's options, opened with a gamepad past the save warning; down from Language is the music slider.
+        private static Slider MenuMusicSlider()
         {
-            Events();
-            var panel = Inactive("Options");
-            var controller = panel.AddComponent<VolumeController>();
-            controller.sfxSlider = sfx = new GameObject("SFX", typeof(RectTransform)).AddComponent<Slider>();
-            controller.musicSlider = music = new GameObject("Music", typeof(RectTransform)).AddComponent<Slider>();
-            sfx.onValueChanged.AddPersistentCall(controller, "SetSFXVolume");
-            music.onValueChanged.AddPersistentCall(controller, "SetMusicVolume");
-            panel.SetActive(true);
+            Controller pad = ReInput.controllers.Joysticks.Count > 0 ? ReInput.controllers.Joysticks[0] : ReInput.controllers.AddJoystick("Xbox One Controller");
+            foreach (int action in new[] { RewiredConsts.Action.NextDialogue, RewiredConsts.Action.ToggleOptions })
+            {
+                ReInput.TapButton(0, action, pad);
+                Seconds(1f);
+            }
+            ReInput.SetAxis(0, RewiredConsts.Action.UIVertical, -1f, pad);
+            Frames(2);
+            ReInput.SetAxis(0, RewiredConsts.Action.UIVertical, 0f, pad);
+            Frames(2);
+            return EventSystem.current.currentSelectedGameObject.GetComponent<Slider>();
         }
 
         [Fact]
@@ -246,9 +250,8 @@ namespace Dandara.Tests
             Seconds(4.5f);
             Assert.Equal(MusicID.MainTheme, PersistentSingleton<MusicManager>.instance.GetCurrentMusic());
             Assert.True(Music("Main", "MainTheme_Intro").isPlaying);
-            OptionsPanel(out Slider sfx, out Slider music);
+            Slider music = MenuMusicSlider();
             Assert.Equal(1f, music.value);
-            EventSystem.current.SetSelectedGameObject(music.gameObject);
             for (int i = 0; i < 5; i++) EventSystem.current.Move(MoveDirection.Left);
             Frames(1);
             Assert.Equal(0.5f, music.value, 3);
@@ -260,8 +263,7 @@ namespace Dandara.Tests
             Seconds(4.5f);
             Assert.True(Mixer.GetFloat("MusicVolume", out db));
             Assert.Equal(-6.02f, db, 2);
-            OptionsPanel(out sfx, out music);
-            Assert.Equal(0.5f, music.value, 3);
+            Assert.Equal(0.5f, MenuMusicSlider().value, 3);
             Assert.Empty(PlayerLoop.exceptions);
         }
 

@@ -184,7 +184,7 @@ public class CombatTests : EngineTest
         GameScenes.BuildMoneyManager();
         HealthContainer enemy = Enemy("Enemy", 4f, 1f, 1, go => go.AddComponent<MoneyDropRandom>().amount = 27);
         HealthContainer boss = Enemy("Boss", -4f, 1f, 1, go => go.AddComponent<MoneyDropInstantGet>().amount = 100);
-        HUDScore score = GameScenes.BuildMoneyHud();
+        HUDScore score = GameScenes.BuildHud().GetComponentInChildren<HUDScore>();
         Frames(1);
 
         enemy.Change(1, HealthEffectType.Damage);
@@ -201,7 +201,7 @@ public class CombatTests : EngineTest
     private static PowerupManager Powerups()
     {
         new GameObject("EventSystem").AddComponent<EventSystem>();
-        return GameScenes.BuildPowerupManager(new[] { 100, 200 }, (StoryEvent.PU_ManaWeapon, 10, false), (StoryEvent.PU_Health, 2, true), (StoryEvent.PU_Ammo, 3, true));
+        return GameScenes.BuildPowerupManager(new[] { 100, 200 }, (StoryEvent.PU_ManaWeapon, 10, false, false), (StoryEvent.PU_Health, 2, true, false), (StoryEvent.PU_Ammo, 3, true, false));
     }
 
     [Fact]
@@ -211,7 +211,7 @@ public class CombatTests : EngineTest
         _player.Weapons.transform.SetParent(Gun.transform, false); // so that the weapons' modifiers attach to the gun
         _player.Weapons.availableWeaponSet.weapons = new[] { (StoryEvent.Weapon_Missile, 1), (StoryEvent.Weapon_Bounce, 3) }.Select(w =>
             GameScenes.BuildWeapon<ShotgunStyle>(w.Item1, s => (s.projectileToShoot, s.amountToShoot, s.angleOpening, s.whenToShoot) = (Bullet("Shot", 10f, 3f), w.Item2, 60f, ShotgunStyle.When.Begin))).ToArray();
-        HUDWeaponInformation info = GameScenes.BuildWeaponHud();
+        HUDWeaponInformation info = GameScenes.BuildHud().GetComponentInChildren<HUDWeaponInformation>();
 
         // The menu lists the unlocked weapons; pressing one equips it.
         StoryManager.instance.UnlockEvent(StoryEvent.Weapon_Bounce);
@@ -238,6 +238,8 @@ public class CombatTests : EngineTest
         ReInput.SetAxis(0, A.ChangeWeapon, -1f);
         Frames(2);
         Assert.Equal(StoryEvent.Weapon_Bounce, _player.Weapons.CurrentEquippedWeaponStoryEvent);
+        Seconds(1f); // the HUD's ammo bar follows her gun
+        Assert.Equal(Gun.ammo / Gun.maxAmmo, info.ammoFill.GetCurrentShownRate(), 2);
     }
 
     [Fact]
@@ -387,7 +389,7 @@ public class CombatTests : EngineTest
     [Fact]
     public void C4_HudHeartPerMaxHealthLitToCurrent()
     {
-        HUDHealth hud = GameScenes.BuildHealthHud();
+        HUDHealth hud = GameScenes.BuildHud().GetComponentInChildren<HUDHealth>();
         Frames(2);
         Assert.Equal(5, hud.GetComponentsInChildren<Switchable>().Count(h => h.IsOn()));
 

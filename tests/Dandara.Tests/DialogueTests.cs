@@ -297,7 +297,7 @@ public class DialogueTests : EngineTest
     }
 
     static void Powerups() =>
-        GameScenes.BuildPowerupManager(new[] { 10 }, (StoryEvent.PU_Health, 3, true), (StoryEvent.PU_Shield, 1, false)).GetPowerups()[1].addsToGlossary = false;
+        GameScenes.BuildPowerupManager(new[] { 10 }, (StoryEvent.PU_Health, 3, true, false), (StoryEvent.PU_Shield, 1, false, false)).GetPowerups()[1].addsToGlossary = false;
 
     // U7: a page per character and glossary powerup; tapping a page scrolls to it; pages fade and shrink off-centre.
     [Fact]

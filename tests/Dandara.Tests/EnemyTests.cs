@@ -422,7 +422,7 @@ public class EnemyTests : EngineTest
         Prefs();
         GameScenes.BuildCamera();
         new GameObject("StoryManager").AddComponent<StoryManager>();
-        HUDBossInfo bar = GameScenes.BuildBossBar(GameScenes.BuildHud());
+        HUDBossInfo bar = GameScenes.BuildHud().bossHealthInfo;
         GameObject grunt = Go("Grunt", 6f, 1f);
         grunt.AddComponent<HealthContainer>();
         grunt.SetActive(true);

@@ -199,6 +199,8 @@ namespace Dandara.Tests
         public void GoingThroughADoorChangesRoomAndSpawnsAtTheOtherSidesDoor()
         {
             PlayerController player = PlaySlot1();
+            Dandara.Audio.MusicManager music = PersistentSingleton<Dandara.Audio.MusicManager>.instance;
+            Assert.Equal(Dandara.Audio.MusicID.CampTheme, music.GetCurrentMusic());
             Assert.Equal("DoorToRoad", ((Component)player.GetInteractable()).name);
             Tap(A.Interact);
             Assert.True(player.IsLocked());
@@ -209,6 +211,7 @@ namespace Dandara.Tests
             Assert.Equal(Host.GameScenes.RoomCamp, Game.GetLastScene());
             Assert.Equal(Host.GameScenes.RoomRoad, Saved("Slot1").currentScene);
             Assert.True(Object.FindObjectOfType<Door>().skin.GetCurrentAnimatorStateInfo(0).IsName("Closed"));
+            Assert.Equal(Dandara.Audio.MusicID.MainTheme, music.GetCurrentMusic());
             Clean();
         }
 
@@ -246,6 +249,8 @@ namespace Dandara.Tests
             Assert.True(File.Exists(SlotFile("Slot1")));
             Assert.True(GameObject.Find("PausePanel").activeInHierarchy);
             Assert.Equal("ResumeButton", Selected.name);
+            Seconds(0.3f);
+            Assert.Equal("Paused", PersistentSingleton<Dandara.Audio.VolumeManager>.instance.mainVolumeMixer.currentSnapshot.name);
 
             Tap(A.Unpause);
             Assert.False(Game.IsPaused());
@@ -407,6 +412,12 @@ namespace Dandara.Tests
                 Tap(a);
             Assert.True(Dandara.Cheat.CheatMode.IsInCheatMode);
 
+            // Up buffs her: first invincible, then the map.
+            Tap(A.CheatUp);
+            Assert.True(player.Health.IsInvincibleForever());
+            Tap(A.CheatUp);
+            Assert.True(StoryManager.instance.GetEvent(StoryEvent.PU_Map));
+
             Tap(A.CheatRight);
             Assert.Equal("Village - Village road", GameObject.Find("RoomToGo").GetComponent<UnityEngine.UI.Text>().text);
             Tap(A.CheatUp);
@@ -423,6 +434,19 @@ namespace Dandara.Tests
             StatisticsManager stats = PersistentSingleton<StatisticsManager>.instance;
             Assert.Equal(1, stats.CurrentRunState.NScenes);
             Assert.Equal(2, stats.CurrentRunState.MaxScenes);
+            Assert.Equal(8, stats.CurrentRunState.MaxChests);
+
+            // A chest's flask, found with its unlock show (she waits while it shows), counts among the chests.
+            var chest = new GameObject("Chest").AddComponent<PowerupShowPlayer>();
+            (chest.powerupTypeEvent, chest.uniquePowerupID) = (StoryEvent.PU_HealthFlask, "Chest1");
+            chest.Unlock();
+            Seconds(1f);
+            Assert.True(player.IsLocked());
+            Assert.True(GameObject.Find("BottomPanelLeft").activeSelf);
+            Tap(A.NextDialogue);
+            Tap(A.NextDialogue);
+            Assert.False(player.IsLocked());
+            Assert.Equal(1, stats.CurrentRunState.NChests);
 
             Tap(A.Interact);
             Seconds(3f);

@@ -14,6 +14,14 @@ namespace Dandara.Tests
             return Build.Object(name, parent, typeof(RectTransform)).AddComponent<T>();
         }
 
+        /// <summary>The game scene's HUD, in a room with Dandara, whose hearts, money and weapon it shows.</summary>
+        private static HUDManager Hud()
+        {
+            GameScenes.DefineInput();
+            GameScenes.BuildArena();
+            return GameScenes.BuildHud();
+        }
+
         /// <summary>A button whose click runs a designer-wired method (a persistent call, as the inspector sets it).</summary>
         private static Button WiredButton(string name, Object target, string method)
         {
@@ -134,7 +142,7 @@ namespace Dandara.Tests
         public void HudProxyHidesAndShowsTheHudAndShowsBanners()
         {
             Ui<EventSystem>("EventSystem");
-            HUDManager hud = GameScenes.BuildHud();
+            HUDManager hud = Hud();
             var proxy = Build.Object("HUDProxy").AddComponent<HUDManagerProxy>();
             proxy.smallTextID = "HUD.CampDiscovered";
             proxy.bigTextID = "HUD.SaltCollected";
@@ -259,7 +267,7 @@ namespace Dandara.Tests
         [Fact]
         public void HudGivesIconsByIdAndHidesEverythingImmediately()
         {
-            HUDManager hud = GameScenes.BuildHud();
+            HUDManager hud = Hud();
             Frames(1);
             Assert.Equal("InteractDoor", hud.GetInteractIcon(HUDManager.InteractIconID.Door).name);
             Assert.Equal("InteractTalk", PersistentSingleton<HUDManager>.instance.GetInteractIcon(HUDManager.InteractIconID.Talk).name);
