@@ -178,7 +178,7 @@ namespace Dandara.Tests
             Assert.False(icon.gameObject.activeSelf);
 
             // A fresh powerup chest: she turns her back to open it, though opening uses it up.
-            GameScenes.BuildPowerupManager(new[] { 100 }, (StoryEvent.PU_Health, 2, true));
+            GameScenes.BuildPowerupManager(new[] { 100 }, (StoryEvent.PU_Health, 2, true, false));
             var boxGo = new GameObject("PowerupChest");
             boxGo.SetActive(false);
             boxGo.transform.position = new Vector3(0.2f, 0.5f, 0f);
