@@ -89,7 +89,6 @@ namespace Host
             character.characterNameID = storyEvent.ToString();
             character.characterInfoID = storyEvent + ".Info";
             character.normalIcon = Build.Sprite(storyEvent + "Icon");
-            character.sprites = new[] { character.normalIcon };
             return character;
         }
 

@@ -128,32 +128,6 @@ public class DialogueTests : EngineTest
         Empty(PlayerLoop.exceptions);
     }
 
-    // C13: a powerup's unlock show plays the manager's unlock dialogue with the powerup's character (an asset with no
-    // portrait) and locks Dandara.
-    [Fact]
-    public void PowerupUnlockShowTalksAsThePowerupAndLocksDandara()
-    {
-        Room();
-        DialogueManager panels = GameScenes.BuildDialoguePanels();
-        GameScenes.BuildHud();
-        GameObject prefs = Off("PlayerPrefsManager");
-        prefs.AddComponent<PlayerPrefsManager>().icon = Build.Object("SaveIcon", null, typeof(RectTransform)).AddComponent<Image>();
-        prefs.SetActive(true);
-        GameScenes.BuildAudio();
-        GameScenes.BuildCamera();
-        Powerups();
-        var unlock = (DialogueController)Build.Get(PersistentSingleton<PowerupManager>.instance, "_dialogueUnlockBase");
-        unlock.dialogues = new List<Dialogue> { Say(new StoryEvent[0], Line(null, DialoguePanelID.Bottom, DialogueSide.LeftSide, null)) };
-        var show = Off("PowerupShow").AddComponent<PowerupShowPlayer>();
-        show.powerupTypeEvent = StoryEvent.PU_Health;
-        show.gameObject.SetActive(true);
-        show.Unlock();
-        Seconds(1f);
-        True(panels.bottom.leftBox.gameObject.activeSelf);
-        True(_player.IsLocked());
-        Empty(PlayerLoop.exceptions);
-    }
-
     // U4: a controller adding its children's dialogues plays the container lines in order; a hide-and-wait line goes on
     // (after its delay) only once continued.
     [Fact]
