@@ -1,5 +1,5 @@
 // Scene content for the player: Dandara as the game scene holds her ("Player"-tagged: Jumper, HealthContainer, PlayerController,
-// her AmmoGun with a secondary tap shot, PlayerWeapons, the inventory with both flasks, and the sprite with DandaraFeedback,
+// her AmmoGun with a primary shot, a secondary tap shot and PlayerWeapons, the shield and parry, the inventory with both flasks, and the sprite with DandaraFeedback,
 // its interact icon, pose feedback, FlaskController and SpriteVanish), and the platforms of a room she stands and jumps on.
 using Dandara.Inventory;
 using DialogueSystem;
@@ -27,8 +27,11 @@ namespace Host
             player.transform.position = position;
             player.transform.rotation = Quaternion.Euler(0f, 0f, rotation);
 
+            // She never falls: knocked off a surface she floats and slows down until she jumps or lands.
             var body = player.AddComponent<Rigidbody2D>();
             body.isKinematic = true;
+            body.gravityScale = 0f;
+            body.drag = 3f;
             var collider = player.AddComponent<BoxCollider2D>();
             collider.size = new Vector2(0.6f, 1.2f);
             collider.offset = new Vector2(0f, 0.6f);
@@ -37,7 +40,8 @@ namespace Host
             Transform raycastOrigin = Build.Object("RaycastOrigin", player.transform).transform;
             raycastOrigin.localPosition = new Vector3(0f, 0.5f, 0f);
 
-            // The gun and its tap shot (a bouncing bullet), before the Jumper so that its recoil reaches the platforms.
+            // The gun, its primary shot (held Shoot or aim) and its tap shot (a bouncing bullet), before the Jumper so that its
+            // recoil reaches the platforms.
             GameObject gunGo = Build.Object("Gun", player.transform);
             gunGo.transform.localPosition = new Vector3(0f, 0.6f, 0f);
             var gun = gunGo.AddComponent<AmmoGun>();
@@ -48,6 +52,9 @@ namespace Host
             tapShot.projectileToClone = BuildPlayerBullet();
             tapShot.ammoCost = 3;
             tapShot.delayToWeapon = 0.3f;
+            var primary = Build.Object("PrimaryShot", gunGo.transform).AddComponent<RepeaterStyle>();
+            primary.shotsPerSecond = 5f;
+            primary.projectilePrefab = BuildPlayerProjectile<Projectile>("PlayerShot", 20f, 6f);
 
             var jumper = player.AddComponent<Jumper>();
             jumper.raycastOrigin = raycastOrigin;
@@ -69,9 +76,17 @@ namespace Host
             shield.ammoCostPerDefenseOffset = 1f;
             shield.ammoCostPerDefenseDamageMultiplier = 0f;
 
-            var weapons = Build.Object("Weapons", player.transform).AddComponent<PlayerWeapons>();
+            var parry = player.AddComponent<ParryController>();
+            parry.animator = Build.Object("Parry", player.transform).AddComponent<Animator>();
+
+            // Under the gun: a weapon's fire pattern finds its Gun in its parents.
+            var weapons = Build.Object("Weapons", gunGo.transform).AddComponent<PlayerWeapons>();
             weapons.availableWeaponSet = ScriptableObject.CreateInstance<AvailableWeaponSet>();
-            weapons.availableWeaponSet.weapons = new PlayerWeapons.Weapon[0];
+            weapons.availableWeaponSet.weapons = new[]
+            {
+                BuildWeapon<ShotgunStyle>(StoryEvent.Weapon_Bounce, s => (s.projectileToShoot, s.amountToShoot, s.angleOpening, s.whenToShoot) =
+                    (BuildPlayerProjectile<Projectile>("Pellet", 10f, 3f), 3, 60f, ShotgunStyle.When.Begin))
+            };
 
             GameObject inventory = Build.Object("Inventory", player.transform);
             inventory.AddComponent<InventoryItemFlask>().flaskType = FlaskController.FlaskType.HealthFlask;

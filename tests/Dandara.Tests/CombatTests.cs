@@ -28,6 +28,7 @@ public class CombatTests : EngineTest
         Make<Dandara.Input.InputModeManager>("InputMode", m => { m.touchScreenController = new GameObject("T"); m.mouseScreenController = new GameObject("M"); });
         GameScenes.BuildPlatform("Floor", new Vector2(0f, -0.25f), new Vector2(40f, 0.5f));
         _player = GameScenes.BuildPlayer(new Vector2(0f, 0.05f));
+        _player.Gun.GetComponentInChildren<RepeaterStyle>().gameObject.SetActive(false); // each job fires its own pattern
         Frames(2);
     }
 
@@ -217,7 +218,6 @@ public class CombatTests : EngineTest
     public void C12_ChosenWeaponFiresItsPatternAndHudShowsIt()
     {
         PowerupManager powerups = Powerups();
-        _player.Weapons.transform.SetParent(Gun.transform, false); // so that the weapons' modifiers attach to the gun
         _player.Weapons.availableWeaponSet.weapons = new[] { (StoryEvent.Weapon_Missile, 1), (StoryEvent.Weapon_Bounce, 3) }.Select(w =>
             GameScenes.BuildWeapon<ShotgunStyle>(w.Item1, s => (s.projectileToShoot, s.amountToShoot, s.angleOpening, s.whenToShoot) = (Bullet("Shot", 10f, 3f), w.Item2, 60f, ShotgunStyle.When.Begin))).ToArray();
         HUDWeaponInformation info = GameScenes.BuildHud().GetComponentInChildren<HUDWeaponInformation>();

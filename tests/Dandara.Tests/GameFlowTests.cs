@@ -447,6 +447,28 @@ namespace Dandara.Tests
         }
 
         [Fact]
+        public void AWeaponAltarGivesHerSetsWeaponUnderHerGunWithItsShow()
+        {
+            PlayerController player = PlaySlot1();
+            PlayerWeapons.Weapon given = player.Weapons.availableWeaponSet.weapons[0];
+            var altar = new GameObject("Altar");
+            altar.SetActive(false);
+            altar.transform.position = player.transform.position;
+            altar.AddComponent<BoxCollider2D>().isTrigger = true;
+            altar.AddComponent<WeaponAltar>().weaponChar = given.character;
+            Host.Build.Set(altar.GetComponent<WeaponAltar>(), "_storyEvent", StoryEvent.PU_ManaWeapon);
+            altar.SetActive(true);
+            Frames(2);
+
+            Tap(A.Interact);
+            Seconds(1f);
+            Assert.True(player.IsLocked());
+            Assert.Equal(given.character.storyEvent, player.Weapons.CurrentEquippedWeaponStoryEvent);
+            Assert.Same(player.Gun, Object.FindObjectOfType<ShotgunStyle>().GetComponentInParent<Gun>());
+            Clean();
+        }
+
+        [Fact]
         public void AchievementsPopUpAndStatisticsCountTheRun()
         {
             PlayerController player = PlaySlot1();

@@ -83,6 +83,8 @@ namespace Dandara.Tests
             Frames(10);
             Assert.False(_jumper.IsGrounded());
             Assert.True(_player.transform.position.y > 0.5f);
+            Seconds(3f); // she neither falls nor drifts away
+            Assert.InRange(_player.transform.position.y, 0.5f, 3f);
 
             Aim(A.JumpAimHorizontal, A.JumpAimVertical, 0f, -1f);
             Frames(2);
@@ -112,6 +114,7 @@ namespace Dandara.Tests
             Frames(2);
             Assert.True(_player.Gun.IsFiring());
             Assert.Equal(1f, _player.Gun.AimDirection.x, 2);
+            Assert.Single(Object.FindObjectsOfType<Projectile>()); // her primary shot
             Aim(A.ShootAimHorizontal, A.ShootAimVertical, 0f, 0f);
             Frames(2);
             Assert.False(_player.Gun.IsFiring());
@@ -283,6 +286,7 @@ namespace Dandara.Tests
             ReInput.SetButton(0, A.Shield, true);
             Frames(2);
             Assert.True(shield.IsDefending);
+            Assert.True(_player.GetComponent<ParryController>().IsParryLocked());
             _player.Health.Change(2, HealthEffectType.Damage);
             Frames(1);
             Assert.Equal(5, _player.Health.GetCurrentHealth());

@@ -22,7 +22,7 @@ namespace Dandara.Tests
                 PlayerController player = GameObject.FindGameObjectWithTag("Player")?.GetComponent<PlayerController>();
                 if (player == null || SceneManager.GetSceneByName("Village_Road").isLoaded == false) continue;
                 highest = Mathf.Max(highest, player.transform.position.y);
-                fired |= player.Gun.IsFiring();
+                fired |= UnityEngine.Object.FindObjectOfType<Projectile>() != null;
             }
 
             string[] loads = PlayerLoop.printed.Where(l => l.StartsWith("[scene] loading")).ToArray();
