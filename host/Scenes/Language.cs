@@ -71,9 +71,7 @@ namespace Host
 
         private static Button LanguageButton(string name, Transform parent, string translationID)
         {
-            int index = parent.childCount;
-            GameObject go = Build.Object(name + "Button", parent, typeof(RectTransform));
-            go.transform.localPosition = new Vector3(0f, -60f * index, 0f);
+            GameObject go = MenuRow(name + "Button", parent);
             var button = go.AddComponent<Button>();
             button.targetGraphic = go.AddComponent<Image>();
             LanguageText("Text", go.transform, 20).text = Translate.Get(translationID, name);

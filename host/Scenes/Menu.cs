@@ -103,11 +103,17 @@ namespace Host
             return switchable;
         }
 
+        /// <summary>The next row of a menu column, 60 below the one before, where a gamepad's navigation finds it.</summary>
+        private static GameObject MenuRow(string name, Transform parent)
+        {
+            GameObject go = Build.Object(name, parent, typeof(RectTransform));
+            go.transform.localPosition = new Vector3(0f, -60f * (parent.childCount - 1), 0f);
+            return go;
+        }
+
         private static Button MenuButton(string name, Transform parent, string translationID)
         {
-            int index = parent.childCount;
-            GameObject go = Build.Object(name + "Button", parent, typeof(RectTransform));
-            go.transform.localPosition = new Vector3(0f, -60f * index, 0f);
+            GameObject go = MenuRow(name + "Button", parent);
             var image = go.AddComponent<Image>();
             var button = go.AddComponent<Button>();
             button.targetGraphic = image;
@@ -119,9 +125,7 @@ namespace Host
         /// <summary>A volume slider (0 to 1) placed as MenuButton places the buttons, so that a gamepad reaches it and moves it.</summary>
         private static Slider MenuSlider(string name, Transform parent, VolumeController volume, string method)
         {
-            int index = parent.childCount;
-            GameObject go = Build.Object(name + "Slider", parent, typeof(RectTransform));
-            go.transform.localPosition = new Vector3(0f, -60f * index, 0f);
+            GameObject go = MenuRow(name + "Slider", parent);
             var slider = go.AddComponent<Slider>();
             slider.targetGraphic = go.AddComponent<Image>();
             slider.onValueChanged.AddPersistentCall(volume, method);

@@ -70,7 +70,7 @@ public class HealthChanger : MonoBehaviour
 
         IHealthContainer health = other.GetComponentInParent<IHealthContainer>();
         if (health == null || IsIgnored(health.gameObject)) { return; }
-        if (GameManager.instance != null && ((1 << health.gameObject.layer) & GameManager.instance.objectsThatNeverTakeDamage) != 0) { return; }
+        if (GameManager.instance != null && GameManager.instance.objectsThatNeverTakeDamage.Contains(health.gameObject.layer)) { return; }
         if (health.IsAlliedToPlayer() == _alliedToPlayer) { return; }
 
         if (health.Change(_amount, _type, this)) {

@@ -37,9 +37,10 @@ public class Transition : MonoBehaviour
         yield return new WaitForSecondsRealtime(_fadeInTime);
 
         GameManager gameManager = PersistentSingleton<GameManager>.instance;
-        if (gameManager != null && gameManager.GetPlayer() != null)
+        PlayerController player = gameManager != null ? gameManager.GetPlayer() : null;
+        if (player != null)
         {
-            gameManager.GetPlayer().KeepThroughRoomChange();
+            player.KeepThroughRoomChange();
         }
         AsyncOperation loading = SceneManager.LoadSceneAsync(scene, LoadSceneMode.Single);
         while (!loading.isDone)
