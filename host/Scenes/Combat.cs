@@ -38,19 +38,15 @@ namespace Host
 
         /// <summary>The PowerupManager with one child Powerup per (story event, max count, counts for the level, counts as a
         /// chest); the first levels cost the price table, later ones the manager's formula. The unlock show is a line in the
-        /// bottom panel that the manager fills with the powerup's character and description.</summary>
+        /// bottom panel that the manager fills with the powerup's character and description; a powerup already taken gets
+        /// a line of its own.</summary>
         public static PowerupManager BuildPowerupManager(int[] prices, params (StoryEvent storyEvent, int max, bool countsForLevel, bool countsAsChest)[] powerups)
         {
             GameObject go = Build.Object("PowerupManager");
             go.SetActive(false);
             var manager = go.AddComponent<PowerupManager>();
-            var unlock = Build.Object("UnlockDialogue", go.transform).AddComponent<DialogueController>();
-            unlock.dialogues.Add(new Dialogue { requiredEvents = new StoryEvent[0], lines = new List<DialogueLine>
-            {
-                new DialogueLine { panelID = DialoguePanelID.Bottom, panelSide = DialogueSide.LeftSide, onBegin = new UnityEngine.Events.UnityEvent() }
-            } });
-            Build.Set(manager, "_dialogueUnlockBase", unlock);
-            Build.Set(manager, "_dialogueAlreadyUnlocked", Build.Object("AlreadyUnlockedDialogue", go.transform).AddComponent<DialogueController>());
+            Build.Set(manager, "_dialogueUnlockBase", BottomLine("UnlockDialogue", go.transform, null));
+            Build.Set(manager, "_dialogueAlreadyUnlocked", BottomLine("AlreadyUnlockedDialogue", go.transform, "Powerup.AlreadyUnlocked"));
             Build.Set(manager, "preDefinedPrices", prices);
             manager.buyFadeFlash = Build.Object("BuyFlash", go.transform, typeof(RectTransform)).AddComponent<Image>().gameObject.AddComponent<Fade>();
             manager.notEnoughMoney = Build.Object("NotEnoughMoney", go.transform, typeof(RectTransform)).AddComponent<CanvasGroup>();
@@ -63,6 +59,17 @@ namespace Host
             }
             go.SetActive(true);
             return manager;
+        }
+
+        // A dialogue of one line in the bottom panel.
+        private static DialogueController BottomLine(string name, Transform parent, string textID)
+        {
+            var dialogue = Build.Object(name, parent).AddComponent<DialogueController>();
+            dialogue.dialogues.Add(new Dialogue { requiredEvents = new StoryEvent[0], lines = new List<DialogueLine>
+            {
+                new DialogueLine { panelID = DialoguePanelID.Bottom, panelSide = DialogueSide.LeftSide, textID = textID, onBegin = new UnityEngine.Events.UnityEvent() }
+            } });
+            return dialogue;
         }
 
         /// <summary>A pooled player projectile: flies straight and damages what is not allied to the player.</summary>

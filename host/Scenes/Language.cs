@@ -41,8 +41,9 @@ namespace Host
             GameObject content = Build.Object("Content", scroll.transform, typeof(RectTransform));
             scroll.GetComponent<ScrollRect>().content = (RectTransform)content.transform;
             snap._screensContainer = (RectTransform)content.transform;
-            snap.PrevButton = LanguageButton("Up", panel, "Up").gameObject;
-            snap.NextButton = LanguageButton("Down", panel, "Down").gameObject;
+            Button up = LanguageButton("Up", panel, "Up"), down = LanguageButton("Down", panel, "Down");
+            snap.PrevButton = up.gameObject;
+            snap.NextButton = down.gameObject;
             snap.enabled = false;
             scroll.SetActive(true);
 
@@ -64,7 +65,9 @@ namespace Host
 
             Button confirm = LanguageButton("Confirm", panel, "Menu.Confirm");
             confirm.onClick.AddPersistentCall(list, "ChangeLanguage");
-            LanguageButton("Back", panel, "Menu.Back").onClick.AddPersistentCall(menu, "ButtonBack");
+            Button back = LanguageButton("Back", panel, "Menu.Back");
+            back.onClick.AddPersistentCall(menu, "ButtonBack");
+            BackOnCancel(menu, panel.gameObject, up, down, confirm, back);
             menu.languageMenu.eventOn.AddPersistentCall(confirm, "Select");
             return list;
         }

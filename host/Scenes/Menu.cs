@@ -63,16 +63,21 @@ namespace Host
             var volume = options.AddComponent<VolumeController>();
             volume.musicSlider = MenuSlider("Music", options.transform, volume, "SetMusicVolume");
             volume.sfxSlider = MenuSlider("Effects", options.transform, volume, "SetSFXVolume");
-            MenuButton("Back", options.transform, "Menu.Back").onClick.AddPersistentCall(menu, "ButtonBack");
+            Button optionsBack = MenuButton("Back", options.transform, "Menu.Back");
+            optionsBack.onClick.AddPersistentCall(menu, "ButtonBack");
+            BackOnCancel(menu, options, language, volume.musicSlider, volume.sfxSlider, optionsBack);
             menu.optionsMenu.eventOn.AddPersistentCall(language, "Select");
             Button creditsBack = MenuButton("Back", credits.transform, "Menu.Back");
-            creditsBack.onClick.AddPersistentCall(menu, "ButtonBack");
+            creditsBack.gameObject.AddComponent<SelectableGroupCancelButton>();
+            BackOnCancel(menu, credits, creditsBack);
             menu.creditsMenu.eventOn.AddPersistentCall(creditsBack, "Select");
 
             GameSaveWidget first = null;
+            BackOnCancel(menu, load);
             foreach (string slot in SaveSlots)
             {
                 GameSaveWidget widget = SaveSlot(slot, load.transform);
+                widget.loadButton.gameObject.AddComponent<SelectableGroupItem>();
                 if (first == null) first = widget;
             }
             menu.loadMenu.eventOn.AddPersistentCall(first.loadButton, "Select");
@@ -101,6 +106,15 @@ namespace Host
             switchable.autoGetFromChidren = false;
             switchable.activatedWhenOn = new[] { panel };
             return switchable;
+        }
+
+        /// <summary>A menu panel that hears cancel: a vertical SelectableGroup of its rows, whose cancel goes back (ButtonBack).</summary>
+        private static void BackOnCancel(MainMenuManager menu, GameObject panel, params Selectable[] rows)
+        {
+            var group = panel.AddComponent<SelectableGroup>();
+            group.mode = SelectableGroup.GroupMode.Vertical;
+            group.OnCancelEvent.AddPersistentCall(menu, "ButtonBack");
+            foreach (Selectable row in rows) row.gameObject.AddComponent<SelectableGroupItem>();
         }
 
         /// <summary>The next row of a menu column, 60 below the one before, where a gamepad's navigation finds it.</summary>

@@ -211,6 +211,8 @@ namespace Host
             var character = ScriptableObject.CreateInstance<DialogueCharacter>();
             character.name = name;
             character.storyEvent = storyEvent;
+            character.characterNameID = storyEvent.ToString();
+            character.characterInfoID = storyEvent + ".Info";
             return character;
         }
 

@@ -144,6 +144,19 @@ namespace Dandara.Tests
         }
 
         [Fact]
+        public void CancelBacksOutOfTheFilesMenuToTheTitle()
+        {
+            MainMenuManager menu = ToTitleMenu();
+            Submit();
+            Tap(A.ToggleRemoveMode);
+            Tap(A.UICancel);
+            Assert.True(menu.titleMenu.IsOn());
+            Assert.False(menu.loadMenu.IsOn());
+            Assert.Equal(GameSaveWidget.GameSaveButtonBehaviour.Load, GameSaveWidget.CurrentBehaviour);
+            Clean();
+        }
+
+        [Fact]
         public void ChoosingASlotCarriesItIntoTheGameScene()
         {
             ToTitleMenu();
@@ -481,9 +494,19 @@ namespace Dandara.Tests
             var chest = new GameObject("Chest").AddComponent<PowerupShowPlayer>();
             (chest.powerupTypeEvent, chest.uniquePowerupID) = (StoryEvent.PU_HealthFlask, "Chest1");
             chest.Unlock();
-            Seconds(1f);
+            Seconds(3f);
             Assert.True(player.IsLocked());
-            Assert.True(GameObject.Find("BottomPanelLeft").activeSelf);
+            DialogueSystem.DialogueBox box = GameObject.Find("BottomPanelLeft").GetComponent<DialogueSystem.DialogueBox>();
+            Assert.Equal(("Health flask", "Drink it to heal. Rest at a camp to refill it."), (box.nameText.text, box.dialogueText.text));
+            Tap(A.NextDialogue);
+            Tap(A.NextDialogue);
+            Assert.False(player.IsLocked());
+            Assert.Equal(1, stats.CurrentRunState.NChests);
+
+            // The same chest again: the already-unlocked line, and nothing counted twice.
+            chest.Unlock();
+            Seconds(2f);
+            Assert.Equal("You already have this.", box.dialogueText.text);
             Tap(A.NextDialogue);
             Tap(A.NextDialogue);
             Assert.False(player.IsLocked());
