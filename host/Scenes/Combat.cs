@@ -90,11 +90,7 @@ namespace Host
         // The character (name, icon) of a powerup or weapon.
         private static DialogueCharacter CombatCharacter(StoryEvent storyEvent)
         {
-            var character = ScriptableObject.CreateInstance<DialogueCharacter>();
-            character.name = storyEvent.ToString();
-            character.storyEvent = storyEvent;
-            character.characterNameID = storyEvent.ToString();
-            character.characterInfoID = storyEvent + ".Info";
+            DialogueCharacter character = Character(storyEvent.ToString(), storyEvent);
             character.normalIcon = Build.Sprite(storyEvent + "Icon");
             return character;
         }

@@ -206,6 +206,7 @@ namespace Host
             return shot;
         }
 
+        // A character named by its story event: name ID = the event, info ID = the event + ".Info".
         private static DialogueCharacter Character(string name, StoryEvent storyEvent)
         {
             var character = ScriptableObject.CreateInstance<DialogueCharacter>();

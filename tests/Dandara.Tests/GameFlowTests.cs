@@ -497,6 +497,7 @@ namespace Dandara.Tests
             Seconds(3f);
             Assert.True(player.IsLocked());
             DialogueSystem.DialogueBox box = GameObject.Find("BottomPanelLeft").GetComponent<DialogueSystem.DialogueBox>();
+            Assert.True(box.gameObject.activeSelf);
             Assert.Equal(("Health flask", "Drink it to heal. Rest at a camp to refill it."), (box.nameText.text, box.dialogueText.text));
             Tap(A.NextDialogue);
             Tap(A.NextDialogue);
