@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
+using System.Globalization;
 
 namespace Dandara.Analytics
 {
@@ -60,17 +61,17 @@ namespace Dandara.Analytics
             {
                 case RoomViewStyle.MoneyLost:
                     {
-                        factor = GetFactor(float.Parse(room_info.avg_money_diff));
+                        factor = GetFactor(float.Parse(room_info.avg_money_diff, CultureInfo.InvariantCulture));
                     }
                     break;
                 case RoomViewStyle.AmmoLost:
                     {
-                        factor = GetFactor(float.Parse(room_info.avg_ammo_diff));
+                        factor = GetFactor(float.Parse(room_info.avg_ammo_diff, CultureInfo.InvariantCulture));
                     }
                     break;
                 case RoomViewStyle.HealthLost:
                     {
-                        factor = GetFactor(float.Parse(room_info.avg_health_diff));
+                        factor = GetFactor(float.Parse(room_info.avg_health_diff, CultureInfo.InvariantCulture));
                     }
                     break;
                 default:
