@@ -1,3 +1,4 @@
+using System.Globalization;
 using UnityEngine;
 
 namespace Dandara.Analytics
@@ -37,7 +38,7 @@ namespace Dandara.Analytics
             }
 
             from = map.transform.InverseTransformPoint(fromRoom.transform.position);
-            float scale = (float.Parse(transition_info.user_count) / float.Parse(generalInfo.user_count));
+            float scale = (float.Parse(transition_info.user_count, CultureInfo.InvariantCulture) / float.Parse(generalInfo.user_count, CultureInfo.InvariantCulture));
 
             if (posRoom != "quit")
             {
@@ -61,7 +62,7 @@ namespace Dandara.Analytics
             }
             _arrow.SetFromTo(from, to);
             _arrow.SetWidth(scale);
-            Color color = Color.Lerp(Color.red, Color.white, float.Parse(transition_info.avg_health) / 3);
+            Color color = Color.Lerp(Color.red, Color.white, float.Parse(transition_info.avg_health, CultureInfo.InvariantCulture) / 3);
             _arrow.SetColor(color);
 
 
