@@ -48,7 +48,7 @@ public class DramaticZoomController : MonoBehaviour
         DoZoom();
 
         DOVirtual.DelayedCall(timeAfterZoom, whatToDo);
-        DOVirtual.DelayedCall(timeAfterExecutingFunction, UndoZoom);
+        DOVirtual.DelayedCall(timeAfterZoom + timeAfterExecutingFunction, UndoZoom);
     }
 
     protected virtual IEnumerator ZoomFunctionRoutine(TweenCallback whatToDo)
