@@ -67,7 +67,8 @@ public class FlaskController : MonoBehaviour
 
         var feedbackToUse = GetFlaskFeedback(type);
 
-        anim.SetTrigger(feedbackToUse.AnimationTriggerHash);
+        if (feedbackToUse != null)
+            anim.SetTrigger(feedbackToUse.AnimationTriggerHash);
         waitingForEndFlask = true;
         yield return new WaitForSeconds(timeToReallyUseFlask);
 
