@@ -167,8 +167,11 @@ public abstract class CheckBounds : MonoBehaviour {
 	}
 
 	protected void UpdateInBounds(bool toWhat) {
-		if (toWhat == _isInBounds || locked)
+		if (toWhat == _isInBounds || locked) {
+			if (toWhat == _isInBounds && delayRoutine != null)
+				ClearDelayRoutine();
 			return;
+		}
 
 		if (toWhat && needsDirectRaycastAsWell) {
 			if (!RaycastPointsToTarget())
