@@ -43,7 +43,7 @@ public class CircleAroundGunProjectile : Projectile {
 				break;
 
 			case AddSpeedStyle.AngularVelocity:
-				_nowAngularVelocity += addSpeed * Perimeter / angularVelocity;
+				_nowAngularVelocity += Mathf.Sign(angularVelocity) * addSpeed * 360f / Perimeter;
 				break;
 
 			default:
@@ -107,9 +107,9 @@ public class CircleAroundGunProjectile : Projectile {
 
 		Vector3 pos = this.transform.position;
 
-		pos.x = this.origin.transform.position.x + _nowRadius * Mathf.Cos(posCircle * Mathf.Deg2Rad);
+		pos.x = this.origin.shootFrom.position.x + _nowRadius * Mathf.Cos(posCircle * Mathf.Deg2Rad);
 
-		pos.y = this.origin.transform.position.y + _nowRadius * Mathf.Sin(posCircle * Mathf.Deg2Rad);
+		pos.y = this.origin.shootFrom.position.y + _nowRadius * Mathf.Sin(posCircle * Mathf.Deg2Rad);
 
 		Vector3 move = Vector3.zero;
 
