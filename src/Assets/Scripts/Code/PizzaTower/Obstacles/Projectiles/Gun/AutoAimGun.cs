@@ -31,6 +31,7 @@ public class AutoAimGun : Gun {
 
     private Animator _autoAimReticule;
     private IHealthContainer _autoAimTarget = null;
+    private IHealthContainer _autoAimLockedTarget = null;
     private bool _autoAimDirectOnUpdate = false;
 
     public override void Awake() {
@@ -207,8 +208,15 @@ public class AutoAimGun : Gun {
 
     public void AutoAimLateUpdate() {
         if (_autoAimTarget != null && !_autoAimTarget.Equals(null)) {
-            if (_autoAimReticule == null) {
+            if (_autoAimReticule == null)
                 _autoAimReticule = (Animator)Instantiate(autoAimReticulePrefab);
+
+            if (_autoAimLockedTarget != _autoAimTarget) {
+                if (_autoAimLockedTarget != null) {
+                    _autoAimLockedTarget.OnDie -= OnAutoAimTargetDie;
+                    _autoAimLockedTarget.OnJustBeenDisabled -= OnAutoAimTargetDisabled;
+                }
+                _autoAimLockedTarget = _autoAimTarget;
                 if (OnLockTarget != null)
                     OnLockTarget(_autoAimTarget);
 
@@ -230,6 +238,7 @@ public class AutoAimGun : Gun {
 
             _autoAimReticule.SetTrigger(autoAimReticuleDestroyTriggerHash);
             _autoAimReticule = null;
+            _autoAimLockedTarget = null;
         }
     }
 
