@@ -75,6 +75,9 @@ public class ConstantShake : MonoBehaviour {
 		Vector3 shake = GetShake();
 		for(int i = 0, iMax = toShake.Length; i < iMax; i++) {
 			Transform t = toShake[i];
+			if(t == null) {
+				continue;
+			}
 			Vector3 basePosition = initialPosition[i];
 			if(useGlobalPosition) {
 				t.position = shake + basePosition;
