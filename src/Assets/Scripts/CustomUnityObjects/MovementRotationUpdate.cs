@@ -12,6 +12,10 @@ public class MovementRotationUpdate : MovementRotation {
 
         Vector3 endPos = GetDestinationPosition();
         Vector3 endRot = GetDestinationRotation().eulerAngles;
+        endRot = originalRotation + new Vector3(
+            Mathf.DeltaAngle(originalRotation.x, endRot.x),
+            Mathf.DeltaAngle(originalRotation.y, endRot.y),
+            Mathf.DeltaAngle(originalRotation.z, endRot.z));
 
         Vector3 currentPos = Vector3.LerpUnclamped(originalPosition, endPos, currentRatioMovement);
         Vector3 currentRot = Vector3.LerpUnclamped(originalRotation, endRot, currentRatioMovement);
