@@ -31,6 +31,7 @@ public class Oscillator : MonoBehaviour {
 		Vector3 diff = Vector3.zero;
 		diff.y = verticalAmplitude * Mathf.Sin(time * verticalFrequency * Mathf.PI * 2);
 		diff.x = horizontalAmplitude * Mathf.Sin(time * horizontalFrequency * Mathf.PI * 2);
+		bool wasNull = toOscillateLeaveNullForSelf == null;
 		if (toOscillateLeaveNullForSelf == null)
       {
 			toOscillateLeaveNullForSelf = this.transform;
@@ -60,6 +61,8 @@ public class Oscillator : MonoBehaviour {
 			Gizmos.DrawLine(toOscillateLeaveNullForSelf.position, toOscillateLeaveNullForSelf.position + Vector3.up * verticalAmplitude);
 			Gizmos.DrawLine(toOscillateLeaveNullForSelf.position, toOscillateLeaveNullForSelf.position + Vector3.down * verticalAmplitude);
 		}
+		if (wasNull)
+			toOscillateLeaveNullForSelf = null;
 	}
     private void Awake()
     {
