@@ -51,7 +51,7 @@ public class PlayerTeleporter : MonoBehaviour
 			case RotationMode.ThisTransform:
 				return transform.rotation;
 			default:
-				return Quaternion.identity;
+				return GameManager.instance.GetPlayer().transform.rotation;
 		}
 	}
 }
