@@ -72,7 +72,7 @@ public class TweenRotate : MonoBehaviour
 		// to save progress from its first bump, we need a callback to set the current local rotation to the final rotation
 		if (belowElapsedPercentageToBuffer > 0)
 		{
-			_tweenBufferCall = DOVirtual.DelayedCall(belowElapsedPercentageToBuffer, BufferCall, true);
+			_tweenBufferCall = DOVirtual.DelayedCall(belowElapsedPercentageToBuffer * duration, BufferCall, true);
 		}
 		Quaternion localRotationNow = transform.localRotation;
 		_tweenRotate.OnComplete(() => transform.localRotation = localRotationNow * Quaternion.Euler(0, 0, amountToRotate));
