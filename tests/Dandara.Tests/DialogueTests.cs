@@ -261,6 +261,14 @@ public class DialogueTests : EngineTest
         True(lamp.activeSelf);
         False(cameraGo.activeSelf);
         False(_player.IsLocked());
+
+        // played again and turned off while its camera moves in: Dandara and the camera are freed
+        cutscene.ShowCutscene();
+        Seconds(0.8f);
+        True(_player.IsLocked() && cameraGo.activeSelf);
+        go.SetActive(false);
+        Frames(1);
+        False(_player.IsLocked() || cameraGo.activeSelf);
         Empty(PlayerLoop.exceptions);
     }
 

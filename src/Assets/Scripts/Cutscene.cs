@@ -51,6 +51,8 @@ public class CutsceneEvent {
 
 public class Cutscene : MonoBehaviour, ISwitchable {
 	bool showed;
+	bool cutsceneRunning;
+	CameraChanger cameraNow;
 
 	public List<CutsceneEvent> timeline;
 	[Header("This also gets all subswitchables automatically from Cutscene Events in children.")]
@@ -162,6 +164,16 @@ public class Cutscene : MonoBehaviour, ISwitchable {
 	}
 
 	void OnDisable() {
+		if(cutsceneRunning && enabled) {
+			cutsceneRunning = false;
+			if(cameraNow != null) {
+				cameraNow.gameObject.SetActive(false);
+				cameraNow = null;
+			}
+			if(lockPlayerDuringCutscene && PersistentSingleton<GameManager>.instance) {
+				PersistentSingleton<GameManager>.instance.GetPlayer().Unlock(GetLockString());
+			}
+		}
 		HideCutscene();
 	}
 
@@ -172,6 +184,7 @@ public class Cutscene : MonoBehaviour, ISwitchable {
 	}
 
 	public void CutsceneImmediateOn() {
+		showed = true;
 		whatHasToBeEnabledAfterCutscene.SetActive(true);
 	}
 
@@ -180,11 +193,13 @@ public class Cutscene : MonoBehaviour, ISwitchable {
 		if(! IsActiveAndEnabled()) {
 			return;
 		}
+		showed = true;
 		StartCoroutine(CutsceneRoutine());
 	}
 
 	IEnumerator CutsceneRoutine() {
-		CameraChanger cameraNow = null;
+		cameraNow = null;
+		cutsceneRunning = true;
 		if(lockPlayerDuringCutscene && PersistentSingleton<GameManager>.instance) {
 			PersistentSingleton<GameManager>.instance.GetPlayer().Lock(GetLockString(), true, true);
 		}
@@ -198,6 +213,7 @@ public class Cutscene : MonoBehaviour, ISwitchable {
 				if(evt.cameraChangerToEnable != null) {
 					evt.cameraChangerToEnable.gameObject.SetActive(true);
 				}
+				cameraNow = evt.cameraChangerToEnable;
 
 				if(evt.cameraChangerToEnable != null) {
 					float waitTime = 0.0f;
@@ -206,7 +222,6 @@ public class Cutscene : MonoBehaviour, ISwitchable {
 					}
 					yield return new WaitForSeconds(waitTime + evt.delayAfterCamera);
 				}
-				cameraNow = evt.cameraChangerToEnable;
 			}
 
 			evt.Do();
@@ -216,12 +231,15 @@ public class Cutscene : MonoBehaviour, ISwitchable {
 		if(cameraNow != null) {
 			cameraNow.gameObject.SetActive(false);
 		}
+		cameraNow = null;
+		cutsceneRunning = false;
 		if(lockPlayerDuringCutscene && PersistentSingleton<GameManager>.instance) {
 			PersistentSingleton<GameManager>.instance.GetPlayer().Unlock(GetLockString());
 		}
 	}
 
 	public void HideCutscene() {
+		showed = false;
 		whatHasToBeEnabledAfterCutscene.SetActive(false);
 	}
 
