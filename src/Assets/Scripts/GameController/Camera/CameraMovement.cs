@@ -98,13 +98,13 @@ public class CameraMovement : MonoBehaviour {
 	#region Getter & Setter
 	public Color ClearColor {
 		get {
-			if (parallaxCamera.enabled) {
+			if (parallaxCamera != null && parallaxCamera.enabled) {
 				return parallaxCamera.backgroundColor;
 			}
 			return _myCamera.backgroundColor;
 		}
 		set {
-			if (parallaxCamera.enabled) {
+			if (parallaxCamera != null && parallaxCamera.enabled) {
 				parallaxCamera.backgroundColor = value;
 			} else {
 				_myCamera.backgroundColor = value;
@@ -162,6 +162,7 @@ public class CameraMovement : MonoBehaviour {
 		transform.position = _targetPosition;
 		transform.rotation = _targetRotation;
 		_positionWithoutShake = transform.position;
+		_oldPos = transform.position;
 		_myCamera.orthographicSize = _targetSize;
 
 		ExecuteOverrideFunction(RotationOverriders);
