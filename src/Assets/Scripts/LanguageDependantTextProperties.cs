@@ -7,6 +7,7 @@ public class LanguageDependantTextProperties : MonoBehaviour
 {
 	[SerializeField] string _forceFormatForLanguageCode = string.Empty;
 	public bool ignoreFontSize;
+	private int _baseFontSize = -1;
 	
 	private void Start()
 	{
@@ -22,12 +23,14 @@ public class LanguageDependantTextProperties : MonoBehaviour
 			format = LanguagePropertiesManager.instance.GetTextFormatForLanguage(_forceFormatForLanguageCode);
 
 		Text txt = GetComponent<Text>();
+		if (_baseFontSize < 0)
+			_baseFontSize = txt.fontSize;
 
 		if (format.font != null)
 			txt.font = format.font;
 
 		if (!ignoreFontSize)
-			txt.fontSize = Mathf.CeilToInt(format.sizeRatio * txt.fontSize);
+			txt.fontSize = Mathf.CeilToInt(format.sizeRatio * _baseFontSize);
 	}
 
 	public void SetForceFormatForLanguage(string langCode)
