@@ -65,7 +65,7 @@ public abstract class DiscreteReactivePlatform : MonoBehaviour, IReactivePlatfor
 
         if (body != null)
         {
-            Debug.LogFormat("Force direction is {0}-{1}={2}", GetCenterOfMass(), forceOrigin, body.centerOfMass - forceOrigin);
+            Debug.LogFormat("Force direction is {0}-{1}={2}", GetCenterOfMass(), forceOrigin, GetCenterOfMass() - forceOrigin);
 
             Vector2 dirToPushInside = (GetCenterOfMass()- forceOrigin).normalized;
             float projection = Vector2.Dot(force, dirToPushInside);
@@ -126,6 +126,7 @@ public abstract class DiscreteReactivePlatform : MonoBehaviour, IReactivePlatfor
     void OnDisable()
     {
         StopAllCoroutines();
+        KillBump();
     }
     #endregion
 
@@ -140,6 +141,7 @@ public abstract class DiscreteReactivePlatform : MonoBehaviour, IReactivePlatfor
         {
             KillBump();
             bumpRoutine = StartCoroutine(BumpingRoutine(forceInfo));
+            if (bumpTween == null) bumpRoutine = null;
         }
     }
 
@@ -186,6 +188,8 @@ public abstract class DiscreteReactivePlatform : MonoBehaviour, IReactivePlatfor
 
         if (bumpTween != null) bumpTween.Kill();
         bumpTween = null;
+
+        StopBumpFeedback();
 
         BackToRestBumpPosition();
     }
