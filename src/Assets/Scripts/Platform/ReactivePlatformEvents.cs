@@ -41,7 +41,7 @@ public class ReactivePlatformEvents : MonoBehaviour, IReactivePlatform {
 
     Vector2 GetOriginToCenterVector(Rigidbody2D bae, Vector2 origin)
     {
-        return bae.centerOfMass - origin;
+        return bae.worldCenterOfMass - origin;
     }
 
     #region Platform interface
