@@ -65,7 +65,7 @@ public class RigidbodyReactivePlatform : MonoBehaviour, IReactivePlatform {
             case WhereToApplyForce.Transform_Position:
                 return this.transform.position;
             case WhereToApplyForce.Rigidbody_Center:
-                return platformRigidbody.centerOfMass;
+                return platformRigidbody.worldCenterOfMass;
             default:
                 return forceOriginParameter;
         }
