@@ -41,9 +41,9 @@ public class ProjectileBounce : Projectile {
 		ray cast necessary just to calculate point of impact -- and may be extended to hyper bullet / finer collide detection
 		*/
 
-		Vector2 previousMoveDistance = speed * _direction;
+		Vector2 previousMoveDistance = speed * Direction;
 
-		RaycastHit2D hit = Physics2D.Raycast (GetRaycastOrigin() - previousMoveDistance, _direction, speed * 2f, bounceOnLayers.value);
+		RaycastHit2D hit = Physics2D.Raycast (GetRaycastOrigin() - previousMoveDistance, Direction, speed * 2f, bounceOnLayers.value);
 
 		if (IsHitValid(hit)) {
 			Bounce (hit.normal);
@@ -51,7 +51,7 @@ public class ProjectileBounce : Projectile {
 	}
 
 	void Bounce (Vector2 normal) {
-		Direction = Vector2.Reflect (_direction, normal);	
+		Direction = Vector2.Reflect (Direction, normal);	
 		OnBounce.Invoke ();
 	}
 }
