@@ -22,7 +22,7 @@ namespace Dandara.Rumble
 
             public float GetDistanceFactor(float distanceMagnitude, float angleFromUp)
             {
-                if (arc < 180 && angleFromUp < arc)
+                if (arc < 180 && angleFromUp > arc)
                 {
                     return 0;
                 }
