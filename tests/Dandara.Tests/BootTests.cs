@@ -85,6 +85,14 @@ namespace Dandara.Tests
             SaveManager.RemoveSave("slot1");
             Assert.False(SaveManager.HasSave("slot1"));
             Assert.Empty(SaveManager.LoadSaveState("slot1").savedObjects);
+
+            // the backup was last written by another slot: a corrupt slot is not loaded from it
+            saves.Save();
+            var other = new SaveManager.SaveState();
+            SaveManager.SaveSaveState("slot2", other);
+            SaveManager.SaveSaveState("slot2", other);
+            File.WriteAllText(slot, "not a save");
+            Assert.ThrowsAny<System.Exception>(() => SaveManager.LoadSaveState("slot1"));
         }
 
         [Fact]

@@ -65,6 +65,14 @@ public class SaveManager : PersistentSingleton<SaveManager>
         return File.Exists(SavePath(saveName));
     }
 
+    private static bool BackupBelongsTo(SaveState state, string saveName)
+    {
+        object id;
+        DateTime stamp;
+        string s = state.savedObjects.TryGetValue("uniqueSaveID", out id) ? id as string : null;
+        return s != null && s.StartsWith(saveName) && DateTime.TryParse(s.Substring(saveName.Length), null, System.Globalization.DateTimeStyles.RoundtripKind, out stamp);
+    }
+
     [Serializable]
     public class SaveState
     {
@@ -118,6 +126,10 @@ public class SaveManager : PersistentSingleton<SaveManager>
                     File.Delete(savePath);
                     Debug.LogException(e2);
                     Debug.LogWarning("Could not load backup file " + savePath);
+                    throw;
+                }
+                if (!BackupBelongsTo(state, saveName)) {
+                    Debug.LogWarning("Backup file " + savePath + " does not belong to " + saveName);
                     throw;
                 }
             } else {
