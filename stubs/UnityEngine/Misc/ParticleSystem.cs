@@ -31,6 +31,7 @@ namespace UnityEngine
             public ParticleSystemCurveMode mode { get { return m_Mode; } set { m_Mode = value; } }
             public float constant { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
             public float constantMax { get { return m_ConstantMax; } set { m_ConstantMax = value; } }
+            public float curveMultiplier { get { return m_CurveMultiplier; } set { m_CurveMultiplier = value; } }
             public AnimationCurve curve { get { return m_CurveMax; } set { m_CurveMax = value; } }
             public AnimationCurve curveMax { get { return m_CurveMax; } set { m_CurveMax = value; } }
 

@@ -41,9 +41,9 @@ public class ParticleBurstVFX : ParticleVFX
             case ParticleSystemCurveMode.Constant:
                 return lifetime.constant;
             case ParticleSystemCurveMode.Curve:
-                return GetCurveMax(lifetime.curve);
+                return GetCurveMax(lifetime.curve) * lifetime.curveMultiplier;
             case ParticleSystemCurveMode.TwoCurves:
-                return GetCurveMax(lifetime.curveMax);
+                return GetCurveMax(lifetime.curveMax) * lifetime.curveMultiplier;
             case ParticleSystemCurveMode.TwoConstants:
                 return lifetime.constantMax;
         }
