@@ -279,6 +279,9 @@ public class CameraMovement_old : MonoBehaviour
 			options.followee = GameObject.FindGameObjectWithTag("Player").transform;
 			followeeGrounded = options.followee.GetComponent<Platformer>();
 		}
+		else if (options.followee != null) {
+			followeeGrounded = options.followee.GetComponent<Platformer>();
+		}
 			
 		// Move the camera on top of the target if requested
 		if (options.mode != CameraMode.Static && options.jumpToFollowee) {
@@ -290,8 +293,6 @@ public class CameraMovement_old : MonoBehaviour
 		if (t == null) { SetCameraLimits(opt.cameraLimits, tweenTime); }
 		else { t.OnComplete(() => MakeLimitsAsCameraBounds()); }
 
-		SetCameraLimits(opt.cameraLimits, tweenTime);
-
 		float maxSize;
 
 		if (opt.initialPositionAndOrientation != null && opt.initialPositionAndOrientation.localRotation != Quaternion.identity)
@@ -302,7 +303,7 @@ public class CameraMovement_old : MonoBehaviour
 		{
 			maxSize = options.CheckMaxSize(options.cameraLimits, myCamera.aspect);
 		}
-		if (maxOrthographicSize != 0)
+		if (maxOrthographicSize != 0 && maxSize < maxOrthographicSize)
 		{
 			DOTween.To(() => maxOrthographicSize, x => maxOrthographicSize = x, maxSize, tweenTime);
 		}
@@ -310,7 +311,7 @@ public class CameraMovement_old : MonoBehaviour
 		{
 			maxOrthographicSize = maxSize;
 		}
-		zoomOrthographicSize = Mathf.Min(maxOrthographicSize, options.orthogonalZoomSize);
+		zoomOrthographicSize = Mathf.Min(maxSize, options.orthogonalZoomSize);
 
 		SetSize(options.orthogonalSize, tweenTime);
 	}
@@ -724,7 +725,7 @@ public class CameraMovement_old : MonoBehaviour
 		if(dis > 0f)
 		{
 			var dv = lastPositionChecked - options.followee.position;
-			if (dv.sqrMagnitude > dis * dis)
+			if (dv.sqrMagnitude > dis * dis || currentWaypoint == null)
 			{
 				lastPositionChecked = options.followee.position;
 				CheckCurrentWaypoint();
