@@ -41,6 +41,7 @@ public class LookAtPlayer : MonoBehaviour
             if (playerTransform == null)
             {
                 enabled = false;
+                return;
             }
         }
         oldPosition = Vector3.zero;
