@@ -37,6 +37,10 @@ namespace Dandara.Input {
         }
 
         public void OnDestroy() {
+            if(_s != null) {
+                _s.eventOff.RemoveListener(OnDisable);
+                _s.eventOn.RemoveListener(OnEnable);
+            }
             RemoveFromManager();
         }
 
