@@ -24,6 +24,12 @@ public class PointAndClickController : MonoBehaviour {
         _controller = _player.controllers.GetControllerWithTag<CustomController>(customControllerTag);
         ReInput.InputSourceUpdateEvent += this.OnInputSourceUpdate;
         SceneManager.sceneLoaded += OnSceneLoaded;
+        OnSceneLoaded(SceneManager.GetActiveScene(), LoadSceneMode.Single);
+    }
+
+    private void OnDestroy() {
+        ReInput.InputSourceUpdateEvent -= this.OnInputSourceUpdate;
+        SceneManager.sceneLoaded -= OnSceneLoaded;
     }
 
     private void OnSceneLoaded(Scene arg0, LoadSceneMode arg1) {
