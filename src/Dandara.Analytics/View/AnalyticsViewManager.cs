@@ -143,7 +143,7 @@ namespace Dandara.Analytics
             if (viewOptions.showQuits) {
                 foreach (var quit in output.quit_transition_info) {
                     if (quit.pre_room != "InitGame") {
-                        var view = Instantiate(transitionViewPrefab);
+                        var view = Instantiate(quitViewPrefab);
                         view.SetTransitionInfo(quit, output.general_info, map);
                         _contentViews.Add(view);
                     }
