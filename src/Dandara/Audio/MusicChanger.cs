@@ -74,7 +74,7 @@ namespace Dandara.Audio {
       SaveMusic ();
 
       if (music == MusicID.Nothing && customSnapshot != null) {
-        manager.ChangeSnapshot (customSnapshot, customTransition.snapshotChangeTime);
+        manager.ChangeSnapshot (customSnapshot, (customTransition != null ? customTransition : manager.defaultTransition).snapshotChangeTime);
       }
       else {
         if (customSnapshot != null && customTransition != null) {
