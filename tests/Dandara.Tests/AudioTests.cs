@@ -168,7 +168,11 @@ namespace Dandara.Tests
             arena.SetActive(false);
             Seconds(1.5f);
             Assert.InRange(layer.volume, 0.3f, 0.7f);
-            Seconds(2f);
+            arena.SetActive(true); // back in before the fade-out ends: the old fade does not stop the new one
+            Seconds(3f);
+            Assert.True(layer.gameObject.activeSelf && layer.isPlaying);
+            arena.SetActive(false);
+            Seconds(3.5f);
             Assert.False(layer.gameObject.activeSelf);
             Assert.Empty(PlayerLoop.exceptions);
         }

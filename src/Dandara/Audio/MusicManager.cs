@@ -579,6 +579,7 @@ namespace Dandara.Audio {
     }
 
     public void PlayBattleMusicCoordinated (AudioClip clip, float volume, float timeIn, AnimationCurve fadeInCurve) {
+      sourceBattle.DOKill ();
       sourceBattle.clip = clip;
       sourceBattle.volume = 0f;
 
