@@ -49,6 +49,8 @@ public class DandaraInteractFeedback : MonoBehaviour {
     }
 
     private bool IsUsingArrow() {
+        if(!PersistentSingleton<InputModeManager>.instance)
+            return true;
         return PersistentSingleton<InputModeManager>.instance.Mode != InputModeManager.InputMode.None && PersistentSingleton<InputModeManager>.instance.Mode != InputModeManager.InputMode.MouseAndKeyboard;
     }
 
