@@ -14,7 +14,8 @@ public class BoxColliderCaster : PhysicsCaster {
 	{
         Debug.Log("Casting rotation " + boxCollider.transform.rotation.eulerAngles.z);
 
-		return Physics2D.BoxCast(boxCollider.bounds.center + offset, boxCollider.bounds.size, 
+		Vector2 size = Vector2.Scale(boxCollider.size, boxCollider.transform.lossyScale);
+		return Physics2D.BoxCast(boxCollider.bounds.center + offset, new Vector2(Mathf.Abs(size.x), Mathf.Abs(size.y)), 
             boxCollider.transform.rotation.eulerAngles.z, direction, distance, layerMask);
 	}
 }
