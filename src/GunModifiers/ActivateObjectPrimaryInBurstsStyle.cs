@@ -39,6 +39,12 @@ public class ActivateObjectPrimaryInBurstsStyle : ActivateObjectWeaponStyle, IGu
 		routine = null;
 	}
 
+	protected override void OnDisable () {
+		base.OnDisable ();
+		if (enabled)
+			routine = null;
+	}
+
 	public void FixedUpdateHold (Gun origin) {
         // nothing
 	}
