@@ -12,13 +12,15 @@ public class HUDMoney : MonoBehaviour {
 
     private void OnEnable() {
         player = PersistentSingleton<GameManager>.instance.GetPlayer();
-        if(player != null)
+        if(player != null) {
             player.OnMoneyChange += MoneyChange;
-        score.UpdateScore(player.GetCurrentMoney());
+            score.UpdateScore(player.GetCurrentMoney());
+        }
     }
 
     private void Start() {
-        score.UpdateScore(player.GetCurrentMoney());
+        if(player != null)
+            score.UpdateScore(player.GetCurrentMoney());
     }
 
     private void MoneyChange(int money)
@@ -28,8 +30,9 @@ public class HUDMoney : MonoBehaviour {
 
     private void OnDisable()
     {
-        if(player != null)
+        if(player != null) {
             player.OnMoneyChange -= MoneyChange;
-        score.UpdateScoreImmediate(player.GetCurrentMoney());
+            score.UpdateScoreImmediate(player.GetCurrentMoney());
+        }
     }
 }
