@@ -32,7 +32,7 @@ public class LookAtPlayerPosition : LookAtPlayer
         Vector3 toLook = direction.normalized;
         if (offsetZ != 0)
         {
-            toLook = Quaternion.Euler(0, 0, offsetZ) * direction;
+            toLook = Quaternion.Euler(0, 0, offsetZ) * toLook;
         }
 
         if (!localRotation)
