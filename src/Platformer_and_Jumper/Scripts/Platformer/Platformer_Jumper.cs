@@ -57,6 +57,7 @@ public class Jumper : Platformer
     private Transform _raycastTarget;
     private Transform _jumpTarget;
     private Transform _freeTarget;
+    private Transform _freeJumpTarget;
 
     private Vector2 _raycastBlock;
     private bool _isAiming;
@@ -365,7 +366,12 @@ public class Jumper : Platformer
     {
         if (platform == null)
             return null;
-        return GetFreeTarget(platform.GetJumpTarget(hit));
+        Transform raycastFreeTarget = _freeTarget;
+        _freeTarget = _freeJumpTarget;
+        Transform jumpTarget = GetFreeTarget(platform.GetJumpTarget(hit));
+        _freeJumpTarget = _freeTarget;
+        _freeTarget = raycastFreeTarget;
+        return jumpTarget;
     }
 
     public float GetMaximumDistance()
