@@ -25,7 +25,7 @@ public class AIK_FollowPlayer : AI_Kinematic, IForceable2D
 
     private bool WillDump()
     {
-        return (!onlyDampIfTargetIsAlive || (onlyDampIfTargetIsAlive && bounds.Target != null));
+        return (!onlyDampIfTargetIsAlive || (onlyDampIfTargetIsAlive && bounds != null && bounds.Target != null));
     }
 
     void DampVelocity()
