@@ -160,7 +160,7 @@ public class AIT_FollowPath : AI_Agent
     {
         Transform node = GetSpecificNode(where);
         rb.rotation = GetRotationAngleTarget(rb.transform, node);
-        transform.position = node.position;
+        rb.transform.position = node.position;
         if (feedback)
             TeleportFeedback();
         return node;
