@@ -16,7 +16,8 @@ public class AI_Target
             if (targetPlayer && nonPlayerTarget == null && PersistentSingleton<GameManager>.instance != null)
             {
                 _player = PersistentSingleton<GameManager>.instance.GetPlayer();
-                nonPlayerTarget = _player.transform;
+                if (_player != null)
+                    nonPlayerTarget = _player.transform;
             }
             
 
@@ -32,7 +33,7 @@ public class AI_Target
     }
     public Vector2 GetDistance(Transform from)
     {
-        if (nonPlayerTarget == null) return Vector2.zero;
+        if (Transform == null) return Vector2.zero;
 
         return nonPlayerTarget.position - from.position;
     }
