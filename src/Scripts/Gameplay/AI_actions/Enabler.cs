@@ -101,7 +101,8 @@ public class Enabler
         if (feach == ForeachType.Activateable || feach == ForeachType.All)
         {
             foreach (var obj in behavioursToEnable)
-                yield return obj.gameObject;
+                if (obj != null)
+                    yield return obj.gameObject;
         }
     }
 }
