@@ -144,12 +144,12 @@ public class AI_SingleJumpIntoCeiling : AI_SingleMove
         SetInitialPosition();
 
         seq.Append(DOTween.To(GetPosition, SetPosition, targetPosition, maxHeight / speed).SetEase(hitCeiling ? easeGoingDownHitCeiling : easeGoingDownNormal));
-        seq.Insert(0, transform.DORotate(direction, maxHeight / speedGoingDown).SetEase(Ease.InOutExpo));
+        seq.Insert(0, transform.DORotate(direction, maxHeight / speed).SetEase(Ease.InOutExpo));
 
         if (platformer != null)
             platformer.RemoveFromGround();
 
-        seq.InsertCallback(maxHeight / speedGoingDown * timeToCallJumpEnd, FinishJump);
+        seq.InsertCallback(maxHeight / speed * timeToCallJumpEnd, FinishJump);
 
         goingUp = false;
 
