@@ -96,7 +96,10 @@ public class AnimatorGun : Gun
             return null;
         }
         else
+        {
+            toShootLater.Pop();
             return base.Shoot(projectilePrefab, direction, addSpeed);
+        }
     }
 
     struct ToShootLater
