@@ -53,7 +53,8 @@ public class MovementRotationRayCastDestination : MovementRotation
         Vector2 raycastDirect = GetRaycastDirection().normalized;
         Vector2 ori = GetRaycastOrigin();
         RaycastHit2D hit = Physics2D.Raycast(ori, raycastDirect, raycastDistance, layer.value);
-        Vector3 result = (Vector3)(hit.point - ori) + transform.position;
+        Vector2 hitPoint = hit.collider != null ? hit.point : ori + raycastDirect * raycastDistance;
+        Vector3 result = (Vector3)(hitPoint - ori) + transform.position;
 
         if (addOriginOffsetToDestinationResult)
         {
