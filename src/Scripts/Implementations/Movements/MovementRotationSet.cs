@@ -109,6 +109,10 @@ public class MovementRotationSet : MonoBehaviour, IMovementRotation, ISwitchable
                 yield return new WaitForSeconds(delayAfter);
             }
             events.stuffOnWhileDelaying.SetActive(false);
+            if (loop)
+            {
+                yield return null;
+            }
         }
         while (loop);
     }
