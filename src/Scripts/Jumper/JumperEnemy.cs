@@ -88,6 +88,7 @@ public class JumperEnemy : Platformer
     private Transform _raycastTarget = null;
     private Transform _jumpTarget = null;
     private Transform _freeTarget = null;
+    private Transform _freeJumpTarget = null;
 
     private bool _isAiming = false;
     private bool _isJumpTargeted = false;
@@ -423,7 +424,12 @@ public class JumperEnemy : Platformer
             return null;
         }
 
-        return GetFreeTarget(platform.GetJumpTarget(hit));
+        Transform raycastFreeTarget = _freeTarget;
+        _freeTarget = _freeJumpTarget;
+        Transform jumpTarget = GetFreeTarget(platform.GetJumpTarget(hit));
+        _freeJumpTarget = _freeTarget;
+        _freeTarget = raycastFreeTarget;
+        return jumpTarget;
     }
 
     #endregion
@@ -542,6 +548,12 @@ public class JumperEnemy : Platformer
         }
 
         UpdateRaycasts();
+
+        if (_jumpTarget == null)
+        {
+            StopAim();
+            return false;
+        }
 
         JumpTo(_jumpTarget, _targetPlatform);
         StopAim();
