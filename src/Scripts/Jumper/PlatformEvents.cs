@@ -14,18 +14,17 @@ public class PlatformEvents : MonoBehaviour {
 
     void Awake() {
         plat = GetComponent<Platform>();
+        plat.OnPlatformBeingDestroyed += OnPlatformBeingDestroyed;
     }
 
     void OnEnable() {
         plat.OnJustSteppedIn += OnJustSteppedIn;
         plat.OnJustSteppedOut += OnJustSteppedOut;
-        plat.OnPlatformBeingDestroyed += OnPlatformBeingDestroyed;
     }
 
     void OnDisable() {
         plat.OnJustSteppedIn -= OnJustSteppedIn;
         plat.OnJustSteppedOut -= OnJustSteppedOut;
-        plat.OnPlatformBeingDestroyed -= OnPlatformBeingDestroyed;
     }
 
     void OnPlatformBeingDestroyed() {
