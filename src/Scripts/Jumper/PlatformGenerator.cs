@@ -89,6 +89,18 @@ public class PlatformGenerator : MonoBehaviour, IConstantMovement
     // Update is called once per frame
     void Update()
     {
+        var currentTime = GetTimeBetweenGenerations ();
+        if (float.IsInfinity(currentTime) || float.IsNaN(currentTime))
+        {
+            return;
+        }
+        if (float.IsInfinity(this.time))
+        {
+            //started without velocity: count a whole interval from now
+            this.time = currentTime;
+            this.timeCount = currentTime;
+        }
+
         this.timeCount -= Time.deltaTime;
 
         //adjust to time change
