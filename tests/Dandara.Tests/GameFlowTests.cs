@@ -413,8 +413,8 @@ namespace Dandara.Tests
             Assert.Equal(new[] { Host.GameScenes.RoomRoad, Host.GameScenes.RoomCamp }, PersistentSingleton<TeleportPointManager>.instance.GetAvailablePoints().ToArray());
             Assert.Equal("Camp discovered", GameObject.Find("SmallTextTitle").GetComponent<UnityEngine.UI.Text>().text);
             TeleportPage[] pages = Object.FindObjectsOfType<TeleportPage>();
-            Assert.Equal(new[] { "Village road", "Village camp" }, pages.Select(p => p.textLocation.text).ToArray());
-            EventSystem.current.Click(pages[0].gameObject);
+            Assert.Equal(new[] { "Village camp", "Village road" }, pages.Select(p => p.textLocation.text).ToArray());
+            EventSystem.current.Click(pages[1].gameObject);
             Frames(2);
 
             Tap(A.Back);

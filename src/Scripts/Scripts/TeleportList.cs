@@ -46,7 +46,7 @@ public class TeleportList : MonoBehaviour {
 
         currentVerticalScrollSnap.StartingScreen = points.Count - 1;
         
-        IList<string> toPut = new List<string>( points );
+        List<string> toPut = new List<string>( points );
         toPut.Reverse();
 
         foreach( var point in toPut ) {
