@@ -47,8 +47,7 @@ public class CameraChangerTrigger : CameraChanger {
         if (collision.GetComponentInParent<PlayerController>() == null)
             return;
         if (myColliders.Length > 1) {
-            paramToGive = cameraParameters.Copy();
-            paramToGive.SetTrigger(SearchForCollider(collision));
+            cameraParameters.SetTrigger(SearchForCollider(collision));
         }
         paramToGive = cameraParameters;
         ChangeCamera(paramToGive);
