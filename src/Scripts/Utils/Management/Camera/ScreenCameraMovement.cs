@@ -68,6 +68,7 @@ public class CameraParameters {
     public CameraParameters Copy() {
         return new CameraParameters {
             positionAndOrientation = positionAndOrientation,
+            notPlayerFollowee = notPlayerFollowee,
             innerColliderRadius = innerColliderRadius,
             followeeToChangerRatio = followeeToChangerRatio,
             cameraRestriction = cameraRestriction.Copy(),
