@@ -78,7 +78,13 @@ public class TextVFXSystem : MonoBehaviour, IReusable
 
     public void Play()
     {
+        Stop();
         coroutine =StartCoroutine(PlayRoutine());
+    }
+    void OnDisable()
+    {
+        if (enabled)
+            coroutine = null;
     }
     public event IReusableEvent OnFinish;
 
