@@ -25,6 +25,7 @@ public class VFXSystem : MonoBehaviour, IReusable {
 
     private void OnDisable() {
         StopAllCoroutines();
+        playing = false;
     }
 
     [Button]
@@ -41,6 +42,8 @@ public class VFXSystem : MonoBehaviour, IReusable {
     }
 
     public void Stop() {
+        StopAllCoroutines();
+        playing = false;
         foreach (VFXandTimes item in vfxs) {
             item.Stop();
         }
@@ -118,9 +121,10 @@ public class VFXSystem : MonoBehaviour, IReusable {
         private Vector3 place;
 
         public void Play(Transform parent, Transform whereToInstantiateOverrider = null) {
-            if (whereToInstantiate == null) {
-                whereToInstantiate = parent;
+            if (this.whereToInstantiate == null) {
+                this.whereToInstantiate = parent;
             }
+            Transform whereToInstantiate = this.whereToInstantiate;
             if (whereToInstantiateOverrider != null) {
                 whereToInstantiate = whereToInstantiateOverrider;
             }
