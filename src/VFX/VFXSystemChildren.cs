@@ -53,7 +53,7 @@ public class VFXSystemChildren : MonoBehaviour, IReusable {
     }
 
     IEnumerator PlayRoutine() {
-        while (loop) {
+        do {
             foreach (var item in list) {
                 if (item.Equals(null)) {
                     continue;
@@ -61,7 +61,8 @@ public class VFXSystemChildren : MonoBehaviour, IReusable {
                 yield return new WaitForSeconds(delayBetweenPlays);
                 item.Play();
             }
-        }
+            yield return null;
+        } while (loop);
 
         if (OnFinish != null) {
             OnFinish();
@@ -72,6 +73,12 @@ public class VFXSystemChildren : MonoBehaviour, IReusable {
     public void Stop() {
         StopAllCoroutines();
         playing = null;
+    }
+
+    void OnDisable() {
+        if (enabled) {
+            playing = null;
+        }
     }
 
     Transform IReusable.transform { get { return transform; } }
