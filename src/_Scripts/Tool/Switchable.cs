@@ -85,6 +85,10 @@ public class Switchable : MonoBehaviour
                 onWhenOn = new List<ISwitchable>(immediateOnWhenOn.Length);
                 foreach (GameObject go in immediateOnWhenOn)
                 {
+                    if (go == null)
+                    {
+                        continue;
+                    }
                     foreach (ISwitchable i in go.GetComponents<ISwitchable>())
                     {
                         if (i != notAddeable)
@@ -100,6 +104,10 @@ public class Switchable : MonoBehaviour
                 offWhenOn = new List<ISwitchable>(immediateOffWhenOn.Length);
                 foreach (GameObject go in immediateOffWhenOn)
                 {
+                    if (go == null)
+                    {
+                        continue;
+                    }
                     foreach (ISwitchable i in go.GetComponents<ISwitchable>())
                     {
                         if (i != notAddeable)
