@@ -84,7 +84,7 @@ public class ToggleActive : MonoBehaviour
 
     public void ToggleValue(bool value)
     {
-        if (startsOn != state)
+        if (value != state)
         {
             ToggleEverything();
         }
