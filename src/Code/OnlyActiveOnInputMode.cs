@@ -10,8 +10,8 @@ namespace Dandara.Input {
         void Awake() {
             if(PersistentSingleton<InputModeManager>.instance != null) {
                 PersistentSingleton<InputModeManager>.instance.OnChangeInputMode += OnChangeInputMode;
+                OnChangeInputMode(PersistentSingleton<InputModeManager>.instance.Mode);
             }
-            OnChangeInputMode(PersistentSingleton<InputModeManager>.instance.Mode);
         }
 
         void OnDestroy() {
