@@ -60,6 +60,11 @@ public class SelectableGroupItem : MonoBehaviour, ICancelHandler
 
     public void OnDestroy()
     {
+        if (_s != null)
+        {
+            _s.eventOff.RemoveListener(OnDisable);
+            _s.eventOn.RemoveListener(OnEnable);
+        }
         RemoveFromGroup();
     }
 
