@@ -112,7 +112,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void N1_PlayBuffersRoomTransitionsAndStoryEventsAndUploadsThemOnceTheServerAnswers()
+        public void PlayBuffersRoomTransitionsAndStoryEventsAndUploadsThemOnceTheServerAnswers()
         {
             PlaySlot1();
             PlayerController player = PersistentSingleton<GameManager>.instance.GetPlayer();
@@ -201,7 +201,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void N2_FeedbackOfEachTypeIsBufferedWithItsText()
+        public void FeedbackOfEachTypeIsBufferedWithItsText()
         {
             PlaySlot1();
             // The feedback panel: a text field, a button per feedback type, and the send button.
@@ -287,7 +287,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void N3_ViewerColoursRoomsAndSizesArrowsFromTheServersFigures()
+        public void ViewerColoursRoomsAndSizesArrowsFromTheServersFigures()
         {
             TwoPlayers();
             AnalyticsViewManager viewer = OpenViewer();

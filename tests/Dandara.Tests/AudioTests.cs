@@ -96,7 +96,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S1_AreaMusicPlaysIntroThenLoopAndCrossfadesInAMusicZone()
+        public void AreaMusicPlaysIntroThenLoopAndCrossfadesInAMusicZone()
         {
             Managers();
             RoomMusic(MusicID.MainTheme);
@@ -128,7 +128,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S2_NearbyEnemyTurnsTheSecondaryMusicSnapshotOnAndOff()
+        public void NearbyEnemyTurnsTheSecondaryMusicSnapshotOnAndOff()
         {
             Managers();
             RoomMusic(MusicID.CampTheme);
@@ -147,7 +147,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S3_BattleLayerStartsInSyncWithTheMainTrackAndFadesOut()
+        public void BattleLayerStartsInSyncWithTheMainTrackAndFadesOut()
         {
             Managers();
             RoomMusic(MusicID.CampTheme);
@@ -178,7 +178,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S4_SnapshotZonePauseAndSceneChangeSetTheMixerSnapshot()
+        public void SnapshotZonePauseAndSceneChangeSetTheMixerSnapshot()
         {
             Managers();
             var cave = Zone<SnapshotChangerTrigger>(10f, 4f);
@@ -247,7 +247,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S5_TitleMusicPlaysAndTheVolumeSliderSetsSavesAndRestores()
+        public void TitleMusicPlaysAndTheVolumeSliderSetsSavesAndRestores()
         {
             MainMenuManager.HAS_SHOWN_LOGOS = true;
             StartGame();
@@ -272,7 +272,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S6_SoundEffectsReusePooledSourcesAndReturnThemAfterTheClip()
+        public void SoundEffectsReusePooledSourcesAndReturnThemAfterTheClip()
         {
             Managers();
             SoundFXManager fx = PersistentSingleton<SoundFXManager>.instance;
@@ -295,7 +295,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S7_SoundAssetPlaysARandomClipTheOthersAtOnceAndPlayAlongsLater()
+        public void SoundAssetPlaysARandomClipTheOthersAtOnceAndPlayAlongsLater()
         {
             Managers();
             SoundSource steps = Asset(SFXSource.Gameplay, "StepA", "StepB");
@@ -320,7 +320,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S8_TriggerAndButtonSoundComponentsPlayTheirOneShots()
+        public void TriggerAndButtonSoundComponentsPlayTheirOneShots()
         {
             Managers();
             var splash = Zone<SoundEffectOnTrigger>(10f, 2f);
@@ -347,7 +347,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S9_LoopPlaysBeginThenLoopsAndEndsWithAFadeWhenTurnedOff()
+        public void LoopPlaysBeginThenLoopsAndEndsWithAFadeWhenTurnedOff()
         {
             Managers();
             SoundSource hum = Asset(SFXSource.Ambient, "Hum");
@@ -383,7 +383,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S10_LoopVolumeFollowsTheBodysSpeed()
+        public void LoopVolumeFollowsTheBodysSpeed()
         {
             Managers();
             var material = ScriptableObject.CreateInstance<SoundMaterial>();
@@ -422,7 +422,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S11_RadialImpulseVibratesTheNearSideMotorByDistanceAndSoundsRumble()
+        public void RadialImpulseVibratesTheNearSideMotorByDistanceAndSoundsRumble()
         {
             Joystick pad = Rumble();
             var blast = Inactive("Blast", 5f);
@@ -449,7 +449,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void S12_RumbleSourcesAnnounceThemselvesWhileActive()
+        public void RumbleSourcesAnnounceThemselvesWhileActive()
         {
             int active = 0;
             RumbleSource.DelRumbleSourcePoolChange add = s => active++, remove = s => active--;

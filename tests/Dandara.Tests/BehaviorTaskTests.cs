@@ -16,7 +16,7 @@ using Sw = BehaviorDesigner.Runtime.Tasks.JalviVia.Switchable;
 
 namespace Dandara.Tests;
 
-// A12 sensors and A13 Behavior Designer tasks, run by BehaviorTrees against the real player.
+// Sensors and Behavior Designer tasks, run by BehaviorTrees against the real player.
 public class BehaviorTaskTests : EngineTest
 {
     private readonly PlayerController _player;
@@ -104,7 +104,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A12_SensorsSeeHerComeAndGoAndListenersReact()
+    public void SensorsSeeHerComeAndGoAndListenersReact()
     {
         GameObject watcher = Inactive("Watcher");
         CheckBoundsDistanceUpdate near = Sensor(watcher, 3f);
@@ -161,7 +161,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_CheckBoundsQueriesSucceedWhileSheIsInRange()
+    public void CheckBoundsQueriesSucceedWhileSheIsInRange()
     {
         GameObject enemy = Inactive("Enemy");
         CheckBoundsDistanceUpdate sensor = Sensor(enemy, 3f);
@@ -184,7 +184,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_GunAimTasksPointTheGun()
+    public void GunAimTasksPointTheGun()
     {
         GameObject a = Inactive("AimAtPlayer"), b = Inactive("AimUp", 0f, 5f), c = Inactive("AimAway", 5f, 0f);
         Gun atPlayer = a.AddComponent<Gun>(), up = b.AddComponent<Gun>(), away = c.AddComponent<Gun>();
@@ -204,7 +204,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_GunFireTasksShootOnceForAWhileAndUntilStopped()
+    public void GunFireTasksShootOnceForAWhileAndUntilStopped()
     {
         GameObject once = Inactive("Once"), held = Inactive("Held"), burst = Inactive("Burst"), sniper = Inactive("Sniper", 4f, 0f);
         int onceShots = 0, heldShots = 0, burstShots = 0;
@@ -236,7 +236,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_HealthTasksTestDamageReadParryAndKill()
+    public void HealthTasksTestDamageReadParryAndKill()
     {
         GameObject boss = Inactive("Boss"), minion = Inactive("Minion", 3f, 0f);
         var read = new H.GetHealthAmount { health = _health, useRatioInsteadOfFixedAmount = true };
@@ -256,7 +256,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_Rigidbody2DTasksPushTurnAndPullTowardsHer()
+    public void Rigidbody2DTasksPushTurnAndPullTowardsHer()
     {
         Rigidbody2D Body(float y)
         {
@@ -286,7 +286,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_SwitchableAndEnablerTasksToggleAndTest()
+    public void SwitchableAndEnablerTasksToggleAndTest()
     {
         Switchable door = Door("Door", out GameObject lamp), gate = Door("Gate", out GameObject gateLamp);
         GameObject alarm = Build.Object("Alarm");
@@ -303,7 +303,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_ForAWhileTasksKeepThingsOnForTheirTime()
+    public void ForAWhileTasksKeepThingsOnForTheirTime()
     {
         GameObject shield = Build.Object("Shield"), alarm = Build.Object("Alarm");
         Switchable door = Door("Door", out GameObject lamp);
@@ -325,7 +325,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_GameObjectAndEventTasks()
+    public void GameObjectAndEventTasks()
     {
         GameObject wall = Build.Object("Wall"), trap = Inactive("Trap");
         int fired = 0;
@@ -340,7 +340,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_CounterLetsTheThirdRunThrough()
+    public void CounterLetsTheThirdRunThrough()
     {
         GameObject wall = Build.Object("Wall"), guard = Inactive("Guard");
         var counter = new JV.Utils.Counter();
@@ -357,7 +357,7 @@ public class BehaviorTaskTests : EngineTest
     }
 
     [Fact]
-    public void A13_SharedVariableTypesAreSharedByName()
+    public void SharedVariableTypesAreSharedByName()
     {
         GameObject enemy = Inactive("Enemy");
         Gun gun = enemy.AddComponent<Gun>();

@@ -81,9 +81,9 @@ namespace Dandara.Tests
             Assert.True(Vector2.Distance(expected, actual) <= tolerance, "expected " + expected + " got " + actual);
         }
 
-        // K1: the camera starts on Dandara and follows her jump, never letting her leave the follow box (30% x 50% of the screen).
+        // the camera starts on Dandara and follows her jump, never letting her leave the follow box (30% x 50% of the screen).
         [Fact]
-        public void K1_CameraFollowsDandaraInsideTheFollowBox()
+        public void CameraFollowsDandaraInsideTheFollowBox()
         {
             CameraMovement cam = GameScenes.BuildCamera();
             Frames(2);
@@ -108,10 +108,10 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // K1: an area's trigger hands the camera its point and size while Dandara is inside (through the physics pass);
+        // an area's trigger hands the camera its point and size while Dandara is inside (through the physics pass);
         // leaving it gives the camera back to her. A crate falling through it changes nothing.
         [Fact]
-        public void K1_AreaTriggerTakesTheCameraWhileDandaraIsInside()
+        public void AreaTriggerTakesTheCameraWhileDandaraIsInside()
         {
             CameraMovement cam = GameScenes.BuildCamera();
             var area = Changer<CameraChangerTrigger>("Area", Parameters(10f, Point("AreaView", 9f, 3f), 1f));
@@ -137,10 +137,10 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // K1: a changer turned on pushes its parameters; a changer with priority wins over it while on; a rect restriction keeps
+        // a changer turned on pushes its parameters; a changer with priority wins over it while on; a rect restriction keeps
         // the view's centre inside the rect and a circle one on the circle, whatever Dandara does.
         [Fact]
-        public void K1_PriorityChangerWinsAndRestrictionsKeepTheViewInside()
+        public void PriorityChangerWinsAndRestrictionsKeepTheViewInside()
         {
             CameraMovement cam = GameScenes.BuildCamera();
             CameraParameters rect = Parameters(8f, Point("RoomOrigin", 0f, 0f));
@@ -170,10 +170,10 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // K1: aiming moves the view towards the aim (capped by the global camera data) and zooms out; after the aim stops the
+        // aiming moves the view towards the aim (capped by the global camera data) and zooms out; after the aim stops the
         // view waits, then comes back and zooms in again.
         [Fact]
-        public void K1_AimOffsetsAndZoomsOutThenComesBack()
+        public void AimOffsetsAndZoomsOutThenComesBack()
         {
             CameraMovement cam = GameScenes.BuildCamera();
             ScreenFXManager.CameraData data = PersistentSingleton<ScreenFXManager>.instance.GlobalCameraParameters;
@@ -196,9 +196,9 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // K1: the dramatic zoom takes the camera from CameraMovement, zooms into the target and gives it back when stopped.
+        // the dramatic zoom takes the camera from CameraMovement, zooms into the target and gives it back when stopped.
         [Fact]
-        public void K1_DramaticZoomTakesOverAndGivesBack()
+        public void DramaticZoomTakesOverAndGivesBack()
         {
             CameraMovement cam = GameScenes.BuildCamera();
             Frames(2);
@@ -216,10 +216,10 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // K1: a screen shake jolts the view around its place for its duration, then it settles; a teleport with a dry cut puts
+        // a screen shake jolts the view around its place for its duration, then it settles; a teleport with a dry cut puts
         // the camera on Dandara at once, one without lets it travel.
         [Fact]
-        public void K1_ScreenShakeSettlesAndDryCutJumpsAtOnce()
+        public void ScreenShakeSettlesAndDryCutJumpsAtOnce()
         {
             CameraMovement cam = GameScenes.BuildCamera();
             Frames(2);
@@ -254,9 +254,9 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // K1: free movement hands the camera to the stick (CameraMovement lets go) and back.
+        // free movement hands the camera to the stick (CameraMovement lets go) and back.
         [Fact]
-        public void K1_FreeMovementLetsTheStickMoveTheCamera()
+        public void FreeMovementLetsTheStickMoveTheCamera()
         {
             CameraMovement cam = GameScenes.BuildCamera();
             FreeCamera free = cam.GetComponent<FreeCamera>();
@@ -279,10 +279,10 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // K2: the legacy camera follows Dandara; its trigger stacks its options (static view, size) while she is inside, only
+        // the legacy camera follows Dandara; its trigger stacks its options (static view, size) while she is inside, only
         // for her (a crate falling through changes nothing), and unstacks them when she leaves.
         [Fact]
-        public void K2_LegacyCameraStacksTheTriggerOptions()
+        public void LegacyCameraStacksTheTriggerOptions()
         {
             var go = new GameObject("Main Camera");
             go.SetActive(false);
@@ -333,9 +333,9 @@ namespace Dandara.Tests
 
     public class CameraStartTests : EngineTest
     {
-        // K1 in the start: the game scene's main camera (kept by the GameManager) shows Dandara in the first room.
+        // In the start: the game scene's main camera (kept by the GameManager) shows Dandara in the first room.
         [Fact]
-        public void K1_TheGameScenesCameraShowsDandaraInTheFirstRoom()
+        public void TheGameScenesCameraShowsDandaraInTheFirstRoom()
         {
             StartGame();
             Seconds(4f);

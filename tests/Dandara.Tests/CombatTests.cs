@@ -12,7 +12,7 @@ using Object = UnityEngine.Object;
 
 namespace Dandara.Tests;
 
-// Combat jobs C4-C16 in a room of the game scene: its managers, a floor at y=0, Dandara at the origin (gun at y=0.65).
+// Combat in a room of the game scene: its managers, a floor at y=0, Dandara at the origin (gun at y=0.65).
 public class CombatTests : EngineTest
 {
     private readonly PlayerController _player;
@@ -82,7 +82,7 @@ public class CombatTests : EngineTest
     private static int Count(string prefix) => Object.FindObjectsOfType<Transform>().Count(t => t.name.StartsWith(prefix));
 
     [Fact]
-    public void C5_AimFiresPooledShotsWithRecoil()
+    public void AimFiresPooledShotsWithRecoil()
     {
         Mod<RepeaterStyle>(r => { r.shotsPerSecond = 5f; r.projectilePrefab = Bullet("Bullet", 20f, 4f); });
         int shots = 0;
@@ -102,7 +102,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C8_ShotgunFansOutAndBurstStops()
+    public void ShotgunFansOutAndBurstStops()
     {
         Mod<ShotgunStyle>(s => { s.projectileToShoot = Bullet("Pellet", 10f, 3f); s.amountToShoot = 3; s.angleOpening = 90f; });
         Hold(0f, 1f, 3);
@@ -126,7 +126,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C9_ShotDamagesAndDiesAtRangeOrLifetime()
+    public void ShotDamagesAndDiesAtRangeOrLifetime()
     {
         HealthContainer enemy = Enemy("Enemy", 3f, 0.6f, 3);
         HealthContainer statue = Enemy("Statue", -3f, 0.6f, 3, go => go.layer = 11); // a layer that never takes damage
@@ -155,7 +155,7 @@ public class CombatTests : EngineTest
     }, null, new Vector2(x, y));
 
     [Fact]
-    public void C14_PickupsGiveAmmoHealthMoneyAttractAndFlickerAway()
+    public void PickupsGiveAmmoHealthMoneyAttractAndFlickerAway()
     {
         Gun.ammo = 2f;
         _player.Health.Change(2, HealthEffectType.Damage);
@@ -189,7 +189,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C15_DeathDropsCoinsThatReachPlayerAndHud()
+    public void DeathDropsCoinsThatReachPlayerAndHud()
     {
         GameScenes.BuildMoneyManager();
         HealthContainer enemy = Enemy("Enemy", 4f, 1f, 1, go => go.AddComponent<MoneyDropRandom>().amount = 27);
@@ -215,7 +215,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C12_ChosenWeaponFiresItsPatternAndHudShowsIt()
+    public void ChosenWeaponFiresItsPatternAndHudShowsIt()
     {
         PowerupManager powerups = Powerups();
         _player.Weapons.availableWeaponSet.weapons = new[] { (StoryEvent.Weapon_Missile, 1), (StoryEvent.Weapon_Bounce, 3) }.Select(w =>
@@ -252,7 +252,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C13_ShopSellsAtLevelPriceRefusesPoorOrMaxed()
+    public void ShopSellsAtLevelPriceRefusesPoorOrMaxed()
     {
         PowerupManager manager = Powerups();
         var shown = new GameObject("ShownWithAmmo");
@@ -293,7 +293,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C7_TapMineDetonatesFreeAndFailsWithoutAmmo()
+    public void TapMineDetonatesFreeAndFailsWithoutAmmo()
     {
         Gun.GetComponentInChildren<SecondaryShotStyle>().gameObject.SetActive(false);
         Projectile mine = Bullet("Mine", 0f, 0f, 30f);
@@ -323,7 +323,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C10_ShotTurnsArmAnimatesAndFlashes()
+    public void ShotTurnsArmAnimatesAndFlashes()
     {
         Mod<RepeaterStyle>(r => { r.shotsPerSecond = 2f; r.projectilePrefab = Bullet("Bullet", 20f, 3f); });
         GameObject gun = Gun.gameObject;
@@ -351,7 +351,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C11_LaserStopsAtFirstWall()
+    public void LaserStopsAtFirstWall()
     {
         GameScenes.BuildPlatform("Wall", new Vector2(5.25f, 3f), new Vector2(0.5f, 6f));
         var laser = Make<RaycastLaser>("Laser", l =>
@@ -376,7 +376,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C16_DeathDropsLootAndLaunchesAHeart()
+    public void DeathDropsLootAndLaunchesAHeart()
     {
         GameObject heart = Prefab("Heart", typeof(Rigidbody2D), typeof(CircleCollider2D), typeof(HealthPickup));
         heart.GetComponent<Rigidbody2D>().gravityScale = 0f;
@@ -404,7 +404,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C4_HudHeartPerMaxHealthLitToCurrent()
+    public void HudHeartPerMaxHealthLitToCurrent()
     {
         HUDHealth hud = GameScenes.BuildHud().GetComponentInChildren<HUDHealth>();
         Frames(2);
@@ -426,7 +426,7 @@ public class CombatTests : EngineTest
     }
 
     [Fact]
-    public void C6_LocksClosestVisibleEnemyAndShotHomes()
+    public void LocksClosestVisibleEnemyAndShotHomes()
     {
         Make<PlayerPrefsManager>("PlayerPrefs", p => p.icon = new GameObject("I").AddComponent<Image>());
         GameScenes.BuildCamera();

@@ -82,7 +82,7 @@ public class DialogueTests : EngineTest
 
     static Dialogue Say(StoryEvent[] required, params DialogueLine[] lines) => new Dialogue { requiredEvents = required, lines = lines.ToList() };
 
-    // U4: a controller plays its first dialogue whose story events happened, letter by letter in the line's panel and side with
+    // a controller plays its first dialogue whose story events happened, letter by letter in the line's panel and side with
     // the speaker's name and portrait, unlocks the line's and speaker's story events, locks Dandara meanwhile.
     [Fact]
     public void DialoguePlaysLettersInItsPanelWithSpeakerAndUnlocksStory()
@@ -109,7 +109,7 @@ public class DialogueTests : EngineTest
         True(_story.GetEvent(StoryEvent.D_Painter));
         True(_story.GetEvent(StoryEvent.Char_Painter));
 
-        Press(A.NextDialogue); // U5: the first press shows the whole line, the next one moves on
+        Press(A.NextDialogue); // the first press shows the whole line, the next one moves on
         Equal("Hi, Dandara.", right.dialogueText.text);
         True(right.skipArrow.activeSelf);
         Press(A.NextDialogue);
@@ -128,7 +128,7 @@ public class DialogueTests : EngineTest
         Empty(PlayerLoop.exceptions);
     }
 
-    // U4: a controller adding its children's dialogues plays the container lines in order; a hide-and-wait line goes on
+    // a controller adding its children's dialogues plays the container lines in order; a hide-and-wait line goes on
     // (after its delay) only once continued.
     [Fact]
     public void ControllerPlaysDialogueFromChildContainersAndWaitsOnHideLines()
@@ -172,7 +172,7 @@ public class DialogueTests : EngineTest
         Empty(PlayerLoop.exceptions);
     }
 
-    // U5: a general dialogue scene locks Dandara while on and turns its pages with NextDialogue.
+    // a general dialogue scene locks Dandara while on and turns its pages with NextDialogue.
     [Fact]
     public void GeneralDialogueSceneTurnsPagesWithNextDialogueAndLocksThePlayer()
     {
@@ -192,7 +192,7 @@ public class DialogueTests : EngineTest
         Empty(PlayerLoop.exceptions);
     }
 
-    // U5: a full-screen cutscene waits for its animation before NextDialogue plays the next part; SkipDialogue ends it.
+    // a full-screen cutscene waits for its animation before NextDialogue plays the next part; SkipDialogue ends it.
     [Fact]
     public void FullScreenCutsceneAdvancesWhenReadyAndSkipEndsIt()
     {
@@ -225,7 +225,7 @@ public class DialogueTests : EngineTest
         Empty(PlayerLoop.exceptions);
     }
 
-    // U6: the cutscene's timeline (children's steps too) waits its delays and the camera, enables each step's objects and
+    // the cutscene's timeline (children's steps too) waits its delays and the camera, enables each step's objects and
     // locks Dandara until the end.
     [Fact]
     public void InLevelCutscenePlaysItsTimelineWithDelaysAndCameraWhileThePlayerIsLocked()
@@ -307,7 +307,7 @@ public class DialogueTests : EngineTest
     static void Powerups() =>
         GameScenes.BuildPowerupManager(new[] { 10 }, (StoryEvent.PU_Health, 3, true, false), (StoryEvent.PU_Shield, 1, false, false)).GetPowerups()[1].addsToGlossary = false;
 
-    // U7: a page per character and glossary powerup; tapping a page scrolls to it; pages fade and shrink off-centre.
+    // a page per character and glossary powerup; tapping a page scrolls to it; pages fade and shrink off-centre.
     [Fact]
     public void GlossaryMakesPagesForCharactersAndPowerupsAndScrollsToATappedOne()
     {
@@ -349,7 +349,7 @@ public class DialogueTests : EngineTest
         Empty(PlayerLoop.exceptions);
     }
 
-    // U7: the older list adds the weapons and every powerup (no filter); vertical pages dim and shrink off-centre.
+    // the older list adds the weapons and every powerup (no filter); vertical pages dim and shrink off-centre.
     [Fact]
     public void OldGlossaryListsWeaponsAndEveryPowerupAndVerticalPagesDimAwayFromCentre()
     {
@@ -379,7 +379,7 @@ public class DialogueTests : EngineTest
 
     static void Near(float x, float y, Transform t) { True(Vector3.Distance(new Vector3(x, y, 0f), t.localPosition) < 0.01f, t.name); }
 
-    // U12: pressing the radial menu opens its options whose story events happened (not while Dandara is locked); sliding onto
+    // pressing the radial menu opens its options whose story events happened (not while Dandara is locked); sliding onto
     // one and releasing runs its effect. A swipe list stacks its options by size plus gap, folds when released outside.
     [Fact]
     public void SwipeMenusOpenTheirOptionsAndASwipeChoosesOne()

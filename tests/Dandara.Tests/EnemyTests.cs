@@ -76,7 +76,7 @@ public class EnemyTests : EngineTest
     private static void JumpUp() { ReInput.SetAxis(0, A.JumpAimVertical, 1f); Frames(2); ReInput.SetAxis(0, A.JumpAimVertical, 0f); }
 
     [Fact]
-    public void A2_JumperEnemyAimsAtThePlayerAndJumpsToHerSurface()
+    public void JumperEnemyAimsAtThePlayerAndJumpsToHerSurface()
     {
         _player.GetComponent<Jumper>().Teleport(new Vector3(3f, 5.95f), Quaternion.Euler(0f, 0f, 180f));
         GameObject go = Go("Jumper", -3f, 0.05f);
@@ -96,7 +96,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A3_WalkerPatrolsBackAndForthAndWispsCreateWalkers()
+    public void WalkerPatrolsBackAndForthAndWispsCreateWalkers()
     {
         GameObject go = Go("Walker", 0f, 0.2f);
         Walker walker = GameScenes.AddWalker(go);
@@ -129,7 +129,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A4_HopperHopsWhenThePlayerJumps()
+    public void HopperHopsWhenThePlayerJumps()
     {
         GameObject go = Go("Hopper", -6f, 0.05f);
         Body(go, true);
@@ -152,7 +152,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A5_FloatersFollowTurnRamAndAttackThePlayer()
+    public void FloatersFollowTurnRamAndAttackThePlayer()
     {
         GameObject floater = Go("Floater", -6f, 3f);
         Body(floater, false, 1f);
@@ -215,7 +215,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A6_KinematicChaserFollowsAndRammerChargesAlongItsAxis()
+    public void KinematicChaserFollowsAndRammerChargesAlongItsAxis()
     {
         GameObject chaser = Go("Chaser", -6f, 3f);
         Body(chaser, true);
@@ -246,7 +246,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A7_PathFollowerWalksItsNodesInACircle()
+    public void PathFollowerWalksItsNodesInACircle()
     {
         GameObject path = Build.Object("Path");
         Vector3[] nodes = { new Vector3(0f, 3f), new Vector3(3f, 3f), new Vector3(3f, 5f) };
@@ -274,7 +274,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A8_TurretAimsAtThePlayerInRangeAndShootsHer()
+    public void TurretAimsAtThePlayerInRangeAndShootsHer()
     {
         GameObject go = Go("Turret", -5f, 0.6f);
         GameScenes.AddTurret(go, 4f);
@@ -293,7 +293,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A9_KeepAroundRadiusCallsItsAttackWhichCreatesWalkersAndHandsBack()
+    public void KeepAroundRadiusCallsItsAttackWhichCreatesWalkersAndHandsBack()
     {
         GameObject go = Go("Mother", -2f, 3f);
         Body(go, false, 2f);
@@ -325,7 +325,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A10_SpawnerCreatesAnEnemyEveryPeriod()
+    public void SpawnerCreatesAnEnemyEveryPeriod()
     {
         GameObject prefab = PlayerLoop.CreatePrefab("Grunt");
         GameObject go = Go("Spawner", 2f, 3f);
@@ -346,7 +346,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A11_MoversTweenThereAndBackAndLoop()
+    public void MoversTweenThereAndBackAndLoop()
     {
         GameObject door = Go("Door", 0f, 3f);
         var mover = door.AddComponent<MovementRotation>();
@@ -375,7 +375,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A14_FakeParallaxFollowsTheCameraByItsMultiplier()
+    public void FakeParallaxFollowsTheCameraByItsMultiplier()
     {
         Prefs();
         CameraMovement cam = GameScenes.BuildCamera();
@@ -397,7 +397,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A15_StateControllerRunsTimedStatesAndTheAnimatorMovesIt()
+    public void StateControllerRunsTimedStatesAndTheAnimatorMovesIt()
     {
         GameObject go = Go("Totem", 0f, 0f);
         var animator = go.AddComponent<Animator>();
@@ -432,7 +432,7 @@ public class EnemyTests : EngineTest
     }
 
     [Fact]
-    public void A1_GeneralFightsInPhasesAndItsDeathUnlocksTheStory()
+    public void GeneralFightsInPhasesAndItsDeathUnlocksTheStory()
     {
         Prefs();
         GameScenes.BuildCamera();

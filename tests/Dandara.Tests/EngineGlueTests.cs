@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Dandara.Tests
 {
-    /// <summary>X6 animator helpers, X7 procedural motion, X9 physics helpers, X10 tweened sprite effects.</summary>
+    /// <summary>Animator helpers, procedural motion, physics helpers, tweened sprite effects.</summary>
     public class EngineGlueTests : EngineTest
     {
         // An inactive object, so that the fields are set before Awake/OnEnable, as the editor does.
@@ -37,7 +37,7 @@ namespace Dandara.Tests
             return box;
         }
 
-        #region X6 animator helpers
+        #region animator helpers
         [Fact]
         public void AnimatorParameterColliderFollowsABodyThroughItsTrigger()
         {
@@ -179,7 +179,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X7 procedural motion
+        #region procedural motion
         [Fact]
         public void ConstantMovementCarriesAPlatformUntilDisabled()
         {
@@ -234,7 +234,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X9 physics helpers
+        #region physics helpers
         [Fact]
         public void ConstantForceOnAnExternalBodyAcceleratesIt()
         {
@@ -324,7 +324,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X10 tweened sprite effects
+        #region tweened sprite effects
         [Fact]
         public void MaterialColorizerTweensTheMaterialThenCallsAfterColoring()
         {

@@ -30,7 +30,7 @@ namespace Dandara.Tests
             return button;
         }
 
-        // U1: the score counts up to its value and the "+N" adder flashes in and fades out.
+        // the score counts up to its value and the "+N" adder flashes in and fades out.
         [Fact]
         public void HudScoreCountsUpToItsValueAndTheAdderFades()
         {
@@ -59,7 +59,7 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // U1: the fill bar tweens to its rate with a highlight flash, grows its border with max ammo (one division per step)
+        // the fill bar tweens to its rate with a highlight flash, grows its border with max ammo (one division per step)
         // and shows the cost marker only above the minimum cost.
         [Fact]
         public void HudFillBarFillsGrowsItsBorderWithDivisionsAndShowsTheCost()
@@ -101,7 +101,7 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // U2: a greyable button greys its image and its translated label and still answers clicks; a child hidden at its
+        // a greyable button greys its image and its translated label and still answers clicks; a child hidden at its
         // Awake is left alone.
         [Fact]
         public void GreyableButtonGreysItsImageAndLabelAndStillClicks()
@@ -139,7 +139,7 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // U3: UnityEvents wired to HUDManagerProxy hide and show the HUD and show the banner texts, translated.
+        // UnityEvents wired to HUDManagerProxy hide and show the HUD and show the banner texts, translated.
         [Fact]
         public void HudProxyHidesAndShowsTheHudAndShowsBanners()
         {
@@ -181,7 +181,7 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // U13: a Fade fades its image in on start and out on TurnOff; low-graphics objects follow the stored preference.
+        // a Fade fades its image in on start and out on TurnOff; low-graphics objects follow the stored preference.
         [Fact]
         public void FadeFadesAndLowGraphicsObjectsFollowThePreference()
         {
@@ -223,7 +223,7 @@ namespace Dandara.Tests
             Assert.Empty(PlayerLoop.exceptions);
         }
 
-        // U13: a TextVFXSystem floats its texts, one per line after its delay, reusing free texts from its pool.
+        // a TextVFXSystem floats its texts, one per line after its delay, reusing free texts from its pool.
         [Fact]
         public void TextVfxSystemFloatsItsTextsAndReusesThem()
         {
@@ -356,7 +356,7 @@ namespace Dandara.Tests
             return (TextVFXSystem.TextAndTime)line;
         }
 
-        // U13: the screen overlays fade from a colour to another (or from the current one), each style on its own overlay.
+        // the screen overlays fade from a colour to another (or from the current one), each style on its own overlay.
         [Fact]
         public void ScreenFxOverlaysFadeAndSetTheirColour()
         {

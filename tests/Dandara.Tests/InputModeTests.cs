@@ -35,7 +35,7 @@ namespace Dandara.Tests
             return P0.controllers.maps.IsMapEnabled(ControllerType.Joystick, Category.Gameplay, layout);
         }
 
-        [Fact] // U9
+        [Fact]
         public void ActiveControllerSwitchesInputModeGlyphsAndLayout()
         {
             InputSystem();

@@ -63,7 +63,7 @@ namespace Dandara.Tests
             return go;
         }
 
-        [Fact] // U8: a vertical SelectableGroup (with its default selection) links its items; cancel on an item reaches it
+        [Fact] // a vertical SelectableGroup (with its default selection) links its items; cancel on an item reaches it
         public void GamepadMovesTheMenuSelectionSubmitsAndCancelGoesBack()
         {
             InputSystem();
@@ -110,7 +110,7 @@ namespace Dandara.Tests
             Clean();
         }
 
-        [Fact] // U8: items that turn off leave the group's navigation; a back button cancels the group
+        [Fact] // items that turn off leave the group's navigation; a back button cancels the group
         public void GroupSkipsInactiveItemsAndBackButtonCancels()
         {
             InputSystem();
@@ -145,7 +145,7 @@ namespace Dandara.Tests
             Clean();
         }
 
-        [Fact] // U8: holding the stick moves once, then repeats after the delay at the module's rate
+        [Fact] // holding the stick moves once, then repeats after the delay at the module's rate
         public void HeldStickRepeatsTheMoveAfterTheDelay()
         {
             InputSystem();
@@ -175,7 +175,7 @@ namespace Dandara.Tests
             Clean();
         }
 
-        [Fact] // U10
+        [Fact]
         public void TouchDragAimsAndReleaseJumpsThroughTheTouchScreenController()
         {
             InputSystem(); // the input mode manager starts in touch mode, its touch screen controller on
@@ -203,7 +203,7 @@ namespace Dandara.Tests
             Clean();
         }
 
-        [Fact] // U10: an on-screen button presses the fake gamepad's Start for one frame, which pauses
+        [Fact] // an on-screen button presses the fake gamepad's Start for one frame, which pauses
         public void OnScreenButtonPressesTheFakeGamepadForOneFrame()
         {
             InputSystem();
@@ -223,7 +223,7 @@ namespace Dandara.Tests
             Clean();
         }
 
-        [Fact] // U10: with the mouse, the pointer's offset from the player (found when a room loads) aims the shot
+        [Fact] // with the mouse, the pointer's offset from the player (found when a room loads) aims the shot
         public void MousePointerAimsTheShotFromThePlayer()
         {
             Host.GameScenes.DefineInput();
@@ -250,7 +250,7 @@ namespace Dandara.Tests
             Clean();
         }
 
-        [Fact] // U11: the analytics view's arrows span two points, inset at both ends
+        [Fact] // the analytics view's arrows span two points, inset at both ends
         public void ArrowSpansFromOnePointToAnother()
         {
             GameObject go = UI("Arrow", null, 0, 0);
@@ -265,7 +265,7 @@ namespace Dandara.Tests
             Assert.Equal(Color.red, go.GetComponent<Image>().color);
         }
 
-        [Fact] // U11
+        [Fact]
         public void StickPansAndZoomsTheMapAndPinchZoomsOut()
         {
             Host.GameScenes.DefineInput();
@@ -301,7 +301,7 @@ namespace Dandara.Tests
             Clean();
         }
 
-        [Fact] // U9's map categories: the categories menus enable gate their actions, the always-on ones stay
+        [Fact] // map categories: the categories menus enable gate their actions, the always-on ones stay
         public void MapCategoriesAndLayoutsGateTheActionsTheyBind()
         {
             InputSystem();
@@ -323,7 +323,7 @@ namespace Dandara.Tests
             Assert.False(P0.GetButton(A.NextDialogue));
             Assert.True(P0.GetButton(A.Unpause));
 
-            // U9's part: the joystick maps follow the layout (Switch pads use the Switched one), also for pads connected later
+            // the joystick maps follow the layout (Switch pads use the Switched one), also for pads connected later
             layouts.SetLayoutSwitched();
             ReInput.controllers.AddJoystick("Nintendo Switch Pro Controller");
             Frames(1);

@@ -38,7 +38,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P1_AimShowsTargetAndReleaseJumpsToTheSurface()
+        public void AimShowsTargetAndReleaseJumpsToTheSurface()
         {
             Assert.True(_jumper.IsGrounded());
             Assert.Equal(0f, _player.transform.position.y, 2);
@@ -59,7 +59,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P1_NoTargetNoJump()
+        public void NoTargetNoJump()
         {
             Aim(A.JumpAimHorizontal, A.JumpAimVertical, 0.966f, 0.259f); // the ceiling is out of reach this low
             Frames(2);
@@ -73,7 +73,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P1_FluctuateKnocksHerOffAndSheCanStillJumpBackToASurface()
+        public void FluctuateKnocksHerOffAndSheCanStillJumpBackToASurface()
         {
             var area = new GameObject("Fluctuate");
             area.AddComponent<BoxCollider2D>().isTrigger = true;
@@ -108,7 +108,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P2_GunFiresWhereThePlayerAimsAndTheTapShotSpendsAmmo()
+        public void GunFiresWhereThePlayerAimsAndTheTapShotSpendsAmmo()
         {
             Aim(A.ShootAimHorizontal, A.ShootAimVertical, 1f, 0f);
             Frames(2);
@@ -132,7 +132,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P2_TapShotWithoutEnoughAmmoFails()
+        public void TapShotWithoutEnoughAmmoFails()
         {
             _player.Gun.ammo = 2f;
             int failed = 0;
@@ -145,7 +145,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P3_InReachTheIconShowsAndTheInteractActionInteracts()
+        public void InReachTheIconShowsAndTheInteractActionInteracts()
         {
             var chestGo = new GameObject("Chest");
             chestGo.SetActive(false);
@@ -197,7 +197,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P4_LockedPlayerIgnoresInputAndUnlockRaisesItsEvents()
+        public void LockedPlayerIgnoresInputAndUnlockRaisesItsEvents()
         {
             var proxy = new GameObject("Proxy").AddComponent<PlayerProxy>();
             proxy.lockID = "Cutscene";
@@ -230,7 +230,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P5_AnimatorFollowsTheJumperState()
+        public void AnimatorFollowsTheJumperState()
         {
             var anim = _player.GetComponentInChildren<DandaraFeedback>().GetComponent<Animator>();
             Aim(A.JumpAimHorizontal, A.JumpAimVertical, 0f, 1f);
@@ -251,7 +251,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P6_FlaskHealsCountsDownAndRefillsToMax()
+        public void FlaskHealsCountsDownAndRefillsToMax()
         {
             var flask = _player.inventoryManager.GetItem(StoryEvent.PU_HealthFlask);
             _player.Health.Change(3, HealthEffectType.UnparriableDamage);
@@ -280,7 +280,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P8_HoldingTheShieldParriesDamageAndSpendsAmmo()
+        public void HoldingTheShieldParriesDamageAndSpendsAmmo()
         {
             var shield = _player.GetComponent<ShieldController>();
             ReInput.SetButton(0, A.Shield, true);
@@ -305,7 +305,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P9_LandingOnAReactivePlatformPushesIt()
+        public void LandingOnAReactivePlatformPushesIt()
         {
             var block = GameScenes.BuildPlatform("Block", new Vector2(0f, 3f), new Vector2(3f, 0.5f));
             block.gameObject.SetActive(false);
@@ -324,7 +324,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P10_StoneOfCreationAreaBoostsTheJumpOnceItsStoneIsFound()
+        public void StoneOfCreationAreaBoostsTheJumpOnceItsStoneIsFound()
         {
             new GameObject("StoryManager").AddComponent<StoryManager>();
             GameScenes.BuildPlatform("Wall", new Vector2(14f, 1.5f), new Vector2(0.5f, 4f)); // 13 away: only a boosted jump reaches
@@ -354,7 +354,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void C4_HealthHudShowsOneOnIconPerHealthPoint()
+        public void HealthHudShowsOneOnIconPerHealthPoint()
         {
             var icon = PlayerLoop.CreatePrefab("HealthIcon").AddComponent<Switchable>();
             var hudGo = new GameObject("HUDHealth");
@@ -433,7 +433,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P7_DyingWithALifeConsumesItAndReloadsTheRoom()
+        public void DyingWithALifeConsumesItAndReloadsTheRoom()
         {
             StartInRoom(1, 50);
             Assert.Equal("Room1", SceneManager.GetActiveScene().name);
@@ -454,7 +454,7 @@ namespace Dandara.Tests
         }
 
         [Fact]
-        public void P7_DyingWithoutLivesIsGameOverAndLosesTheMoney()
+        public void DyingWithoutLivesIsGameOverAndLosesTheMoney()
         {
             StartInRoom(0, 50);
             int gameOvers = 0;

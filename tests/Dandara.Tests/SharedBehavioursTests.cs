@@ -69,7 +69,7 @@ namespace Dandara.Tests
             Build.Object("StoryManager").AddComponent<StoryManager>();
         }
 
-        #region X1 event relays
+        #region event relays
         [Fact]
         public void TriggerRelaysOpenAndCloseTheDoorAsThePlayerPasses()
         {
@@ -140,7 +140,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X2 counting puzzle
+        #region counting puzzle
         [Fact]
         public void CountEventOpensTheGateOnlyWhenTheSwitchesAreHitInOrder()
         {
@@ -167,7 +167,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X3 timers
+        #region timers
         [Fact]
         public void TimersFireAfterTheirDelayThenEveryPeriodUntilDisabled()
         {
@@ -202,7 +202,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X4 pattern sequencer
+        #region pattern sequencer
         private static DoPatterns.Pattern Pattern(GameObject attack, DoEvent step)
         {
             var pattern = new DoPatterns.Pattern();
@@ -241,7 +241,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X5 switches and toggles
+        #region switches and toggles
         [Fact]
         public void ToggleActiveOnTriggerFlipsItsObjectsSpawnsAndRemovesItself()
         {
@@ -314,7 +314,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X8 follow
+        #region follow
         [Fact]
         public void HaloFollowsAndTurretLooksAtThePlayerUntilItIsGone()
         {
@@ -342,7 +342,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X11 VFX
+        #region VFX
         [Fact]
         public void VFXSystemPlaysEntriesWithDelaysAndReusesThemAndVFXManagerPlaysByType()
         {
@@ -413,7 +413,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X12 object pool
+        #region object pool
         [Fact]
         public void ObjectPoolFollowsReusesFinishedInstancesAndCleansOnSceneChange()
         {
@@ -448,7 +448,7 @@ namespace Dandara.Tests
         }
         #endregion
 
-        #region X13 spawning
+        #region spawning
         [Fact]
         public void InstantiatePrefabsSpawnsAtItsPointAndOnEnableByChance()
         {
