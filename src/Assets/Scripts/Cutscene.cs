@@ -165,14 +165,7 @@ public class Cutscene : MonoBehaviour, ISwitchable {
 
 	void OnDisable() {
 		if(cutsceneRunning && enabled) {
-			cutsceneRunning = false;
-			if(cameraNow != null) {
-				cameraNow.gameObject.SetActive(false);
-				cameraNow = null;
-			}
-			if(lockPlayerDuringCutscene && PersistentSingleton<GameManager>.instance) {
-				PersistentSingleton<GameManager>.instance.GetPlayer().Unlock(GetLockString());
-			}
+			EndCutscene();
 		}
 		HideCutscene();
 	}
@@ -228,6 +221,10 @@ public class Cutscene : MonoBehaviour, ISwitchable {
 			yield return new WaitForSeconds(evt.delayAfter);
 		}
 
+		EndCutscene();
+	}
+
+	void EndCutscene() {
 		if(cameraNow != null) {
 			cameraNow.gameObject.SetActive(false);
 		}
