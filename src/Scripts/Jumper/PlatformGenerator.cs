@@ -89,22 +89,21 @@ public class PlatformGenerator : MonoBehaviour, IConstantMovement
     // Update is called once per frame
     void Update()
     {
-        var currentTime = GetTimeBetweenGenerations ();
-        if (float.IsInfinity(currentTime) || float.IsNaN(currentTime))
+        var newTime = GetTimeBetweenGenerations ();
+        if (float.IsInfinity(newTime) || float.IsNaN(newTime))
         {
             return;
         }
         if (float.IsInfinity(this.time))
         {
             //started without velocity: count a whole interval from now
-            this.time = currentTime;
-            this.timeCount = currentTime;
+            this.time = newTime;
+            this.timeCount = newTime;
         }
 
         this.timeCount -= Time.deltaTime;
 
         //adjust to time change
-        var newTime = GetTimeBetweenGenerations ();
         this.timeCount -= (this.time - newTime);
         this.time = newTime;
 
