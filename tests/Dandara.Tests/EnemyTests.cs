@@ -360,6 +360,30 @@ public class EnemyTests : EngineTest
         Seconds(1.2f);
         Equal(3f, Pos(door).y, 2);
 
+        // a lamp beside the door keeps its place beside it, tweened or set at once
+        GameObject lamp = Go("Lamp", 2f, 3f);
+        lamp.SetActive(true);
+        mover.toDoTheSameMovement = new[] { lamp.transform };
+        mover.DoTheMovement();
+        Seconds(1.2f);
+        Equal(2f, Pos(lamp).x, 2);
+        Equal(5f, Pos(lamp).y, 2);
+        mover.TurnOffImmediate();
+        Equal(3f, Pos(lamp).y, 2);
+        mover.TurnOnImmediate();
+        mover.ReturnToOriginalPosition();
+        Seconds(1.2f);
+        Equal(2f, Pos(lamp).x, 2);
+        Equal(3f, Pos(lamp).y, 2);
+
+        // a move shorter than the snap time ends at once, telling its listeners which way it went
+        var ends = new List<bool>();
+        mover.OnEndMovementEvent += ends.Add;
+        mover.timeToSnap = 2f;
+        mover.DoTheMovement();
+        mover.ReturnToOriginalPosition();
+        Equal(new[] { false, true }, ends);
+
         // A conveyor: its child rides to the end at 2 u/s and starts over.
         GameObject belt = Go("Belt", -4f, 2f);
         Transform end = Build.Object("End", belt.transform).transform, box = Build.Object("Box", belt.transform).transform;

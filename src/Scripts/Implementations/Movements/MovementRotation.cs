@@ -259,7 +259,7 @@ public class MovementRotation : MonoBehaviour, IMovementRotation, ISwitchable
 
         if (timeToMove < timeToSnap)
         {
-            OnFinishMovement(false);
+            OnFinishMovement(true);
             TurnOffImmediate();
             return;
         }
@@ -281,7 +281,7 @@ public class MovementRotation : MonoBehaviour, IMovementRotation, ISwitchable
                 TweenMoveFunction tfunc = GetMoveFunction(item);
                 TweenRotateFunction rfunc = GetRotationFunction(item);
                 if (!disablePosition)
-                    movement.Insert(0, tfunc(originalPosition, timeToMove).SetEase(easingFunction, easingAmplitude, easingPeriod));
+                    movement.Insert(0, tfunc(GetPosition(item) + originalPosition - byPosition, timeToMove).SetEase(easingFunction, easingAmplitude, easingPeriod));
                 if (!disableRotation)
                     movement.Insert(0, rfunc(originalRotation, timeToMove).SetEase(easingFunction, easingAmplitude, easingPeriod));
             }
@@ -315,7 +315,7 @@ public class MovementRotation : MonoBehaviour, IMovementRotation, ISwitchable
 
         if (timeToMove < timeToSnap)
         {
-            OnFinishMovement(true);
+            OnFinishMovement(false);
             TurnOnImmediate();
             return;
         }
@@ -335,7 +335,7 @@ public class MovementRotation : MonoBehaviour, IMovementRotation, ISwitchable
                 TweenMoveFunction tfunc = GetMoveFunction(item);
                 TweenRotateFunction rfunc = GetRotationFunction(item);
                 if (!disablePosition)
-                    movement.Insert(0, tfunc(toMovePosition, timeToMove).SetEase(easingFunction, easingAmplitude, easingPeriod));
+                    movement.Insert(0, tfunc(GetPosition(item) + toMovePosition - position, timeToMove).SetEase(easingFunction, easingAmplitude, easingPeriod));
                 if (!disableRotation)
                     movement.Insert(0, rfunc(toRotPosition, timeToMove).SetEase(easingFunction, easingAmplitude, easingPeriod));
             }
@@ -439,6 +439,7 @@ public class MovementRotation : MonoBehaviour, IMovementRotation, ISwitchable
     {
         if (!settedOriginal) { SetOriginalState(); }
         if (movement != null && movement.IsPlaying()) { movement.Kill(false); } didMovement = false;
+        Vector3 byPosition = toMove.position;
 
         if (!disablePosition)
             position = originalPosition;
@@ -446,7 +447,6 @@ public class MovementRotation : MonoBehaviour, IMovementRotation, ISwitchable
             rotationEuler = originalRotation;
         if (toDoTheSameMovement != null && toDoTheSameMovement.Length > 0)
         {
-            Vector3 byPosition = toMove.position;
             foreach (var item in toDoTheSameMovement)
             {
                 if (!disablePosition)
