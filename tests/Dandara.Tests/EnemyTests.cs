@@ -342,6 +342,15 @@ public class EnemyTests : EngineTest
         spawner.Deactivate();
         Seconds(2f);
         Equal(3, Count("Grunt"));
+
+        // at its maximum it spawns again only when one of its enemies dies
+        spawner.maxMonsters = 3;
+        spawner.Activate();
+        Seconds(2f);
+        Equal(3, Count("Grunt"));
+        grunts[0].Die(HealthEffectType.Damage);
+        Seconds(1f);
+        Equal(3, Count("Grunt"));
         Clean();
     }
 

@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 
@@ -7,6 +8,7 @@ public abstract class FighterSpawner : MonoBehaviour
     public int maxMonsters;
 	public float timeBetweenGenerations;
 	protected float timeCount;
+	protected List<HealthContainer> spawned = new List<HealthContainer>();
 
 	private void Start()
 	{
@@ -25,7 +27,8 @@ public abstract class FighterSpawner : MonoBehaviour
 		while(timeCount < 0)
 		{
 			timeCount += timeBetweenGenerations;
-			Spawn();
+			spawned.RemoveAll(monster => monster == null || monster.IsDead);
+			if(maxMonsters <= 0 || spawned.Count < maxMonsters) Spawn();
 		}
 	}
 

@@ -61,6 +61,7 @@ public class GroundEnemySpawner : FighterSpawner
 		if(ray.collider == collider.ground && ray.distance > 0)
 		{
 			var monster = Instantiate(enemyToCreate);
+			spawned.Add(monster);
 			monster.transform.position = ray.point;
 			monster.transform.up = ray.normal;
 		}
