@@ -320,6 +320,20 @@ namespace Dandara.Tests
             Frames(30);
             Assert.Same(block, _jumper.currentPlatform);
             Assert.True(body.velocity.y > 0f);
+
+            // a rotater pushed hard at its edge turns by its move amount, a half turn to 180 degrees each time
+            var rotaterGo = GameScenes.BuildPlatform("Rotater", new Vector2(10f, 0f), new Vector2(3f, 0.5f)).gameObject;
+            rotaterGo.SetActive(false);
+            var rotater = rotaterGo.AddComponent<RotaterPlatform>();
+            rotater.toRotateMove = rotater.toRotateBump = rotaterGo.transform;
+            rotater.moveAmount = 180f;
+            rotaterGo.SetActive(true);
+            rotater.ApplyForce(new Vector2(0f, -100f), new Vector2(11.5f, 0f));
+            Frames(30);
+            Assert.Equal(180f, rotaterGo.transform.localRotation.eulerAngles.z, 3);
+            rotater.ApplyForce(new Vector2(0f, -100f), new Vector2(11.5f, 0f));
+            Frames(30);
+            Assert.Equal(0f, Mathf.DeltaAngle(0f, rotaterGo.transform.localRotation.eulerAngles.z), 3);
             Assert.Empty(PlayerLoop.exceptions);
         }
 

@@ -114,13 +114,13 @@ public class RotaterPlatform : DiscreteReactivePlatform {
         if (specialMove) {
             switch (info.rotation) {
                 case DirectionRotation.Clockwise:
-                    rotatedAmount = (rotatedAmount - unperfectRotationAmountOffset) % 360f;
-                    break;
-                case DirectionRotation.Counter_Clockwise:
                     rotatedAmount = (rotatedAmount + unperfectRotationAmountOffset) % 360f;
                     break;
+                case DirectionRotation.Counter_Clockwise:
+                    rotatedAmount = (rotatedAmount - unperfectRotationAmountOffset) % 360f;
+                    break;
             }
-            tw.OnComplete(() => {
+            tw.OnKill(() => {
                 toRotateMove.localRotation = Quaternion.Euler(0f, 0f, rotatedAmount);
             });
         }
