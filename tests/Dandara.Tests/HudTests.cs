@@ -220,6 +220,19 @@ namespace Dandara.Tests
             fade.TurnOff();
             Seconds(1.1f);
             Assert.Equal(0f, image.color.a);
+
+            // a fade that signals its children fades them along, even one set to do nothing at awake
+            GameObject group = Build.Object("FadeGroup", null, typeof(RectTransform));
+            group.SetActive(false);
+            var groupFade = group.AddComponent<Fade>();
+            groupFade.signalsToChildFades = true;
+            groupFade.awakeMode = Fade.AwakingMode.DO_NOTHING;
+            Image child = Build.Object("Child", group.transform, typeof(RectTransform)).AddComponent<Image>();
+            child.gameObject.AddComponent<Fade>();
+            group.SetActive(true);
+            groupFade.FadeIn();
+            Seconds(1.1f);
+            Assert.Equal(Color.white, child.color);
             Assert.Empty(PlayerLoop.exceptions);
         }
 

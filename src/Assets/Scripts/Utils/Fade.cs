@@ -47,6 +47,11 @@ public class Fade : MonoBehaviour, ISwitchable
             rend = GetComponent<SpriteRenderer>();
         }
 
+        if (signalsToChildFades)
+        {
+            childFades = GetComponentsInChildren<Fade>();
+        }
+
         if (awakeMode == AwakingMode.DO_NOTHING)
             return;
 
@@ -58,11 +63,6 @@ public class Fade : MonoBehaviour, ISwitchable
             case AwakingMode.OUT:
                 faded = false;
                 break;
-        }
-
-        if (signalsToChildFades)
-        {
-            childFades = GetComponentsInChildren<Fade>();
         }
 
         SetColor(GetAwakingColor(awakeMode));
