@@ -280,10 +280,11 @@ namespace Dandara.Tests
             Assert.False(player.IsLocked());
             Assert.Null(GameObject.Find("PausePanel"));
 
-            var freezer = new GameObject("Hit").AddComponent<FrameFreezer>();
-            Seconds(0.15f);
-            Assert.True(System.Math.Abs(Time.timeScale - 0.05f) < 0.001f, "timeScale " + Time.timeScale);
-            Seconds(1.7f);
+            new GameObject("Hit").AddComponent<FrameFreezer>(); // a hit-stop of one frame after its delay
+            float slowest = 1f;
+            for (int i = 0; i < 12; i++) { Frames(1); slowest = Mathf.Min(slowest, Time.timeScale); }
+            Assert.Equal(0.05f, slowest, 3);
+            Seconds(0.3f);
             Assert.Equal(1f, Time.timeScale, 3);
             Clean();
         }

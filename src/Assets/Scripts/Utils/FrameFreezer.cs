@@ -17,11 +17,11 @@ public class FrameFreezer : MonoBehaviour
 
     public void Freeze()
     {
-        FrameFreeze.DoFreeze(amountOfFrames, delayBefore);
+        FrameFreeze.DoFreeze(amountOfFrames * Time.unscaledDeltaTime, delayBefore);
     }
 
     public void Freeze(int specificAmount)
     {
-        FrameFreeze.DoFreeze(specificAmount, delayBefore);
+        FrameFreeze.DoFreeze(specificAmount * Time.unscaledDeltaTime, delayBefore);
     }
 }
