@@ -9,8 +9,8 @@ namespace Dandara.Input {
         void Awake() {
             if(PersistentSingleton<InputModeManager>.instance != null) {
                 PersistentSingleton<InputModeManager>.instance.OnChangeControllerUIMap += OnChangeControllerUIMap;
+                OnChangeControllerUIMap();
             }
-            OnChangeControllerUIMap();
         }
 
         void OnDestroy() {

@@ -38,6 +38,11 @@ namespace Dandara.Tests
         [Fact]
         public void ActiveControllerSwitchesInputModeGlyphsAndLayout()
         {
+            // hints that awake before there is an input mode manager stay as they are
+            var earlyHint = new GameObject("EarlyHint").AddComponent<OnlyActiveOnControllerUIMap>();
+            new GameObject("EarlyPadHint").AddComponent<OnlyActiveOnInputMode>();
+            Assert.Empty(PlayerLoop.exceptions);
+            Assert.True(earlyHint.gameObject.activeSelf);
             InputSystem();
             var glyph = new GameObject("JumpGlyph").AddComponent<ControllerUI>();
             glyph.action = A.Jump;
