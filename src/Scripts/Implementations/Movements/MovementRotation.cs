@@ -281,7 +281,7 @@ public class MovementRotation : MonoBehaviour, IMovementRotation, ISwitchable
                 TweenMoveFunction tfunc = GetMoveFunction(item);
                 TweenRotateFunction rfunc = GetRotationFunction(item);
                 if (!disablePosition)
-                    movement.Insert(0, tfunc(GetPosition(item) + originalPosition - byPosition, timeToMove).SetEase(easingFunction, easingAmplitude, easingPeriod));
+                    movement.Insert(0, tfunc(GetPosition(item) + originalPosition - position, timeToMove).SetEase(easingFunction, easingAmplitude, easingPeriod));
                 if (!disableRotation)
                     movement.Insert(0, rfunc(originalRotation, timeToMove).SetEase(easingFunction, easingAmplitude, easingPeriod));
             }
